@@ -1,0 +1,8 @@
+/// <summary>
+/// Default is 0, so an unassigned field of this type reads as Default.
+/// </summary>
+public enum ColorMode
+{
+    Default,
+    Assign
+}

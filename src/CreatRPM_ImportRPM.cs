@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CreatRPM_ImportRPM : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,32 @@
+using StarterAssets;
+using UnityEngine;
+
+public class EnterStadiumCollider : MonoBehaviour
+{
+    private void OnTriggerEnter(Collider other)
+    {
+        if(GameConfig.Get().IsServer())
+        {
+            return;
+        }
+
+        if(other.gameObject != ReferenceManager.Instance.playerMovments.gameObject)
+        {
+            return;
+        }
+
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        if (GameConfig.Get().IsServer())
+        {
+            return;
+        }
+
+        if (other.gameObject != ReferenceManager.Instance.playerMovments.gameObject)
+        {
+            return;
+        }
+    }
+}

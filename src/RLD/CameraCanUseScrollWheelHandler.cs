@@ -1,0 +1,9 @@
+namespace RLD
+{
+//-------------------------
+
+public delegate void CameraCanUseScrollWheelHandler(YesNoAnswer answer);
+
+//-------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//--------------------------
+
+public delegate void CameraProjectionSwitchBeginHandler(CameraPrjSwitchTransition.Type transitionType);
+
+//--------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//-----------------------
+
+public delegate void CameraProjectionSwitchEndHandler(CameraPrjSwitchTransition.Type transitionType);
+
+//-----------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//--------------------------
+
+public delegate void CameraProjectionSwitchUpdateHandler(CameraPrjSwitchTransition.Type transitionType);
+
+//--------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//--------------------
+
+public delegate void CanUndoRedoHandler(UndoRedoOpType undoRedoOpType, YesNoAnswer answer);
+
+//--------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//---------------------------------
+
+public delegate void GizmoEngineCanDoHoverUpdateHandler(YesNoAnswer answer);
+
+//---------------------------------
+
+} // end namespace

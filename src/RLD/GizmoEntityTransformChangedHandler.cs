@@ -1,0 +1,9 @@
+namespace RLD
+{
+//-----------------------------
+
+public delegate void GizmoEntityTransformChangedHandler(GizmoTransform transform, GizmoTransform.ChangeData changeData);
+
+//-----------------------------
+
+} // end namespace

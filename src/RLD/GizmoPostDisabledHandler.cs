@@ -1,0 +1,9 @@
+namespace RLD
+{
+//--------------------------------
+
+public delegate void GizmoPostDisabledHandler(Gizmo gizmo);
+
+//--------------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//-----------------------------------------
+
+public delegate void GizmoPostDragBeginAttemptHandler(Gizmo gizmo, int handleId);
+
+//-----------------------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//---------------------------------
+
+public delegate void GizmoPostDragBeginHandler(Gizmo gizmo, int handleId);
+
+//---------------------------------
+
+} // end namespace

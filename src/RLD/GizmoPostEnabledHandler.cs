@@ -1,0 +1,9 @@
+namespace RLD
+{
+//-------------------------------
+
+public delegate void GizmoPostEnabledHandler(Gizmo gizmo);
+
+//-------------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//-----------------------------------
+
+public delegate void GizmoPostHandlePickedHandler(Gizmo gizmo, int handleId);
+
+//-----------------------------------
+
+} // end namespace

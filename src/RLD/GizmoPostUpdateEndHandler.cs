@@ -1,0 +1,9 @@
+namespace RLD
+{
+//-----------------------------------
+
+public delegate void GizmoPostUpdateEndHandler(Gizmo gizmo);
+
+//-----------------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//--------------------------------
+
+public delegate void GizmoPreDragBeginHandler(Gizmo gizmo, int handleId);
+
+//--------------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//------------------------------
+
+public delegate void GizmoPreDragEndHandler(Gizmo gizmo, int handleId);
+
+//------------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//--------------------------------
+
+public delegate void GizmoPreDragUpdateHandler(Gizmo gizmo, int handleId);
+
+//--------------------------------
+
+} // end namespace

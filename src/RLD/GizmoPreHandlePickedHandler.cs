@@ -1,0 +1,9 @@
+namespace RLD
+{
+//----------------------------------
+
+public delegate void GizmoPreHandlePickedHandler(Gizmo gizmo, int handleId);
+
+//----------------------------------
+
+} // end namespace

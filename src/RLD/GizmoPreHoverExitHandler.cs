@@ -1,0 +1,9 @@
+namespace RLD
+{
+//---------------------------------
+
+public delegate void GizmoPreHoverExitHandler(Gizmo gizmo, int handleId);
+
+//---------------------------------
+
+} // end namespace

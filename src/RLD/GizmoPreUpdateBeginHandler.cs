@@ -1,0 +1,9 @@
+namespace RLD
+{
+//------------------------------------
+
+public delegate void GizmoPreUpdateBeginHandler(Gizmo gizmo);
+
+//------------------------------------
+
+} // end namespace

@@ -1,0 +1,13 @@
+namespace RLD
+{
+	//
+	public interface IHoverableSceneEntityContainer
+	{
+		//
+
+		bool HasHoveredSceneEntity { get; }
+
+		//
+	} // end interface
+	//
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//-------------------
+
+public delegate void Object2ObjectSnapSessionBeginHandler();
+
+//-------------------
+
+} // end namespace

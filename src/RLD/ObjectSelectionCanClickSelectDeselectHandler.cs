@@ -1,0 +1,9 @@
+namespace RLD
+{
+//---------------------------------------
+
+public delegate void ObjectSelectionCanClickSelectDeselectHandler(YesNoAnswer answer);
+
+//---------------------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//--------------------------------------------
+
+public delegate void ObjectSelectionCanMultiSelectDeselectHandler(YesNoAnswer answer);
+
+//--------------------------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//----------------------------
+
+public delegate void ObjectSelectionChangedHandler(ObjectSelectionChangedEventArgs args);
+
+//----------------------------
+
+} // end namespace

@@ -1,0 +1,9 @@
+namespace RLD
+{
+//--------------------------------
+
+public delegate void ObjectSelectionDuplicatedHandler(ObjectSelectionDuplicationResult result);
+
+//--------------------------------
+
+} // end namespace

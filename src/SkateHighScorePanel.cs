@@ -1,0 +1,7 @@
+using TMPro;
+using UnityEngine;
+
+public class SkateHighScorePanel : MonoBehaviour
+{
+    public GameObject sampleUiObject;
+}
