@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using LivelyChatBubbles;
-using LivelyCode.EZbereza;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using Entities;
-using Networking.PlayerIds;
 using UnityEngine;
 
 
@@ -118,9 +117,9 @@ public class Bullet : MonoBehaviour
         switch (damageType)
         {
             case DamageType.Target:
-                if (targetTr && targetTr.GetComponent<IDamagable>() != null)
+                if (targetTr && targetTr.GetComponent<Entities.IDamagable>() != null)
                 {
-                    targetTr.GetComponent<IDamagable>().ApplyDamage(damageRandomNum);
+                    targetTr.GetComponent<Entities.IDamagable>().ApplyDamage(damageRandomNum);
                 }
 
                 break;
@@ -133,7 +132,7 @@ public class Bullet : MonoBehaviour
                 {
                     if (Vector2.Distance(tr.position, targets[i].transform.position) < damageRange)
                     {
-                        targets[i].GetComponent<IDamagable>().ApplyDamage(damageRandomNum);
+                        targets[i].GetComponent<Entities.IDamagable>().ApplyDamage(damageRandomNum);
                     }
                 }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DrawingLine;
 public class ColorPickerBringer : MonoBehaviour
 {
     public IColorPicker iColorPicker;

@@ -7,12 +7,10 @@ using UnityEngine.UI;
 using UnityEngine.Rendering;
 using UnityEngine.Events;
 using Mirror;
-using SimpleFileBrowser;
 using Piglet;
 using StarterAssets;
 using TMPro;
 using UnityEngine.Networking;
-using VivoxUnity;
 
 /// <summary>
 /// Removes its game object when an event matching singleEvent is handled.

@@ -6,12 +6,10 @@ using UnityEngine.UI;
 using UnityEngine.Rendering;
 using UnityEngine.Events;
 using Mirror;
-using SimpleFileBrowser;
 using Piglet;
 using StarterAssets;
 using TMPro;
 using UnityEngine.Networking;
-using VivoxUnity;
 
 /// <summary>
 /// Inspector panel for DestroyComponentCode. It edits the id of the event that triggers the

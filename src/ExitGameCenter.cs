@@ -1,5 +1,3 @@
-using PlayFab;
-using PlayFab.ClientModels;
 using StarterAssets;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using GameAnalyticsSDK;
 using UnityEngine;
 
 /// <summary>

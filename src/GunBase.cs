@@ -150,7 +150,7 @@ public class GunBase : NetworkBehaviour
         if (playerGunManager.gameObject == ReferenceManager.Instance.playerMovments.gameObject)
         {
             List<Ray> rays = new List<Ray>();
-            if (weaponType == WeaponType.Handgun)
+            if (weaponType == WeaponType.Revolver)
             {
                 for (int i = 0; i < 5; i++)
                 {

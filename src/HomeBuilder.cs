@@ -13,7 +13,6 @@ using RLD;
 using StarterAssets;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Android;
 using UnityEngine.InputSystem;
 using UnityEngine.Networking;
 using UnityEngine.UI;
@@ -26,6 +25,7 @@ using Object = UnityEngine.Object;
 public class HomeBuilder : MonoBehaviour
 {
     public static HomeBuilder Instance;
+    public const char partSepratingChar = '{';
     public int landClassTypeNumber = 0;
     public float vertexMultiplierForAccount = 1;
     [Header("Prefabs")] [Space] public bool editingGraph = false;
@@ -1984,7 +1984,7 @@ public class HomeBuilder : MonoBehaviour
                     selectedObjs[i].AddComponent<BuilderCreatedModel>().modelId =
                         HomeBuilder.GenerateRandomID();
                 BuilderCreatedModel bc = selectedObjs[i].GetComponent<BuilderCreatedModel>();
-                bc.AssignInitialMaterialNumbers();
+                bc.AssignInitialMaterialNumbers(null, null, null);
                 Builder.Instance.builderCreatedModels.Add(bc);
                 // Cuts the name at the first space, so the name lookup does not see Unity clone
                 // suffixes.

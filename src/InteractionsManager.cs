@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Linq;
-using Exoa.TouchCameraPro.Scripts;
-using ImaginationOverflow.UniversalDeepLinking;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Networking;

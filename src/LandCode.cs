@@ -2,11 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using DevionGames.UIWidgets;
 using Mirror;
 using StarterAssets;
 using UnityEngine;
-using Vuplex.Ugui;
 
 /// <summary>
 /// Per-parcel state: built objects, who is inside, the event queue, component limits and save

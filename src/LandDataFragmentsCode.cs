@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
 using Newtonsoft.Json;
-using Requests;
-using DevionGames.UIWidgets;
 using StarterAssets;
 using UnityEngine.SceneManagement;
 using Mirror;

@@ -9,5 +9,6 @@ public enum LandNftType
     Image,
     Video,
     Ads,
+    NotNft,
    
 }

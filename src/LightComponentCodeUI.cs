@@ -1,5 +1,3 @@
-using AdvancedColorPicker;
-using GK;
 using System.Globalization;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using XNode;
 
 /// <summary>
 /// Begin is 0, so a node with no type set reads as Begin.

@@ -471,7 +471,7 @@ public class NpcMeshComponentCode : MonoBehaviour, IComponentCode
     /// Failure clears the flags and retries right away; the attempt counter in LoadAvatar bounds
     /// the retries.
     /// </summary>
-    private void AvatarLoaderOnOnFailed(object sender, FailureEventArgs e)
+    public void AvatarLoaderOnFailed(object sender, FailureEventArgs e)
     {
         avatarLoaded = false;
         loadingAvatar = false;

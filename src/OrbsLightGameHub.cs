@@ -1,10 +1,8 @@
-using Exoa.TouchCameraPro;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-using static DefaultSettings;
 
 /// <summary>
 /// Decorative orb set for desktop: every interval it swaps orb positions and moves the number of

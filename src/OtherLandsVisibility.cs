@@ -1,5 +1,4 @@
 using UnityEngine;
-using Exoa.TouchCameraPro;
 using UnityEngine.UI;
 using TMPro;
 

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Web;
-using Inventory;
-using Pathfinding;
 using StarterAssets;
 using UnityEngine;
 using UnityEngine.Networking;

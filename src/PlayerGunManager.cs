@@ -28,6 +28,16 @@ public class PlayerGunManager : NetworkBehaviour
 
     [SyncVar(hook = nameof(OnWeaponChanged))]
     public int currentWeaponNumber = -1;
+
+    /// <summary>
+    /// The setter Mirror's weaver generates for the SyncVar; the hook runs when the change is seen.
+    /// </summary>
+    public int NetworkcurrentWeaponNumber
+    {
+        get => currentWeaponNumber;
+        set => currentWeaponNumber = value;
+    }
+
     private int lastHealth = 1000;
 
     private int currentIndex;

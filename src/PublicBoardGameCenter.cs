@@ -1,4 +1,3 @@
-using Exoa.TouchCameraPro;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;

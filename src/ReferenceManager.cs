@@ -4,9 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using StarterAssets;
-using KevinIglesias;
 using UnityEngine.InputSystem;
-using DavidJalbert;
 using Cinemachine;
 using Ricimi;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using TMPro;
 using DG.Tweening;
 using System.Globalization;
-using ECM2.Examples.ThirdPerson;
-using Unity.VisualScripting;
 
 /// <summary>
 /// Editor panel that copies the fields of a RotateAroundComponentCode into UI inputs and writes

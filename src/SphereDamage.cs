@@ -14,7 +14,7 @@ public class SphereDamage : MonoBehaviour
     [SerializeField] private float lifeTime = 3;
     [SerializeField] private float damageRange = 2;
     [SerializeField] private Vector2Int damage = new Vector2Int(2, 5);
-    private List<IDamagable> damagables = new List<IDamagable>();
+    private List<Entities.IDamagable> damagables = new List<Entities.IDamagable>();
     
     private float startLifeTime;
     private Animator animator;
@@ -23,9 +23,9 @@ public class SphereDamage : MonoBehaviour
     /// <summary>
     /// Static and shared by all instances. Until SetTargetAction is called, no damage is dealt.
     /// </summary>
-    private static Func<Vector2, float, IDamagable[]> GetTargets;
+    private static Func<Vector2, float, Entities.IDamagable[]> GetTargets;
 
-    public static void SetTargetAction(Func<Vector2, float, IDamagable[]> getTargets)
+    public static void SetTargetAction(Func<Vector2, float, Entities.IDamagable[]> getTargets)
     {
         GetTargets = getTargets;
     }
@@ -49,7 +49,7 @@ public class SphereDamage : MonoBehaviour
         isDead = false;
         // A fresh hit list per activation, so targets can be damaged again when the object is
         // reused.
-        damagables = new List<IDamagable>();
+        damagables = new List<Entities.IDamagable>();
     }
 
     private void Update()
@@ -73,7 +73,7 @@ public class SphereDamage : MonoBehaviour
             return;
         }
 
-        IDamagable[] targets = GetTargets(damageOrigin.position, damageRange);
+        Entities.IDamagable[] targets = GetTargets(damageOrigin.position, damageRange);
 
         if (targets.Length > 0)
         {

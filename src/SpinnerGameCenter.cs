@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GlobalCanvasManager;
 using Mirror;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,7 +1,5 @@
 using System;
 using System.Globalization;
-using Exoa.TouchCameraPro.UI;
-using GameAnalyticsSDK;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -2,7 +2,6 @@ using System;
 using Entities;
 using UIs.HUD;
 using ScreensState;
-using UIs.MVP;
 using UnityEngine;
 
 /// <summary>
@@ -116,7 +115,7 @@ public class Tower : MonoBehaviour
             return;
         }
 
-        IDamagable damagable = target.GetComponent<IDamagable>();
+        Entities.IDamagable damagable = target.GetComponent<Entities.IDamagable>();
         if (damagable != null)
         {
             damagable.ApplyDamage(damage);

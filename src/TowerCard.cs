@@ -1,4 +1,3 @@
-using UIs.MVP;
 using UnityEngine;
 
 /// <summary>

@@ -41,9 +41,9 @@ public class TowerProperty
     public TowerProperty Create(int count, TowerPropertyPercent percent)
     {
         Vector2 multiplayer = count * percent.Damage * new Vector2(DamageRange.x, DamageRange.y);
-        return new TowerProperty(FireRateRange + (count * percent.FireRate * FireRateRange),
+        return new TowerProperty(FireRateRange / (1 + count * percent.FireRate),
             FireRadius + (count * FireRadius * percent.FireRadius),
-            DamageRange + new Vector2Int((int)multiplayer.x, (int)multiplayer.y), (int)(Price + (Price * percent.Price)))
+            DamageRange + new Vector2Int((int)multiplayer.x, (int)multiplayer.y), (int)(Price + (count * Price * percent.Price)))
         { targetType = targetType, favoriteTargetType = favoriteTargetType };
     }
 }

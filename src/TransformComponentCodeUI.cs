@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using DG.Tweening;
-using Michsky.MUIP;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using WorldBuilderModule;
 
 
 /// <summary>

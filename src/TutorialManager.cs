@@ -4,7 +4,6 @@ using StarterAssets;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Inventory;
 
 /// <summary>
 /// Drives the first-run controls tutorial as a counter from 0 to 9; each stage advances on player

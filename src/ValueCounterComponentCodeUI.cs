@@ -19,7 +19,7 @@ public class ValueCounterComponentCodeUI : MonoBehaviour, IComponentCodeUI
     [field: SerializeField] public IComponentCode relatedCodeComponent { get; set; }
 
     //SET THIS AS THE NAME OF THE ORIGINAL COMPONENT SCRIPT
-    [field: SerializeField] public ComponentType ComponentType { get; set; } = ComponentType.ValueCounterComponentCode;
+    [field: SerializeField] public ComponentType ComponentType { get; set; } = ComponentType.ValueCounter;
 
     //assign all your components configuration UI elements in this gameObject
 

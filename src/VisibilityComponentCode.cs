@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using EasyButtons;
 using System;
 using System.Security.Cryptography;
 using System.Linq;
 using UnityEngine.Networking;
-using Dummiesman;
 using UnityEngine;
 using TMPro;
 using Newtonsoft.Json;

@@ -1,5 +1,3 @@
-using Unity.VisualScripting;
-using EventType = Unity.VisualScripting.EventType;
 using UnityEngine;
 
     [System.Serializable]

@@ -2,13 +2,10 @@ using System.Collections;
 using System.Collections.Generic;
 using Michsky.UI.MTP;
 using Mirror;
-using TELRATRA;
-using NaughtyAttributes;
 using RenderHeads.Media.AVProVideo;
 using StarterAssets;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Playables;
 using UnityEngine.UI;
 using UnityEngine.Video;
 

@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using KevinIglesias;
 using UnityEngine.UI;
 
 public class tpsController : MonoBehaviour

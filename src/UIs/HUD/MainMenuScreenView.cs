@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.SceneManagement;
-using Exoa.TouchCameraPro;
 using UIs;
 using UnityEngine.UI;
 

@@ -1,0 +1,51 @@
+// Stand-in for Mirror's NetworkTransform, NetworkAnimator and NetworkStartPosition (package not available here):
+// one process shares one transform and animator, so they only keep their settings; a trigger goes to the animator.
+using System;
+using UnityEngine;
+
+namespace Mirror
+{
+    public enum CoordinateSpace { Local, World }
+
+    public abstract class NetworkTransformBase : NetworkBehaviour
+    {
+        public Transform target;
+        public bool syncPosition = true;
+        public bool syncRotation = true;
+        public bool syncScale;
+        public bool onlySyncOnChange = true;
+        public bool interpolatePosition = true;
+        public bool interpolateRotation = true;
+        public bool interpolateScale = true;
+        public CoordinateSpace coordinateSpace = CoordinateSpace.Local;
+
+        protected virtual void Awake() { if (target == null) target = transform; }
+    }
+
+    public class NetworkTransform : NetworkTransformBase { }
+
+    public class NetworkAnimator : NetworkBehaviour
+    {
+        public bool clientAuthority;
+        public Animator animator;
+
+        public void SetTrigger(string triggerName)
+        {
+            var a = animator != null ? animator : GetComponent<Animator>();
+            if (a != null) a.SetTrigger(triggerName);
+        }
+
+        public void ResetTrigger(string triggerName)
+        {
+            var a = animator != null ? animator : GetComponent<Animator>();
+            if (a != null) a.ResetTrigger(triggerName);
+        }
+    }
+
+    [DisallowMultipleComponent]
+    public class NetworkStartPosition : MonoBehaviour
+    {
+        public void Awake() => NetworkManager.RegisterStartPosition(transform);
+        public void OnDestroy() => NetworkManager.UnRegisterStartPosition(transform);
+    }
+}

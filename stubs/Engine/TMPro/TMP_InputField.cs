@@ -1,0 +1,397 @@
+// Stand-in for TextMesh Pro's TMP_InputField and TMP_Dropdown (package not available here). The input field holds
+// its text: setting it truncates to the character limit, shows it on the text component (masked for passwords)
+// and fires onValueChanged when it changes (SetTextWithoutNotify does not). Selection through the EventSystem
+// fires onSelect and focuses it; deselection ends the edit (onEndEdit) and fires onDeselect. Typed characters
+// (fed by UIInput) are validated by content type. The dropdown holds its options and value and shows the chosen
+// option on its caption. Nothing is drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TMP_InputField : Selectable, IPointerClickHandler, ISubmitHandler, IUpdateSelectedHandler
+    {
+        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum InputType { Standard, AutoCorrect, Password }
+        public enum CharacterValidation { None, Digit, Integer, Decimal, Alphanumeric, Name, Regex, EmailAddress, CustomValidator }
+        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public class SelectionEvent : UnityEvent<string> { }
+        [Serializable] public class TextSelectionEvent : UnityEvent<string, int, int> { }
+
+        [SerializeField] protected RectTransform m_TextViewport;
+        [SerializeField] protected TMP_Text m_TextComponent;
+        [SerializeField] protected Graphic m_Placeholder;
+        [SerializeField] protected Scrollbar m_VerticalScrollbar;
+        [SerializeField] ContentType m_ContentType = ContentType.Standard;
+        [SerializeField] InputType m_InputType = InputType.Standard;
+        [SerializeField] char m_AsteriskChar = '*';
+        [SerializeField] LineType m_LineType = LineType.SingleLine;
+        [SerializeField] CharacterValidation m_CharacterValidation = CharacterValidation.None;
+        [SerializeField] int m_CharacterLimit;
+        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] SubmitEvent m_OnSubmit = new SubmitEvent();
+        [SerializeField] SelectionEvent m_OnSelect = new SelectionEvent();
+        [SerializeField] SelectionEvent m_OnDeselect = new SelectionEvent();
+        [SerializeField] TextSelectionEvent m_OnTextSelection = new TextSelectionEvent();
+        [SerializeField] TextSelectionEvent m_OnEndTextSelection = new TextSelectionEvent();
+        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        [SerializeField] Color m_CaretColor = new Color(50f / 255f, 50f / 255f, 50f / 255f, 1f);
+        [SerializeField] bool m_CustomCaretColor;
+        [SerializeField] Color m_SelectionColor = new Color(168f / 255f, 206f / 255f, 255f / 255f, 192f / 255f);
+        [SerializeField] protected string m_Text = "";
+        [SerializeField] float m_CaretBlinkRate = 0.85f;
+        [SerializeField] int m_CaretWidth = 1;
+        [SerializeField] bool m_ReadOnly;
+        [SerializeField] bool m_RichText = true;
+        [SerializeField] float m_GlobalPointSize = 14f;
+        [SerializeField] TMP_FontAsset m_GlobalFontAsset;
+        [SerializeField] bool m_OnFocusSelectAll = true;
+        [SerializeField] bool m_ResetOnDeActivation = true;
+        [SerializeField] bool m_RestoreOriginalTextOnEscape = true;
+        [SerializeField] bool m_ShouldActivateOnSelect = true;
+        [SerializeField] bool m_HideMobileInput;
+        [SerializeField] bool m_HideSoftKeyboard;
+        [SerializeField] int m_LineLimit;
+        [NonSerialized] bool m_HasFocus;
+        [NonSerialized] int m_CaretPosition, m_SelectAnchor;
+
+        public string text { get => m_Text; set => SetText(value, true); }
+        public void SetTextWithoutNotify(string input) => SetText(input, false);
+        public bool isFocused => m_HasFocus;
+        public RectTransform textViewport { get => m_TextViewport; set => m_TextViewport = value; }
+        public TMP_Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
+        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
+        public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set => m_VerticalScrollbar = value; }
+        public ContentType contentType
+        {
+            get => m_ContentType;
+            set
+            {
+                m_ContentType = value;
+                switch (value)
+                {
+                    case ContentType.Standard: m_InputType = InputType.Standard; m_CharacterValidation = CharacterValidation.None; break;
+                    case ContentType.Autocorrected: m_InputType = InputType.AutoCorrect; m_CharacterValidation = CharacterValidation.None; break;
+                    case ContentType.IntegerNumber: m_LineType = LineType.SingleLine; m_InputType = InputType.Standard; m_CharacterValidation = CharacterValidation.Integer; break;
+                    case ContentType.DecimalNumber: m_LineType = LineType.SingleLine; m_InputType = InputType.Standard; m_CharacterValidation = CharacterValidation.Decimal; break;
+                    case ContentType.Alphanumeric: m_LineType = LineType.SingleLine; m_InputType = InputType.Standard; m_CharacterValidation = CharacterValidation.Alphanumeric; break;
+                    case ContentType.Name: m_LineType = LineType.SingleLine; m_InputType = InputType.Standard; m_CharacterValidation = CharacterValidation.Name; break;
+                    case ContentType.EmailAddress: m_LineType = LineType.SingleLine; m_InputType = InputType.Standard; m_CharacterValidation = CharacterValidation.EmailAddress; break;
+                    case ContentType.Password: m_LineType = LineType.SingleLine; m_InputType = InputType.Password; m_CharacterValidation = CharacterValidation.None; break;
+                    case ContentType.Pin: m_LineType = LineType.SingleLine; m_InputType = InputType.Password; m_CharacterValidation = CharacterValidation.Digit; break;
+                }
+            }
+        }
+        public InputType inputType { get => m_InputType; set { m_InputType = value; m_ContentType = ContentType.Custom; } }
+        public LineType lineType { get => m_LineType; set { m_LineType = value; if (value != LineType.SingleLine && m_ContentType != ContentType.Standard && m_ContentType != ContentType.Autocorrected) m_ContentType = ContentType.Custom; } }
+        public bool multiLine => m_LineType != LineType.SingleLine;
+        public int lineLimit { get => m_LineLimit; set => m_LineLimit = value; }
+        public CharacterValidation characterValidation { get => m_CharacterValidation; set { m_CharacterValidation = value; m_ContentType = ContentType.Custom; } }
+        public int characterLimit { get => m_CharacterLimit; set => m_CharacterLimit = Math.Max(0, value); }
+        public char asteriskChar { get => m_AsteriskChar; set { m_AsteriskChar = value; UpdateLabel(); } }
+        public bool readOnly { get => m_ReadOnly; set => m_ReadOnly = value; }
+        public bool richText { get => m_RichText; set { m_RichText = value; if (m_TextComponent != null) m_TextComponent.richText = value; } }
+        public bool onFocusSelectAll { get => m_OnFocusSelectAll; set => m_OnFocusSelectAll = value; }
+        public bool resetOnDeActivation { get => m_ResetOnDeActivation; set => m_ResetOnDeActivation = value; }
+        public bool restoreOriginalTextOnEscape { get => m_RestoreOriginalTextOnEscape; set => m_RestoreOriginalTextOnEscape = value; }
+        public bool shouldActivateOnSelect { get => m_ShouldActivateOnSelect; set => m_ShouldActivateOnSelect = value; }
+        public bool shouldHideMobileInput { get => m_HideMobileInput; set => m_HideMobileInput = value; }
+        public bool shouldHideSoftKeyboard { get => m_HideSoftKeyboard; set => m_HideSoftKeyboard = value; }
+        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
+        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
+        public SelectionEvent onSelect { get => m_OnSelect; set => m_OnSelect = value; }
+        public SelectionEvent onDeselect { get => m_OnDeselect; set => m_OnDeselect = value; }
+        public TextSelectionEvent onTextSelection { get => m_OnTextSelection; set => m_OnTextSelection = value; }
+        public TextSelectionEvent onEndTextSelection { get => m_OnEndTextSelection; set => m_OnEndTextSelection = value; }
+        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public Color caretColor { get => m_CaretColor; set => m_CaretColor = value; }
+        public bool customCaretColor { get => m_CustomCaretColor; set => m_CustomCaretColor = value; }
+        public Color selectionColor { get => m_SelectionColor; set => m_SelectionColor = value; }
+        public float caretBlinkRate { get => m_CaretBlinkRate; set => m_CaretBlinkRate = value; }
+        public int caretWidth { get => m_CaretWidth; set => m_CaretWidth = value; }
+        public int caretPosition { get => m_CaretPosition; set { m_CaretPosition = m_SelectAnchor = Mathf.Clamp(value, 0, m_Text.Length); } }
+        public int stringPosition { get => caretPosition; set => caretPosition = value; }
+        public int selectionAnchorPosition { get => m_SelectAnchor; set => m_SelectAnchor = Mathf.Clamp(value, 0, m_Text.Length); }
+        public int selectionFocusPosition { get => m_CaretPosition; set => m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); }
+        public int selectionStringAnchorPosition { get => selectionAnchorPosition; set => selectionAnchorPosition = value; }
+        public int selectionStringFocusPosition { get => selectionFocusPosition; set => selectionFocusPosition = value; }
+        public float pointSize
+        {
+            get => m_GlobalPointSize;
+            set { m_GlobalPointSize = Mathf.Max(0, value); SetGlobalPointSize(m_GlobalPointSize); }
+        }
+        public TMP_FontAsset fontAsset
+        {
+            get => m_GlobalFontAsset;
+            set { m_GlobalFontAsset = value; SetGlobalFontAsset(value); }
+        }
+
+        public void SetGlobalPointSize(float pointSize)
+        {
+            if (m_Placeholder is TMP_Text p) p.fontSize = pointSize;
+            if (m_TextComponent != null) m_TextComponent.fontSize = pointSize;
+        }
+
+        public void SetGlobalFontAsset(TMP_FontAsset fontAsset)
+        {
+            if (fontAsset == null) return;
+            if (m_Placeholder is TMP_Text p) p.font = fontAsset;
+            if (m_TextComponent != null) m_TextComponent.font = fontAsset;
+        }
+
+        internal TextValidation.Kind ValidationKind => m_CharacterValidation switch
+        {
+            CharacterValidation.Digit => TextValidation.Kind.Digit,
+            CharacterValidation.Integer => TextValidation.Kind.Integer,
+            CharacterValidation.Decimal => TextValidation.Kind.Decimal,
+            CharacterValidation.Alphanumeric => TextValidation.Kind.Alphanumeric,
+            CharacterValidation.Name => TextValidation.Kind.Name,
+            CharacterValidation.EmailAddress => TextValidation.Kind.EmailAddress,
+            _ => TextValidation.Kind.None,
+        };
+
+        void SetText(string value, bool sendCallback)
+        {
+            value ??= "";
+            if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit) value = value.Substring(0, m_CharacterLimit);
+            if (m_Text == value) return;
+            m_Text = value;
+            m_CaretPosition = m_SelectAnchor = m_Text.Length;
+            UpdateLabel();
+            if (sendCallback) m_OnValueChanged.Invoke(m_Text);
+        }
+
+        void UpdateLabel()
+        {
+            if (m_TextComponent != null)
+                m_TextComponent.text = m_InputType == InputType.Password ? new string(m_AsteriskChar, m_Text.Length) : m_Text;
+            if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
+        }
+
+        public void ForceLabelUpdate() => UpdateLabel();
+        public void MoveTextEnd(bool shift) { m_CaretPosition = m_Text.Length; if (!shift) m_SelectAnchor = m_CaretPosition; }
+        public void MoveTextStart(bool shift) { m_CaretPosition = 0; if (!shift) m_SelectAnchor = 0; }
+        public void MoveToEndOfLine(bool shift, bool ctrl) => MoveTextEnd(shift);
+        public void MoveToStartOfLine(bool shift, bool ctrl) => MoveTextStart(shift);
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            UpdateLabel();
+        }
+
+        protected override void OnDisable()
+        {
+            DeactivateInputField();
+            base.OnDisable();
+        }
+
+        /// <summary>Focuses the field: selects it in the EventSystem if it is not selected yet.</summary>
+        public void ActivateInputField()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            var es = EventSystem.current;
+            if (es != null && es.currentSelectedGameObject != gameObject && !es.alreadySelecting) es.SetSelectedGameObject(gameObject);
+            if (m_HasFocus) return;
+            m_HasFocus = true;
+            m_SelectAnchor = m_OnFocusSelectAll ? 0 : m_Text.Length;
+            m_CaretPosition = m_Text.Length;
+        }
+
+        /// <summary>Ends the edit: fires onEndEdit if the field had focus.</summary>
+        public void DeactivateInputField(bool clearSelection = false)
+        {
+            if (!m_HasFocus) return;
+            m_HasFocus = false;
+            m_CaretPosition = m_SelectAnchor = m_Text.Length;
+            m_OnEndEdit.Invoke(m_Text);
+        }
+
+        public override void OnSelect(BaseEventData eventData)
+        {
+            base.OnSelect(eventData);
+            m_OnSelect.Invoke(m_Text);
+            if (m_ShouldActivateOnSelect) ActivateInputField();
+        }
+
+        public override void OnDeselect(BaseEventData eventData)
+        {
+            DeactivateInputField();
+            base.OnDeselect(eventData);
+            m_OnDeselect.Invoke(m_Text);
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            ActivateInputField();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            if (!m_HasFocus) ActivateInputField();
+        }
+
+        public virtual void OnUpdateSelected(BaseEventData eventData) { }
+
+        // ---- fed by UIInput ----
+        internal bool TypeText(string input)
+        {
+            if (!m_HasFocus || m_ReadOnly) return false;
+            TextValidation.Type(input, ValidationKind, m_CharacterLimit, m_LineType == LineType.MultiLineNewline, () => m_Text, s => { if (m_HasFocus) SetText(s, true); });
+            return true;
+        }
+
+        internal bool SubmitText()
+        {
+            if (!m_HasFocus) ActivateInputField();
+            if (!m_HasFocus) return false;
+            m_OnSubmit.Invoke(m_Text);
+            DeactivateInputField();
+            return true;
+        }
+    }
+
+    public class TMP_Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+    {
+        [Serializable]
+        public class OptionData
+        {
+            [SerializeField] string m_Text;
+            [SerializeField] Sprite m_Image;
+            [SerializeField] Color m_Color = Color.white;
+
+            public string text { get => m_Text; set => m_Text = value; }
+            public Sprite image { get => m_Image; set => m_Image = value; }
+            public Color color { get => m_Color; set => m_Color = value; }
+
+            public OptionData() { }
+            public OptionData(string text) { m_Text = text; }
+            public OptionData(Sprite image) { m_Image = image; }
+            public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
+            public OptionData(string text, Sprite image, Color color) { m_Text = text; m_Image = image; m_Color = color; }
+        }
+
+        [Serializable]
+        public class OptionDataList
+        {
+            [SerializeField] List<OptionData> m_Options = new List<OptionData>();
+            public List<OptionData> options { get => m_Options; set => m_Options = value; }
+        }
+
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
+
+        [SerializeField] RectTransform m_Template;
+        [SerializeField] TMP_Text m_CaptionText;
+        [SerializeField] Image m_CaptionImage;
+        [SerializeField] Graphic m_Placeholder;
+        [SerializeField] TMP_Text m_ItemText;
+        [SerializeField] Image m_ItemImage;
+        [SerializeField] int m_Value;
+        [SerializeField] OptionDataList m_Options = new OptionDataList();
+        [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
+        [SerializeField] float m_AlphaFadeSpeed = 0.15f;
+        [NonSerialized] bool m_Expanded;
+
+        public RectTransform template { get => m_Template; set { m_Template = value; RefreshShownValue(); } }
+        public TMP_Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
+        public Image captionImage { get => m_CaptionImage; set { m_CaptionImage = value; RefreshShownValue(); } }
+        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; RefreshShownValue(); } }
+        public TMP_Text itemText { get => m_ItemText; set { m_ItemText = value; RefreshShownValue(); } }
+        public Image itemImage { get => m_ItemImage; set { m_ItemImage = value; RefreshShownValue(); } }
+        public List<OptionData> options { get => m_Options.options; set { m_Options.options = value; RefreshShownValue(); } }
+        public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public float alphaFadeSpeed { get => m_AlphaFadeSpeed; set => m_AlphaFadeSpeed = value; }
+        public bool IsExpanded => m_Expanded;
+
+        public int value { get => m_Value; set => SetValue(value, true); }
+        public void SetValueWithoutNotify(int input) => SetValue(input, false);
+
+        // A value out of range is clamped; with no options nothing changes.
+        void SetValue(int input, bool sendCallback)
+        {
+            if (options.Count == 0) return;
+            input = Mathf.Clamp(input, m_Placeholder != null ? -1 : 0, options.Count - 1);
+            if (input == m_Value) return;
+            m_Value = input;
+            RefreshShownValue();
+            if (sendCallback) m_OnValueChanged.Invoke(m_Value);
+        }
+
+        protected override void Awake()
+        {
+            base.Awake();
+            if (m_CaptionImage != null) m_CaptionImage.enabled = m_CaptionImage.sprite != null;
+            if (m_Template != null) m_Template.gameObject.SetActive(false);
+        }
+
+        protected override void Start()
+        {
+            base.Start();
+            RefreshShownValue();
+        }
+
+        public void RefreshShownValue()
+        {
+            var data = options.Count > 0 && m_Value >= 0 ? options[Mathf.Clamp(m_Value, 0, options.Count - 1)] : new OptionData();
+            if (m_CaptionText != null) m_CaptionText.text = data.text ?? "";
+            if (m_CaptionImage != null)
+            {
+                m_CaptionImage.sprite = data.image;
+                m_CaptionImage.enabled = data.image != null;
+            }
+            if (m_Placeholder != null) m_Placeholder.enabled = options.Count == 0 || m_Value == -1;
+        }
+
+        public void AddOptions(List<OptionData> options) { this.options.AddRange(options); RefreshShownValue(); }
+        public void AddOptions(List<string> options) { foreach (var o in options) this.options.Add(new OptionData(o)); RefreshShownValue(); }
+        public void AddOptions(List<Sprite> options) { foreach (var o in options) this.options.Add(new OptionData(o)); RefreshShownValue(); }
+
+        public void ClearOptions()
+        {
+            options.Clear();
+            m_Value = m_Placeholder != null ? -1 : 0;
+            RefreshShownValue();
+        }
+
+        /// <summary>Opens the list (nothing is drawn; IsExpanded reports it).</summary>
+        public void Show()
+        {
+            if (!IsActive() || !IsInteractable() || m_Expanded) return;
+            m_Expanded = true;
+        }
+
+        public void Hide() => m_Expanded = false;
+
+        protected override void OnDisable()
+        {
+            m_Expanded = false;
+            base.OnDisable();
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            Show();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) => Show();
+        public virtual void OnCancel(BaseEventData eventData) => Hide();
+
+        /// <summary>Picks an option in the open list, as clicking its item does.</summary>
+        internal bool ChooseItem(int index)
+        {
+            if (!m_Expanded || index < 0 || index >= options.Count) return false;
+            value = index;
+            Hide();
+            return true;
+        }
+    }
+}

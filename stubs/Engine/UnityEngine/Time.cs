@@ -1,0 +1,44 @@
+// Stand-in for Unity's UnityEngine.Time (engine not available here): simulated time, stepped by Engine.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float savedDelta;
+        static bool inFixed;
+
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float fixedTime { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; private set; }
+        public static float realtimeSinceStartup => unscaledTime;
+        public static double realtimeSinceStartupAsDouble => unscaledTime;
+        public static double timeAsDouble => time;
+        public static float timeSinceLevelLoad { get; private set; }
+        public static float smoothDeltaTime => deltaTime;
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static bool inFixedTimeStep => inFixed;
+
+        internal static void BeginFrame(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            deltaTime = System.Math.Min(dt, maximumDeltaTime) * timeScale;
+            time += deltaTime;
+            timeSinceLevelLoad += deltaTime;
+        }
+        internal static void BeginFixed() { inFixed = true; savedDelta = deltaTime; deltaTime = fixedDeltaTime; fixedTime += fixedDeltaTime; }
+        internal static void EndFixed() { inFixed = false; deltaTime = savedDelta; }
+        internal static void OnLevelLoaded() => timeSinceLevelLoad = 0;
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = timeSinceLevelLoad = 0;
+            frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; inFixed = false;
+        }
+    }
+}

@@ -1,0 +1,257 @@
+// Stand-in for Unity UI's ScrollRect and layout components (engine not available here). ScrollRect's
+// normalized positions are computed from the content and viewport rects and move the content when set; velocity
+// decays with inertia. Layout groups, fitters and layout elements hold their settings; nothing is laid out.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public class ScrollRect : UIBehaviour, IScrollHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IInitializePotentialDragHandler
+    {
+        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
+        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        [SerializeField] RectTransform m_Content;
+        [SerializeField] bool m_Horizontal = true;
+        [SerializeField] bool m_Vertical = true;
+        [SerializeField] MovementType m_MovementType = MovementType.Elastic;
+        [SerializeField] float m_Elasticity = 0.1f;
+        [SerializeField] bool m_Inertia = true;
+        [SerializeField] float m_DecelerationRate = 0.135f;
+        [SerializeField] float m_ScrollSensitivity = 1f;
+        [SerializeField] RectTransform m_Viewport;
+        [SerializeField] Scrollbar m_HorizontalScrollbar;
+        [SerializeField] Scrollbar m_VerticalScrollbar;
+        [SerializeField] ScrollbarVisibility m_HorizontalScrollbarVisibility;
+        [SerializeField] ScrollbarVisibility m_VerticalScrollbarVisibility;
+        [SerializeField] float m_HorizontalScrollbarSpacing;
+        [SerializeField] float m_VerticalScrollbarSpacing;
+        [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+        [NonSerialized] Vector2 m_Velocity;
+        [NonSerialized] bool m_Dragging;
+        [NonSerialized] Vector2? m_PrevPosition;
+
+        public RectTransform content { get => m_Content; set => m_Content = value; }
+        public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
+        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
+        public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
+        public float elasticity { get => m_Elasticity; set => m_Elasticity = value; }
+        public bool inertia { get => m_Inertia; set => m_Inertia = value; }
+        public float decelerationRate { get => m_DecelerationRate; set => m_DecelerationRate = value; }
+        public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }
+        public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
+        public Scrollbar horizontalScrollbar { get => m_HorizontalScrollbar; set => m_HorizontalScrollbar = value; }
+        public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set => m_VerticalScrollbar = value; }
+        public ScrollbarVisibility horizontalScrollbarVisibility { get => m_HorizontalScrollbarVisibility; set => m_HorizontalScrollbarVisibility = value; }
+        public ScrollbarVisibility verticalScrollbarVisibility { get => m_VerticalScrollbarVisibility; set => m_VerticalScrollbarVisibility = value; }
+        public float horizontalScrollbarSpacing { get => m_HorizontalScrollbarSpacing; set => m_HorizontalScrollbarSpacing = value; }
+        public float verticalScrollbarSpacing { get => m_VerticalScrollbarSpacing; set => m_VerticalScrollbarSpacing = value; }
+        public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
+
+        RectTransform viewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
+
+        // Content bounds in the viewport's local space.
+        bool Bounds(out Rect view, out Rect contentRect)
+        {
+            view = default; contentRect = default;
+            var vr = viewRect;
+            if (m_Content == null || vr == null) return false;
+            view = vr.rect;
+            var corners = new Vector3[4];
+            m_Content.GetWorldCorners(corners);
+            Vector2 min = new Vector2(float.MaxValue, float.MaxValue), max = new Vector2(float.MinValue, float.MinValue);
+            foreach (var c in corners)
+            {
+                var p = vr.InverseTransformPoint(c);
+                min = Vector2.Min(min, p); max = Vector2.Max(max, p);
+            }
+            contentRect = Rect.MinMaxRect(min.x, min.y, max.x, max.y);
+            return true;
+        }
+
+        float GetNormalized(int axis)
+        {
+            if (!Bounds(out var view, out var c)) return 0f;
+            float viewMin = axis == 0 ? view.xMin : view.yMin, contentMin = axis == 0 ? c.xMin : c.yMin;
+            float hidden = (axis == 0 ? c.width - view.width : c.height - view.height);
+            if (hidden <= 0.0001f) return viewMin > contentMin + 0.001f ? 1f : 0f;
+            return (viewMin - contentMin) / hidden;
+        }
+
+        void SetNormalized(float value, int axis)
+        {
+            if (!Bounds(out var view, out var c)) return;
+            float hidden = axis == 0 ? c.width - view.width : c.height - view.height;
+            float viewMin = axis == 0 ? view.xMin : view.yMin, contentMin = axis == 0 ? c.xMin : c.yMin;
+            float newContentMin = viewMin - value * hidden;
+            float offset = newContentMin - contentMin;
+            if (Mathf.Abs(offset) < 0.001f) return;
+            var delta = Vector3.zero;
+            delta[axis] = offset;
+            m_Content.position += viewRect.TransformVector(delta);
+        }
+
+        public Vector2 normalizedPosition
+        {
+            get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
+            set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); }
+        }
+        public float horizontalNormalizedPosition { get => GetNormalized(0); set => SetNormalized(value, 0); }
+        public float verticalNormalizedPosition { get => GetNormalized(1); set => SetNormalized(value, 1); }
+
+        public virtual void StopMovement() => m_Velocity = Vector2.zero;
+        public virtual void Rebuild(int executing) { }
+
+        public virtual void OnScroll(PointerEventData data)
+        {
+            if (!IsActive() || m_Content == null) return;
+            var delta = data.scrollDelta;
+            delta.y *= -1;
+            if (m_Vertical && !m_Horizontal) { if (Mathf.Abs(delta.x) > Mathf.Abs(delta.y)) delta.y = delta.x; delta.x = 0; }
+            if (m_Horizontal && !m_Vertical) { if (Mathf.Abs(delta.y) > Mathf.Abs(delta.x)) delta.x = delta.y; delta.y = 0; }
+            var pos = m_Content.anchoredPosition + delta * m_ScrollSensitivity;
+            if (!m_Horizontal) pos.x = m_Content.anchoredPosition.x;
+            if (!m_Vertical) pos.y = m_Content.anchoredPosition.y;
+            m_Content.anchoredPosition = pos;
+        }
+
+        public virtual void OnInitializePotentialDrag(PointerEventData eventData) => m_Velocity = Vector2.zero;
+        public virtual void OnBeginDrag(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left && IsActive()) m_Dragging = true; }
+        public virtual void OnEndDrag(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) m_Dragging = false; }
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (!m_Dragging || eventData.button != PointerEventData.InputButton.Left || !IsActive() || m_Content == null) return;
+            var pos = m_Content.anchoredPosition;
+            if (m_Horizontal) pos.x += eventData.delta.x;
+            if (m_Vertical) pos.y += eventData.delta.y;
+            m_Content.anchoredPosition = pos;
+        }
+
+        protected override void OnDisable()
+        {
+            m_Dragging = false;
+            m_Velocity = Vector2.zero;
+            base.OnDisable();
+        }
+
+        protected virtual void LateUpdate()
+        {
+            if (m_Content == null) return;
+            float dt = Time.unscaledDeltaTime;
+            if (!m_Dragging && m_Velocity != Vector2.zero && dt > 0)
+            {
+                if (m_Inertia)
+                {
+                    var pos = m_Content.anchoredPosition;
+                    if (m_Horizontal) pos.x += m_Velocity.x * dt; else m_Velocity.x = 0;
+                    if (m_Vertical) pos.y += m_Velocity.y * dt; else m_Velocity.y = 0;
+                    m_Content.anchoredPosition = pos;
+                    m_Velocity *= Mathf.Pow(m_DecelerationRate, dt);
+                    if (m_Velocity.magnitude < 1) m_Velocity = Vector2.zero;
+                }
+                else m_Velocity = Vector2.zero;
+            }
+            var now = m_Content.anchoredPosition;
+            if (m_PrevPosition.HasValue && m_PrevPosition.Value != now) m_OnValueChanged.Invoke(normalizedPosition);
+            m_PrevPosition = now;
+            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.SetValueWithoutNotify(horizontalNormalizedPosition);
+            if (m_VerticalScrollbar != null) m_VerticalScrollbar.SetValueWithoutNotify(verticalNormalizedPosition);
+        }
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        protected RectTransform rectTransform => transform as RectTransform;
+        public virtual void CalculateLayoutInputHorizontal() { }
+        public virtual void CalculateLayoutInputVertical() { }
+        public virtual void SetLayoutHorizontal() { }
+        public virtual void SetLayoutVertical() { }
+    }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        [SerializeField] protected float m_Spacing;
+        [SerializeField] protected bool m_ChildForceExpandWidth = true;
+        [SerializeField] protected bool m_ChildForceExpandHeight = true;
+        [SerializeField] protected bool m_ChildControlWidth = true;
+        [SerializeField] protected bool m_ChildControlHeight = true;
+        [SerializeField] protected bool m_ChildScaleWidth;
+        [SerializeField] protected bool m_ChildScaleHeight;
+        [SerializeField] protected bool m_ReverseArrangement;
+
+        public float spacing { get => m_Spacing; set => m_Spacing = value; }
+        public bool childForceExpandWidth { get => m_ChildForceExpandWidth; set => m_ChildForceExpandWidth = value; }
+        public bool childForceExpandHeight { get => m_ChildForceExpandHeight; set => m_ChildForceExpandHeight = value; }
+        public bool childControlWidth { get => m_ChildControlWidth; set => m_ChildControlWidth = value; }
+        public bool childControlHeight { get => m_ChildControlHeight; set => m_ChildControlHeight = value; }
+        public bool childScaleWidth { get => m_ChildScaleWidth; set => m_ChildScaleWidth = value; }
+        public bool childScaleHeight { get => m_ChildScaleHeight; set => m_ChildScaleHeight = value; }
+        public bool reverseArrangement { get => m_ReverseArrangement; set => m_ReverseArrangement = value; }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+    public class GridLayoutGroup : LayoutGroup
+    {
+        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
+        public enum Axis { Horizontal, Vertical }
+        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+
+        [SerializeField] Corner m_StartCorner;
+        [SerializeField] Axis m_StartAxis;
+        [SerializeField] Vector2 m_CellSize = new Vector2(100, 100);
+        [SerializeField] Vector2 m_Spacing;
+        [SerializeField] Constraint m_Constraint;
+        [SerializeField] int m_ConstraintCount = 2;
+
+        public Corner startCorner { get => m_StartCorner; set => m_StartCorner = value; }
+        public Axis startAxis { get => m_StartAxis; set => m_StartAxis = value; }
+        public Vector2 cellSize { get => m_CellSize; set => m_CellSize = value; }
+        public Vector2 spacing { get => m_Spacing; set => m_Spacing = value; }
+        public Constraint constraint { get => m_Constraint; set => m_Constraint = value; }
+        public int constraintCount { get => m_ConstraintCount; set => m_ConstraintCount = Mathf.Max(1, value); }
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        [SerializeField] FitMode m_HorizontalFit;
+        [SerializeField] FitMode m_VerticalFit;
+        public FitMode horizontalFit { get => m_HorizontalFit; set => m_HorizontalFit = value; }
+        public FitMode verticalFit { get => m_VerticalFit; set => m_VerticalFit = value; }
+        public virtual void SetLayoutHorizontal() { }
+        public virtual void SetLayoutVertical() { }
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public class LayoutElement : UIBehaviour
+    {
+        [SerializeField] bool m_IgnoreLayout;
+        [SerializeField] float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1, m_FlexibleWidth = -1, m_FlexibleHeight = -1;
+        [SerializeField] int m_LayoutPriority = 1;
+
+        public virtual bool ignoreLayout { get => m_IgnoreLayout; set => m_IgnoreLayout = value; }
+        public virtual float minWidth { get => m_MinWidth; set => m_MinWidth = value; }
+        public virtual float minHeight { get => m_MinHeight; set => m_MinHeight = value; }
+        public virtual float preferredWidth { get => m_PreferredWidth; set => m_PreferredWidth = value; }
+        public virtual float preferredHeight { get => m_PreferredHeight; set => m_PreferredHeight = value; }
+        public virtual float flexibleWidth { get => m_FlexibleWidth; set => m_FlexibleWidth = value; }
+        public virtual float flexibleHeight { get => m_FlexibleHeight; set => m_FlexibleHeight = value; }
+        public virtual int layoutPriority { get => m_LayoutPriority; set => m_LayoutPriority = value; }
+        public virtual void CalculateLayoutInputHorizontal() { }
+        public virtual void CalculateLayoutInputVertical() { }
+    }
+
+    public static class LayoutRebuilder
+    {
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+        public static void MarkLayoutForRebuild(RectTransform rect) { }
+    }
+}
