@@ -92,23 +92,8 @@ namespace UnityEngine.EventSystems
             return field.TypeText(text ?? "");
         }
 
-        public static bool Type(InputField field, string text)
-        {
-            if (field == null) return false;
-            if (EnsureEventSystem().currentSelectedGameObject != field.gameObject) Select(field.gameObject);
-            if (!field.isFocused) field.ActivateInputField();
-            return field.TypeText(text ?? "");
-        }
-
         /// <summary>Presses Return in the field: onSubmit, then the edit ends (onEndEdit). The field stays selected.</summary>
         public static bool Submit(TMP_InputField field)
-        {
-            if (field == null) return false;
-            if (EnsureEventSystem().currentSelectedGameObject != field.gameObject) Select(field.gameObject);
-            return field.SubmitText();
-        }
-
-        public static bool Submit(InputField field)
         {
             if (field == null) return false;
             if (EnsureEventSystem().currentSelectedGameObject != field.gameObject) Select(field.gameObject);
