@@ -10,7 +10,7 @@ using UnityEngine;
 public class AppleManager : MonoBehaviour
 {
     private IAppleAuthManager appleAuthManager;
-    public string AppleUserIdKey {get; set;}
+    public string AppleUserIdKey {get; set;} = "AppleUserId";
     public TMP_InputField AutorizationCodeText;
 
     public TMP_Text log2;
@@ -54,9 +54,8 @@ public class AppleManager : MonoBehaviour
         {
             var loginArgs = new AppleAuthLoginArgs(LoginOptions.IncludeEmail | LoginOptions.IncludeFullName);
             print("2");
-            // Needs a manager from Start; on an unsupported platform appleAuthManager is null
-            // here.
-            this.appleAuthManager.LoginWithAppleId(loginArgs, credential =>
+            // On an unsupported platform Start made no manager, so nothing is asked.
+            this.appleAuthManager?.LoginWithAppleId(loginArgs, credential =>
             {
                 // Obtained credential, cast it to IAppleIDCredential
                 var appleIdCredential = credential as IAppleIDCredential;

@@ -40,8 +40,8 @@ public class AppleSignInManager : MonoBehaviour
     public void SignIn()
     {
         var loginArgs = new AppleAuthLoginArgs(LoginOptions.IncludeEmail | LoginOptions.IncludeFullName);
-        // Throws on unsupported platforms, where Start leaves appleAuthManager null.
-        this.appleAuthManager.LoginWithAppleId(loginArgs, credential =>
+        // On unsupported platforms Start leaves appleAuthManager null and nothing is asked.
+        this.appleAuthManager?.LoginWithAppleId(loginArgs, credential =>
         {
             // Obtained credential, cast it to IAppleIDCredential
             var appleIdCredential = credential as IAppleIDCredential;

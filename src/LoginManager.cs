@@ -362,6 +362,7 @@ public class LoginManager : MonoBehaviour
         if (RequestData.Split('"')[3] == "success")
         {
             SceneContent.Get().playerDetails = RequestData;
+            JsonUtility.FromJsonOverwrite(RequestData, PlayerData.Get());
             errorLable.SetActive(false);
             wait.text = "Entring ...";
 

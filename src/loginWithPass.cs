@@ -82,6 +82,7 @@ public class loginWithPass : MonoBehaviour
                     print(RequestData);
                     if(RequestData.Split('"')[3]=="success"){
                         SceneContent.Get().playerDetails=RequestData;
+                        JsonUtility.FromJsonOverwrite(RequestData, PlayerData.Get());
 
                         errorLable.SetActive(false);
                         wait.text="Entring ...";

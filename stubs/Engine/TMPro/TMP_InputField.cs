@@ -169,8 +169,8 @@ namespace TMPro
 
         void UpdateLabel()
         {
-            if (m_TextComponent != null)
-                m_TextComponent.text = m_InputType == InputType.Password ? new string(m_AsteriskChar, m_Text.Length) : m_Text;
+            if (m_TextComponent != null) // shown text, then TMP's zero-width space (U+200B) for the caret
+                m_TextComponent.text = (m_InputType == InputType.Password ? new string(m_AsteriskChar, m_Text.Length) : m_Text) + "\u200B";
             if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
         }
 
