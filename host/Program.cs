@@ -1,6 +1,7 @@
 // The start: plays Unity's part. Starts the game-server stand-in on loopback at the port the game's settings
 // give, registers the scenes, loads the first one and runs frames in real time until Ctrl-C, standard input
-// closing or the game quitting. `--server` starts the dedicated-server role (scene "1-Game" in the server branch).
+// closing or the game quitting. `--server` starts the dedicated-server role (scene "1-Game" in the server branch);
+// `--tower-defence` starts the tower-defence round (scene "TowerDefence").
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -20,7 +21,7 @@ namespace Host
 
             GameServer.Server gameServer = StartGameServer(new Uri(config.endPointBaseURL).Port);
             Scenes.Register();
-            Engine.LoadSceneNow(serverRole ? Scenes.Game : Scenes.Login);
+            Engine.LoadSceneNow(serverRole ? Scenes.Game : args.Contains("--tower-defence") ? Scenes.TowerDefence : Scenes.Login);
 
             var stop = new ManualResetEventSlim();
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };

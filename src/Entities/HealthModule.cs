@@ -5,10 +5,9 @@ namespace Entities
 {
     /// <summary>
     /// Health of a pooled entity. Init refills it for a new life; damage down to zero is a Death,
-    /// a forced end (for example at the end of the path) a ForceDeath. OnDeath listeners belong to
-    /// one life: they are called once and dropped when that death is raised, and dropped when the
-    /// object is switched off, so a reused entity only carries the listeners of its current life
-    /// (the spawner's, added just before activation, and the entity's own, added in OnEnable).
+    /// a forced end (at the end of the path) a ForceDeath. Listeners are added again on every
+    /// activation (by the spawner and the entity's components), so they are dropped when the
+    /// object is switched off and each one hears a single life.
     /// </summary>
     public class HealthModule : MonoBehaviour
     {
@@ -20,13 +19,11 @@ namespace Entities
         }
 
         [SerializeField] private int maxHealth = 10;
+        private int current;
 
-        /// <summary>
-        /// Raised once when this life ends, by damage or forced.
-        /// </summary>
         public event Action OnDeath;
         /// <summary>
-        /// Raised when health goes up, with the new health and the amount added.
+        /// Raised when health is refilled, with the new health and the amount added.
         /// </summary>
         public event Action<int, int> OnAdd;
         /// <summary>
@@ -34,35 +31,21 @@ namespace Entities
         /// </summary>
         public event Action<int> OnDamage;
 
-        public HealthStates State { get; private set; } = HealthStates.Alive;
+        public HealthStates State { get; private set; }
 
-        public float CurrentFillAmount => maxHealth > 0 ? (float)current / maxHealth : 0f;
+        public float CurrentFillAmount => (float)current / maxHealth;
 
-        private int current = -1;
-        private bool hasLived;
-
-        /// <summary>
-        /// Refills health and makes the entity alive again. The first Init raises nothing, since a
-        /// new health bar starts full; a refill on reuse is reported through OnAdd.
-        /// </summary>
         public void Init()
         {
-            int added = maxHealth - Mathf.Max(current, 0);
+            int added = maxHealth - current;
             current = maxHealth;
             State = HealthStates.Alive;
-            if (hasLived && added > 0)
-            {
-                OnAdd?.Invoke(current, added);
-            }
-            hasLived = true;
+            OnAdd?.Invoke(current, added);
         }
 
-        /// <summary>
-        /// Ignored once the entity is no longer alive; health does not go below zero.
-        /// </summary>
         public void ApplyDamage(int damage)
         {
-            if (State != HealthStates.Alive || damage <= 0)
+            if (State != HealthStates.Alive)
             {
                 return;
             }
@@ -70,30 +53,22 @@ namespace Entities
             OnDamage?.Invoke(current);
             if (current == 0)
             {
-                RaiseDeath(HealthStates.Death);
+                Die(HealthStates.Death);
             }
         }
 
-        /// <summary>
-        /// Ends the life without a kill: listeners still get OnDeath, and State tells them it was
-        /// forced.
-        /// </summary>
         public void ApplyForceDeath()
         {
-            if (State != HealthStates.Alive)
+            if (State == HealthStates.Alive)
             {
-                return;
+                Die(HealthStates.ForceDeath);
             }
-            current = 0;
-            RaiseDeath(HealthStates.ForceDeath);
         }
 
-        private void RaiseDeath(HealthStates state)
+        private void Die(HealthStates state)
         {
             State = state;
-            Action listeners = OnDeath;
-            OnDeath = null;
-            listeners?.Invoke();
+            OnDeath?.Invoke();
         }
 
         private void OnDisable()

@@ -1,6 +1,4 @@
-using System;
 using Entities;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,12 +23,8 @@ namespace ScreensState
         [SerializeField] private Button upgradeBtn;
         [SerializeField] private Button removeBtn;
 
-        [SerializeField] private TextMeshProUGUI coinTxt;
-        [SerializeField] private TextMeshProUGUI heartTxt;
-        [SerializeField] private TextMeshProUGUI waveTxt;
-
-        public TowerPlacement SelectedPlacement { get; private set; }
-        public Tower SelectedTower { get; private set; }
+        private TowerPlacement selectedPlacement;
+        private Tower selectedTower;
 
         protected override void Awake()
         {
@@ -39,14 +33,13 @@ namespace ScreensState
             StaticWave.ResetData();
             VariablesHandler.WaveCount.Update(0, VariableState.StateBehaviour.Set);
             VariablesHandler.Coin.Update(startCoins, VariableState.StateBehaviour.Set);
-            VariablesHandler.Heart.SetRange(new Vector2Int(0, int.MaxValue));
             VariablesHandler.Heart.Update(startHearts, VariableState.StateBehaviour.Set);
-            VariablesHandler.WaveCount.OnValueChanged += ShowValues;
-            VariablesHandler.Coin.OnValueChanged += ShowValues;
-            VariablesHandler.Heart.OnValueChanged += ShowValues;
-            ShowValues(0, VariableState.StateBehaviour.Set);
 
-            Tower.SetTarget(GetTarget);
+            Tower.SetTarget((priorityFilter, filter, origin, distance, canBeTarget) =>
+            {
+                Entity2D target = Entity2DHelper.GetTarget(priorityFilter, filter, origin, distance, canBeTarget);
+                return target ? target.transform : null;
+            });
             SphereDamage.SetTargetAction((origin, range) =>
                 Entity2DHelper.GetTargets(EntityType.Both, EntityType.Both, origin, range));
             Entity2D.SetOnKillAction(entity =>
@@ -64,68 +57,21 @@ namespace ScreensState
             upgradeBtn.onClick.AddListener(UpgradeTower);
             removeBtn.onClick.AddListener(RemoveTower);
 
-            buildPanel.SetActive(false);
-            towerPanel.SetActive(false);
-        }
-
-        protected override void OnDestroy()
-        {
-            base.OnDestroy();
-            VariablesHandler.WaveCount.OnValueChanged -= ShowValues;
-            VariablesHandler.Coin.OnValueChanged -= ShowValues;
-            VariablesHandler.Heart.OnValueChanged -= ShowValues;
-        }
-
-        /// <summary>
-        /// Towers look for the nearest entity of their types through Entity2DHelper.
-        /// </summary>
-        private static Transform GetTarget(EntityType priorityFilter, EntityType filter, Vector2 origin,
-            float distance, Func<Transform, bool> canBeTarget)
-        {
-            Entity2D target = Entity2DHelper.GetTarget(priorityFilter, filter, origin, distance, canBeTarget);
-            return target ? target.transform : null;
-        }
-
-        private void ShowValues(int value, VariableState.StateBehaviour state)
-        {
-            if (coinTxt)
-            {
-                coinTxt.text = VariablesHandler.Coin.Value.ToString();
-            }
-
-            if (heartTxt)
-            {
-                heartTxt.text = VariablesHandler.Heart.Value.ToString();
-            }
-
-            if (waveTxt)
-            {
-                waveTxt.text = VariablesHandler.WaveCount.Value.ToString();
-            }
+            ClosePanels();
         }
 
         public void PlacementPanel(TowerPlacement placement)
         {
-            SelectedPlacement = placement;
-            SelectedTower = null;
-            towerPanel.SetActive(false);
+            ClosePanels();
+            selectedPlacement = placement;
             buildPanel.SetActive(true);
-
-            for (int i = 0; i < cardButtons.Length; i++)
-            {
-                cardButtons[i].interactable = VariablesHandler.Coin.Value >= cards[i].LevelProperty(0).Price;
-            }
         }
 
         public void TowerPanel(Tower tower)
         {
-            SelectedTower = tower;
-            SelectedPlacement = null;
-            buildPanel.SetActive(false);
+            ClosePanels();
+            selectedTower = tower;
             towerPanel.SetActive(true);
-
-            upgradeBtn.interactable = tower.AllowUpgrade
-                                      && VariablesHandler.Coin.Value >= tower.UpgradeCard.Price;
         }
 
         /// <summary>
@@ -134,9 +80,9 @@ namespace ScreensState
         /// </summary>
         public void Build(TowerCard card)
         {
-            TowerPlacement placement = SelectedPlacement;
+            TowerPlacement placement = selectedPlacement;
             int price = card.LevelProperty(0).Price;
-            if (!placement || VariablesHandler.Coin.Value < price)
+            if (VariablesHandler.Coin.Value < price)
             {
                 return;
             }
@@ -154,8 +100,8 @@ namespace ScreensState
 
         public void UpgradeTower()
         {
-            Tower tower = SelectedTower;
-            if (!tower || !tower.AllowUpgrade || VariablesHandler.Coin.Value < tower.UpgradeCard.Price)
+            Tower tower = selectedTower;
+            if (!tower.AllowUpgrade || VariablesHandler.Coin.Value < tower.UpgradeCard.Price)
             {
                 return;
             }
@@ -166,21 +112,15 @@ namespace ScreensState
 
         public void RemoveTower()
         {
-            Tower tower = SelectedTower;
-            if (!tower)
-            {
-                return;
-            }
-
-            VariablesHandler.Coin.Update(tower.Property.PriceSell, VariableState.StateBehaviour.Add);
-            tower.Remove();
+            VariablesHandler.Coin.Update(selectedTower.Property.PriceSell, VariableState.StateBehaviour.Add);
+            selectedTower.Remove();
             ClosePanels();
         }
 
-        public void ClosePanels()
+        private void ClosePanels()
         {
-            SelectedPlacement = null;
-            SelectedTower = null;
+            selectedPlacement = null;
+            selectedTower = null;
             buildPanel.SetActive(false);
             towerPanel.SetActive(false);
         }

@@ -5,8 +5,7 @@ using UnityEngine;
 namespace ScreensState
 {
     /// <summary>
-    /// Registry of live screens: each screen registers itself by its type in Awake and leaves in
-    /// OnDestroy.
+    /// Registry of live screens: each screen registers itself by its type in Awake.
     /// </summary>
     public abstract class ScreenState : MonoBehaviour
     {
@@ -14,25 +13,12 @@ namespace ScreensState
 
         public static T GetScreen<T>() where T : ScreenState
         {
-            if (screens.TryGetValue(typeof(T), out ScreenState screen) && screen)
-            {
-                return (T)screen;
-            }
-
-            return null;
+            return screens.TryGetValue(typeof(T), out ScreenState screen) && screen ? (T)screen : null;
         }
 
         protected virtual void Awake()
         {
             screens[GetType()] = this;
-        }
-
-        protected virtual void OnDestroy()
-        {
-            if (screens.TryGetValue(GetType(), out ScreenState screen) && screen == this)
-            {
-                screens.Remove(GetType());
-            }
         }
     }
 }
