@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Entities;
 using UIs.HUD;
 using UnityEngine;
@@ -13,12 +12,9 @@ namespace Tests
     {
         static int Coins => VariablesHandler.Coin.Value;
 
-        /// <summary>Loads the round. Statics an earlier test's engine left behind (it was reset without OnDisable/OnDestroy) are dropped first.</summary>
         static World Round()
         {
             var world = new World();
-            Entity2D.Entites.Clear();
-            typeof(GlobalCoroutine).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Engine.LoadSceneNow(Host.Scenes.TowerDefence);
             return world;
         }

@@ -465,10 +465,11 @@ namespace UnityEngine
         }
 
         // ---------------- reset ----------------
-        /// <summary>Drops every object, registration and timer so the next test starts from nothing.</summary>
+        /// <summary>Destroys every object (OnDisable/OnDestroy run, as when the player quits) and drops every
+        /// registration and timer, so the next test starts from nothing.</summary>
         public static void Reset(string persistentDataPath = null)
         {
-            foreach (var go in objects.ToList()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
+            foreach (var root in Roots()) DestroyNow(root);
             objects.Clear(); behaviours.Clear(); pendingAwake.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
             lock (pendingTasks) pendingTasks.Clear();
             scenes.Clear(); prefabBuilders.Clear(); prefabs.Clear();
