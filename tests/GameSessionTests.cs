@@ -1,4 +1,3 @@
-using System.Net.Http;
 using Host;
 using StarterAssets;
 using UnityEngine;
@@ -9,38 +8,11 @@ namespace Tests
     /// <summary>J9–J11: scene "1-Game" after sign-in, the dedicated server's start, and the player-info polling.</summary>
     public class GameSessionTests
     {
-        const string Email = "walker@example.com", Password = "Walker123";
-
-        /// <summary>Signs an account in over HTTP, fills PlayerData through the login's own parser, and hands over to
-        /// "1-Game" through the Loadinger as scene 0 does; returns once the local player has spawned.</summary>
-        static PlayerMovments StartSession(World world, string avatar = null)
-        {
-            world.Server.CreateAccount(Email, Password, "Walker", "Walker Smith");
-            world.Server.VerifyAccount(Email);
-            string reply = new HttpClient().GetStringAsync(world.Server.BaseUrl + "index.aspx?action=emailPassCheck&email=" + Email +
-                "&pass=" + Password + "&ver=" + GameConfig.Get().UserVersion).Result;
-            var login = Compose.Object("Login", active: false).Add<LoginManager_New>(("playerData", PlayerData.Get()), ("gameConfig", GameConfig.Get()));
-            login.ParsePlayerDetail(reply);
-            if (avatar != null) PlayerData.Get().avatar = avatar;
-            SceneContent.Get().playerDetails = reply;
-            GameConfig.Get().ServerIp = PlayerData.Get().server;
-
-            Engine.Compose(() =>
-            {
-                var canvas = Compose.Canvas("Loadinger");
-                canvas.gameObject.Add<Loadinger>(("loadingText", Compose.Text("Text", canvas.transform)), ("backImage", Compose.Image("Back", canvas.transform)));
-            });
-            Engine.Step();
-            Loadinger.Instance.Activate();
-            World.RunUntil(() => ReferenceManager.Instance != null && ReferenceManager.Instance.playerMovments != null, 5, "the local player");
-            return ReferenceManager.Instance.playerMovments;
-        }
-
         [Fact]
         public void SignedInPlayerSpawnsWithAvatarAndWalksAfterTheLoadingEnds()
         {
             using var world = new World();
-            var player = StartSession(world);
+            var player = world.StartSession();
 
             Assert.Equal("Server Name : ", ReferenceManager.Instance.ServerName.text.Substring(0, 14));
             Assert.Equal("Version : 1.0", ReferenceManager.Instance.versionName.text);
@@ -101,8 +73,8 @@ namespace Tests
         public void PollingShowsTheAccountsProgressAndTheActivityReward()
         {
             using var world = new World();
-            var r = StartSession(world);
-            world.Server.SetPerkLevels(Email, 2, 1);
+            var r = world.StartSession();
+            world.Server.SetPerkLevels(World.Email, 2, 1);
             var refs = ReferenceManager.Instance;
             World.RunUntil(() => Loadinger.Instance == null, 10, "the loading overlay to end");
 
@@ -116,7 +88,7 @@ namespace Tests
             Assert.Equal(2, SceneContent.Get().RunningLevel);
             Assert.Equal(1, SceneContent.Get().JumpingLevel);
 
-            world.Server.Notify(Email, "Welcome to the world");
+            world.Server.Notify(World.Email, "Welcome to the world");
             World.RunUntil(() => refs.msg_board.activeSelf, 4, "the notification");
             Assert.Equal("Welcome to the world", ajax.Instance.msg_board_msg.text);
 
@@ -129,7 +101,7 @@ namespace Tests
             Assert.Equal("2", refs.RP.text);
             Assert.Equal(0, Engine.ExceptionCount);
 
-            world.Server.BlockAccount(Email);
+            world.Server.BlockAccount(World.Email);
             World.RunUntil(() => Engine.QuitRequested, 4, "a blocked account to quit");
         }
 
@@ -137,7 +109,7 @@ namespace Tests
         public void FailedPollsChangeNothing()
         {
             using var world = new World();
-            StartSession(world);
+            world.StartSession();
             World.RunUntil(() => ReferenceManager.Instance.LEVEL.text == "Level : 1", 12, "the first poll");
             world.Server.Stop();
             Engine.RunFor(7f);
@@ -150,7 +122,7 @@ namespace Tests
         public void AFailedAvatarLoadIsRetriedUntilTheOverlaysTimeLimit()
         {
             using var world = new World();
-            var player = StartSession(world, "not an avatar link");
+            var player = world.StartSession("not an avatar link");
 
             // A failure puts the entry back in the queue (seen between the loader's answer and AvatarManager's Update),
             // and the next Update loads it again.

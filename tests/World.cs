@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net.Http;
+using Host;
+using StarterAssets;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +28,35 @@ namespace Tests
             config.panelBaseURL = Server.BaseUrl + "panel/";
             config.assetBaseURL = Server.BaseUrl + "assets/";
             Host.Scenes.Register();
+        }
+
+        public const string Email = "walker@example.com", Password = "Walker123";
+
+        /// <summary>Signs an account in over HTTP, fills PlayerData through the login's own parser, and hands over to
+        /// "1-Game" through the Loadinger as scene 0 does; returns once the local player has spawned. With
+        /// tutorialPassed the account has passed the tutorial before, so the session starts without it.</summary>
+        public PlayerMovments StartSession(string avatar = null, bool tutorialPassed = false)
+        {
+            Server.CreateAccount(Email, Password, "Walker", "Walker Smith");
+            Server.VerifyAccount(Email);
+            string reply = new HttpClient().GetStringAsync(Server.BaseUrl + "index.aspx?action=emailPassCheck&email=" + Email +
+                "&pass=" + Password + "&ver=" + GameConfig.Get().UserVersion).Result;
+            var login = Compose.Object("Login", active: false).Add<LoginManager_New>(("playerData", PlayerData.Get()), ("gameConfig", GameConfig.Get()));
+            login.ParsePlayerDetail(reply);
+            if (avatar != null) PlayerData.Get().avatar = avatar;
+            if (tutorialPassed) PlayerPrefs.SetInt(PlayerData.Get().fullname + "TutorialPassed2", 1);
+            SceneContent.Get().playerDetails = reply;
+            GameConfig.Get().ServerIp = PlayerData.Get().server;
+
+            Engine.Compose(() =>
+            {
+                var canvas = Compose.Canvas("Loadinger");
+                canvas.gameObject.Add<Loadinger>(("loadingText", Compose.Text("Text", canvas.transform)), ("backImage", Compose.Image("Back", canvas.transform)));
+            });
+            Engine.Step();
+            Loadinger.Instance.Activate();
+            RunUntil(() => ReferenceManager.Instance != null && ReferenceManager.Instance.playerMovments != null, 5, "the local player");
+            return ReferenceManager.Instance.playerMovments;
         }
 
         /// <summary>Steps frames until the condition holds, failing the test when it does not within the time.</summary>
