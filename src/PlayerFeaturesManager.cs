@@ -324,8 +324,8 @@ public class PlayerFeaturesManager : MonoBehaviour
             Destroy(playerMovments.currentJetPack.gameObject);
         }
 
-        // On removal with a jetpack present, only the sound plays; JetPackOffForMySelf is not
-        // called on this path.
+        // On removal with a jetpack present, the local player hears the removal sound and gets
+        // its walking controller and HUD back.
         if (_New == -1)
         {
             if (playerMovments == ReferenceManager.Instance.playerMovments)
@@ -334,6 +334,7 @@ public class PlayerFeaturesManager : MonoBehaviour
                 {
                     GetComponent<AudioSource>().PlayOneShot(jetPackRemovalSound);
                 }
+                JetPackOffForMySelf();
             }
         }
         else

@@ -36,6 +36,7 @@ namespace Host
             GameHudObjects(cameraManager);
             GameWeather();
             GameManagers();
+            GamePlayer();
             GameNetwork();
             GameSession();
         }
@@ -63,7 +64,7 @@ namespace Host
         }
 
         /// <summary>The main canvas: top-left details (XP, RP, level, reward boost, progress bar), message board,
-        /// minimap, loading and tutorial overlays, the how-to-play video and the selfie buttons.</summary>
+        /// minimap, loading and tutorial overlays and the how-to-play video.</summary>
         static void GameHudObjects(CameraManager cameraManager)
         {
             var canvas = Compose.Canvas("Main Canvas");
@@ -97,8 +98,6 @@ namespace Host
             r.skateUiButtonObject = Compose.Button("Skate Button", GameHud, "Skate").gameObject;
             r.skateUiButtonObject.GetComponent<Button>().interactable = false;
             r.ChatObject = Compose.Ui("Chat", GameHud, active: false);
-            r.okkey = Compose.Button("Selfie OK", GameHud, "OK", active: false).gameObject;
-            r.cancelkey = Compose.Button("Selfie Cancel", GameHud, "Cancel", active: false).gameObject;
             r.fillBarObject = Compose.Ui("Video Fill Bar", GameHud, active: false);
             r.fillBarFill = Compose.Image("Fill", r.fillBarObject.transform);
             r.HowToPlayVideoObject = Compose.Ui("How To Play Video", GameHud, active: false);
@@ -205,6 +204,7 @@ namespace Host
                 ("skateControlDetails", new SkateControlDetails { SkateData = skate.skateData, controllerScript = skate }),
                 ("weaponsControlDetails", new WeaponsControlDetails { playerGunManager = guns }));
             player.Add<SelfiTaker>(("phone", Engine.BuildAsset(() => new GameObject("Phone"))));
+            PlayerFeatures(player);
             return player;
         }
 

@@ -275,7 +275,7 @@ namespace GameServer
             "server", ServerIp,
             "mtvt", "0",
             "gbex", "0",
-            "jetpack", a.PerkLevels.Skip(12).Any(l => l > 0) ? "1" : "0",
+            "jetpack", JetpackFlightValues(),
             "verified", a.Verified ? "1" : "0");
 
         /// <summary>forget_password (ajax, POST action, email, captcha, token).</summary>
