@@ -173,6 +173,7 @@ namespace Tests
             var player = Play(world);
             var features = PlayerFeaturesManager.Instance;
             var refs = ReferenceManager.Instance;
+            // The skate park and the zombie event belong to their own areas; here they only hold the states read.
             Engine.Compose(() =>
             {
                 refs.skateLeftText = Compose.Text("Skate Left", Scenes.GameHud);
@@ -182,8 +183,7 @@ namespace Tests
                 park.Add<SkatePark>(("musicPlayer", park.Add<AudioSource>()), ("blockPlayerObject", Compose.Object("Block", park)),
                     ("activeSkateCollider", park.Add<BoxCollider>()), ("startSkatePlacer", Compose.Object("Start", park).Add<SkatePlacer>()),
                     ("endSkatePlacer", Compose.Object("End", park).Add<SkatePlacer>())).enabled = false;
-                var zombies = Compose.Object("Zombie Event").Add<ZombieEvent>();
-                zombies.enabled = false;
+                Compose.Object("Zombie Event").Add<ZombieEvent>().enabled = false;
             });
 
             SkatePark.Instance.matchStarted = true;
@@ -199,6 +199,7 @@ namespace Tests
             Engine.RunFor(3f);
             Assert.Equal(Vector3.zero, player.transform.position);
             Assert.Null(Loadinger.Instance);
+            Assert.Equal(0, Engine.ExceptionCount);
         }
 
         [Fact]
