@@ -9,7 +9,7 @@ namespace StarterAssets
     /// <summary>
     /// The networked player. The local player registers itself with the scene's managers, queues its
     /// avatar, and each frame moves its CharacterController from StarterAssetsInputs (walk, sprint,
-    /// jump, gravity), flies its jetpack and drives the animator. Commands change the synced state
+    /// jump, gravity) as InGamePermissionManager allows, flies its jetpack and drives the animator. Commands change the synced state
     /// (jetpack, flying, dance, geometry) that every copy of the player shows through its hooks.
     /// </summary>
     [RequireComponent(typeof(CharacterController))]
@@ -210,7 +210,7 @@ namespace StarterAssets
                 return;
             }
 
-            if (_input.look.sqrMagnitude >= 0.01f)
+            if (_input.look.sqrMagnitude >= 0.01f && InGamePermissionManager.Instance.CanRotateCamera())
             {
                 float sensitivity = Settings.Get().sensitivityVolume * 2f;
                 _cinemachineTargetYaw += _input.look.x * sensitivity;
@@ -224,8 +224,12 @@ namespace StarterAssets
 
         private void Move()
         {
-            float targetSpeed = _input.sprint ? SprintSpeed : MoveSpeed;
-            if (_input.move == Vector2.zero)
+            InGamePermissionManager permissions = InGamePermissionManager.Instance;
+            bool moving = _input.move != Vector2.zero && permissions.canMove && !permissions.IsFreezed;
+            bool sprinting = moving && _input.sprint && permissions.canSprint;
+            permissions.isRunning = sprinting;
+            float targetSpeed = sprinting ? SprintSpeed : MoveSpeed;
+            if (!moving)
             {
                 targetSpeed = 0.0f;
             }
@@ -237,7 +241,7 @@ namespace StarterAssets
             }
 
             Vector3 targetDirection = Vector3.zero;
-            if (_input.move != Vector2.zero)
+            if (moving)
             {
                 float targetRotation = Mathf.Atan2(_input.move.x, _input.move.y) * Mathf.Rad2Deg + _cinemachineTargetYaw;
                 float rotation = Mathf.SmoothDampAngle(transform.eulerAngles.y, targetRotation, ref _rotationVelocity, RotationSmoothTime);
@@ -256,7 +260,7 @@ namespace StarterAssets
             if (_animator != null)
             {
                 _animator.SetFloat(_animIDSpeed, _horizentalVelocity);
-                _animator.SetFloat(_animIDMotionSpeed, _input.move == Vector2.zero ? 0f : 1f);
+                _animator.SetFloat(_animIDMotionSpeed, moving ? 1f : 0f);
                 _animator.SetBool(_animIDGrounded, Grounded);
             }
         }
@@ -277,7 +281,8 @@ namespace StarterAssets
                     _verticalVelocity = -2f;
                 }
 
-                if (_input.jump && _jumpTimeoutDelta <= 0.0f && currentJetPack == null)
+                InGamePermissionManager permissions = InGamePermissionManager.Instance;
+                if (_input.jump && _jumpTimeoutDelta <= 0.0f && currentJetPack == null && permissions.canJump && !permissions.IsFreezed)
                 {
                     _verticalVelocity = Mathf.Sqrt(JumpHeight * -2f * Gravity);
                     if (_animator != null)

@@ -44,17 +44,19 @@ public class SkateController : MonoBehaviour
         }
 
         StarterAssetsInputs input = _player._input;
-        bool fast = input.sprint;
+        InGamePermissionManager permissions = InGamePermissionManager.Instance;
+        Vector2 move = permissions.canMove && !permissions.IsFreezed ? input.move : Vector2.zero;
+        bool fast = input.sprint && permissions.canSprint;
         float maxSpeed = fast ? skateData.fastSkatingSpeedMax : skateData.normalSkatingSpeedMax;
         float changeRate = fast ? skateData.fastlSkatingSpeedChangeRate : skateData.normalSkatingSpeedChangeRate;
         float deceleration = fast ? skateData.fastSkatingSkatingDecelerationSpeed : skateData.normalSkatingDecelerationSpeed;
         float jumpHeight = fast ? skateData.fastSkatingJumpHeight : skateData.normalSkatingJumpHeight;
 
-        if (input.move.y > 0f)
+        if (move.y > 0f)
         {
             _speed = Mathf.MoveTowards(_speed, maxSpeed, changeRate * Time.deltaTime);
         }
-        else if (input.move.y < 0f)
+        else if (move.y < 0f)
         {
             _speed = Mathf.MoveTowards(_speed, 0f, deceleration * skateData.fullStopDeclerationMultiplayer * maxSpeed * Time.deltaTime);
         }
@@ -63,7 +65,7 @@ public class SkateController : MonoBehaviour
             _speed = Mathf.MoveTowards(_speed, 0f, deceleration * maxSpeed * Time.deltaTime);
         }
 
-        transform.Rotate(0f, input.move.x * 90f * Time.deltaTime, 0f);
+        transform.Rotate(0f, move.x * 90f * Time.deltaTime, 0f);
 
         if (_player.Grounded)
         {
@@ -71,7 +73,7 @@ public class SkateController : MonoBehaviour
             {
                 _player._verticalVelocity = -2f;
             }
-            if (input.jump)
+            if (input.jump && permissions.canJump && !permissions.IsFreezed)
             {
                 _player._verticalVelocity = Mathf.Sqrt(jumpHeight * -2f * _player.Gravity);
                 input.jump = false;

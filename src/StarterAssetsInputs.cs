@@ -5,7 +5,8 @@ namespace StarterAssets
     /// <summary>
     /// The local player's input state, read by PlayerMovments and the player's features. The keyboard and
     /// mouse feed it each frame (WASD or arrows to move, mouse to look, Space to jump and to fly a jetpack,
-    /// Left Shift to sprint, right mouse button to aim); the mobile buttons set the rest.
+    /// Left Shift to sprint, right mouse button to aim), except while the player types in the chat; the
+    /// mobile buttons set the rest.
     /// </summary>
     public class StarterAssetsInputs : MonoBehaviour
     {
@@ -29,6 +30,13 @@ namespace StarterAssets
         {
             if (GameConfig.Get().IsMobilePlatform())
             {
+                return;
+            }
+
+            if (InGamePermissionManager.Instance != null && InGamePermissionManager.Instance.Chatting)
+            {
+                move = look = Vector2.zero;
+                sprint = JetPackJump = false;
                 return;
             }
 

@@ -60,7 +60,8 @@ namespace Host
         {
             var r = GameRefs;
             var permissions = Object.FindObjectOfType<InGamePermissionManager>(true);
-            permissions.skate = permissions.selfi = permissions.canDoSimpleFeatures = permissions.canMove = permissions.canRotate = true;
+            permissions.skate = permissions.selfi = permissions.canDoSimpleFeatures = permissions.canMove = permissions.canRotate =
+                permissions.canJump = permissions.canSprint = true;
 
             r.skate = Engine.BuildAsset(() => { var s = new GameObject("Skate"); s.Add<MeshFilter>(); return s; });
             Compose.Wire(r.skateUiButtonObject.GetComponent<Button>().onClick, () => ReferenceManager.Instance.ControllerModifier.ToggleSkateByUi());
