@@ -126,11 +126,10 @@ public class CheatCode : MonoBehaviour
 
     KeyCode? HandleKeyboard()
     {
-        // Only the expected key is checked, so a wrong keyboard key returns null and does not
-        // reset progress; only a wrong pad input does.
-        if (Input.anyKeyDown && Input.GetKeyDown(code[index]))
+        // Any other key pressed counts as a wrong key (None), which resets progress.
+        if (Input.anyKeyDown)
         {
-            return code[index];
+            return Input.GetKeyDown(code[index]) ? code[index] : KeyCode.None;
         }
         return null;
     }

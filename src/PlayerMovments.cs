@@ -252,6 +252,7 @@ namespace StarterAssets
             _controller.Move(targetDirection.normalized * (_horizentalVelocity * Time.deltaTime) + new Vector3(0.0f, _verticalVelocity, 0.0f) * Time.deltaTime);
             Grounded = _controller.isGrounded;
             InGamePermissionManager.Instance.Grounded = Grounded;
+            InGamePermissionManager.Instance.isRunning = _input.sprint && _input.move != Vector2.zero;
 
             if (_animator != null)
             {

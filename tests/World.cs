@@ -21,8 +21,15 @@ namespace Tests
 
         public World()
         {
-            Engine.Reset(dataPath);
             Server = GameServer.Server.Start(0);
+            Restart();
+        }
+
+        /// <summary>Starts the game again as a new run of the program would: a fresh engine with the same PlayerPrefs
+        /// folder, the same stand-in server.</summary>
+        public void Restart()
+        {
+            Engine.Reset(dataPath);
             GameConfig config = GameConfig.Get();
             config.endPointBaseURL = Server.BaseUrl;
             config.panelBaseURL = Server.BaseUrl + "panel/";
@@ -37,7 +44,7 @@ namespace Tests
         /// tutorialPassed the account has passed the tutorial before, so the session starts without it.</summary>
         public PlayerMovments StartSession(string avatar = null, bool tutorialPassed = false)
         {
-            Server.CreateAccount(Email, Password, "Walker", "Walker Smith");
+            if (!Server.HasAccount(Email)) Server.CreateAccount(Email, Password, "Walker", "Walker Smith");
             Server.VerifyAccount(Email);
             string reply = new HttpClient().GetStringAsync(Server.BaseUrl + "index.aspx?action=emailPassCheck&email=" + Email +
                 "&pass=" + Password + "&ver=" + GameConfig.Get().UserVersion).Result;

@@ -1,6 +1,7 @@
 // Stand-in for Cinemachine's CinemachineBrain and blend settings (package not available here): each LateUpdate the
 // brain picks the enabled, active virtual camera with the highest Priority (the latest enabled wins ties) and
-// moves its own camera to it, blending over the custom/default blend's time with the blend's curve.
+// moves its own camera to it, blending over the custom/default blend's time with the blend's curve. A camera that
+// follows a target with nothing to look at turns with the target, as a third-person follow does.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -120,7 +121,7 @@ namespace Cinemachine
             }
 
             var targetPosition = active.transform.position;
-            var targetRotation = active.transform.rotation;
+            var targetRotation = active.Follow != null && active.LookAt == null ? active.Follow.rotation : active.transform.rotation;
             if (blending)
             {
                 blendElapsed += dt;

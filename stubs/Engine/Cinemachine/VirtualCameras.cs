@@ -1,5 +1,6 @@
 // Stand-in for Cinemachine's virtual cameras (package not available here): a vcam keeps its priority, lens, Follow
-// and LookAt; it does not move itself (no body/aim components), the brain reads its transform.
+// and LookAt; it does not move itself (no body/aim components), the brain reads its transform (and its Follow
+// target's rotation when it has nothing to look at).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
