@@ -200,6 +200,203 @@ namespace Tests
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
+        static void Teleported(PlayerMovments player, Vector3 to)
+        {
+            World.RunUntil(() => Vector3.Distance(player.transform.position, to) < 2.5f && !GameObject.Find("Teleport Loading(Clone)"), 5, "the teleport to " + to);
+        }
+
+        [Fact]
+        public void MenuAndMapShowPathsAndTeleport()
+        {
+            using var world = new World();
+            var player = Play(world);
+            var permissions = InGamePermissionManager.Instance;
+            var refs = ReferenceManager.Instance;
+
+            Tap(KeyCode.M);
+            Assert.True(permissions.MenuIsOpen && permissions.IsFreezed);
+            Assert.Equal("Setting Menu(Clone)", gamemanager.Instance.curentOpenPopup.name);
+            Assert.False(gamemanager.Instance.MforMenu.activeSelf);
+            Click("Place 1");
+            Assert.Equal(GameObject.Find("Mall").transform, gamemanager.Instance.navmesh.destination);
+            Click("Teleport 1");
+            Assert.False(permissions.MenuIsOpen || permissions.IsFreezed);
+            Teleported(player, GameObject.Find("Mall").transform.GetChild(0).position);
+            Tap(KeyCode.M);
+            Click("Close Menu");
+            Engine.Step();
+            Assert.False(GameObject.Find("Setting Menu(Clone)"));
+            Assert.False(permissions.MenuIsOpen);
+
+            // The map: a prefix lists up to eight land ids with their markers; a chosen suggestion is exact.
+            world.Server.PutAsset("lands/a12.jpg", new Texture2D(16, 9).EncodeToPNG());
+            Click("Open Map");
+            Engine.Step();
+            Assert.True(permissions.mapIsOpen);
+            UIInput.Type(refs.searchMapFiled, "A1");
+            Engine.RunFor(0.1f);
+            Assert.Equal(8, refs.showTextSampleLands.Count(s => s.activeSelf));
+            Assert.Equal("a12", refs.showTextSampleLands[2].GetComponentInChildren<TMP_Text>().text);
+            Assert.Equal(GameObject.Find("A17").transform.position, refs.mapSelectedShowObjects[7].transform.position);
+            Click("Suggestion 2");
+            Engine.RunFor(0.1f);
+            Assert.Equal("a12", refs.searchMapFiled.text);
+            Assert.Single(refs.mapSelectedShowObjects, m => m.activeSelf);
+            Assert.Equal(GameObject.Find("A12").transform.position, refs.mapSelectedShowObjects[0].transform.position);
+            World.RunUntil(() => refs.selectedMapPointSprite.sprite && refs.selectedMapPointSprite.sprite.texture.width == 16, 3, "the land's image");
+            Click("Teleport");
+            Engine.Step();
+            Assert.False(permissions.mapIsOpen);
+            Teleported(player, GameObject.Find("A12").transform.position);
+
+            // A place's id: its own image, then the path to it.
+            Click("Open Map");
+            UIInput.Type(refs.searchMapFiled, "Nature Park");
+            Engine.RunFor(0.1f);
+            Assert.Same(Resources.Load<Sprite>("Places/Nature Park"), refs.selectedMapPointSprite.sprite);
+            Click("Show Path");
+            Engine.Step();
+            Assert.False(permissions.mapIsOpen);
+            Assert.Equal(GameObject.Find("Nature Park").transform, gamemanager.Instance.navmesh.destination);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void AnUnknownLandIdInTheMapSearchShowsNothing()
+        {
+            using var world = new World();
+            Play(world);
+            var refs = ReferenceManager.Instance;
+            Click("Open Map");
+            UIInput.Type(refs.searchMapFiled, "A1");
+            Engine.RunFor(0.1f);
+            UIInput.Type(refs.searchMapFiled, "Z9");
+            Engine.RunFor(0.1f);
+            Assert.DoesNotContain(refs.mapSelectedShowObjects, m => m.activeSelf);
+            Assert.DoesNotContain(refs.showTextSampleLands, s => s.activeSelf);
+            Assert.False(refs.selectedFunctionsObject.activeSelf);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void DeletingTheAccountRemovesItAndReturnsToTheLogin()
+        {
+            using var world = new World();
+            Play(world);
+            Tap(KeyCode.M);
+            Click("Delete Account");
+            Click("Confirm Delete");
+            World.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Scenes.Login, 3, "the login scene");
+            Assert.False(world.Server.HasAccount(World.Email));
+            string reply = new System.Net.Http.HttpClient().GetStringAsync(world.Server.BaseUrl + "index.aspx?action=emailPassCheck&email=" + World.Email +
+                "&pass=" + World.Password + "&ver=" + GameConfig.Get().UserVersion).Result;
+            Assert.Contains("The email or password is not correct.", reply);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void DisconnectClearsTheWorldAndReturnsToTheLogin()
+        {
+            using var world = new World();
+            Play(world);
+            Tap(KeyCode.M);
+            Click("Disconnect Button");
+            World.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Scenes.Login, 3, "the login scene");
+            Engine.Step();
+            Assert.False(gamemanager.Instance);
+            Assert.False(Object.FindObjectOfType<MNetworkManager>(true)); // kept across loads, cleared by the disconnect
+            Assert.NotNull(GameObject.Find("Login Canvas"));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        static void Task(int n) => Tap(KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.Alpha0 + n);
+
+        [Fact]
+        public void CheatCodesUnlockAndRunTheirTasks()
+        {
+            using var world = new World();
+            var player = Play(world);
+            var refs = ReferenceManager.Instance;
+            Tap(Scenes.Konami);
+            Assert.True(refs.cheatCodeObjects.activeSelf);
+            Task(1);
+            Assert.True(SceneContent.Get().isEngineer);
+            Task(3);
+            Assert.True(refs.debugConsole.activeSelf);
+            Task(6);
+            Assert.True(refs.testerUiObject.activeSelf && refs.extraInfoObject.activeSelf);
+            Task(0);
+            Assert.False(player.geometry.Find("Avatar").gameObject.activeSelf);
+            Task(5);
+            Assert.True(InGamePermissionManager.Instance.showAllBuilderPackages);
+            Task(4);
+            Assert.False(PlayerPrefs.HasKey("Walker SmithTutorialPassed2"));
+            Assert.True(Engine.QuitRequested);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void AWrongCheatKeyResetsTheSequence()
+        {
+            using var world = new World();
+            Play(world);
+            Tap(Scenes.Konami.Take(8).Append(KeyCode.X).Concat(Scenes.Konami.Skip(8)).ToArray());
+            Assert.False(ReferenceManager.Instance.cheatCodeObjects.activeSelf);
+            Tap(Scenes.Konami);
+            Assert.True(ReferenceManager.Instance.cheatCodeObjects.activeSelf);
+        }
+
+        [Fact]
+        public void MusicFadesBetweenTracksEffectsPlayAndTheIntroPlaysOnce()
+        {
+            using var world = new World();
+            GameConfig.Get().ShowIntro = true;
+            world.StartSession(tutorialPassed: true);
+            Engine.Step();
+            Assert.False(Scenes.GameHud.gameObject.activeSelf);
+            Tap(KeyCode.Space, KeyCode.Space);
+            Assert.True(GameObject.Find("Intro Video"));
+            Tap(KeyCode.Space);
+            Assert.True(Scenes.GameHud.gameObject.activeSelf);
+            Assert.False(GameObject.Find("Intro Video"));
+            World.RunUntil(() => Loadinger.Instance == null, 12, "the session");
+
+            // The city music plays a track through; a check every 10 s starts another when it has ended.
+            var city = GameObject.Find("City Music").GetComponent<AudioSource>();
+            Assert.True(city.isPlaying && !city.loop);
+            Assert.StartsWith("Music/City", city.clip.name);
+            World.RunUntil(() => !city.isPlaying, 41, "the track's end");
+            World.RunUntil(() => city.isPlaying, 10.1f, "the next track");
+
+            // A chosen track fades the music out, swaps the clip and fades it in to the music volume.
+            var music = SoundManager.Instance.musicPlayer;
+            Click("Chill 1");
+            World.RunUntil(() => music.clip != null && music.isPlaying, 2, "the first track");
+            World.RunUntil(() => music.volume == 1f, 2, "the fade in");
+            Click("Chill 2");
+            Engine.RunFor(0.5f);
+            Assert.InRange(music.volume, 0.3f, 0.7f);
+            Assert.Equal("Music/Chill 1", music.clip.name);
+            World.RunUntil(() => music.clip.name == "Music/Chill 2" && music.volume == 1f, 2.5f, "the second track");
+
+            // A click effect plays at the effects volume.
+            Tap(KeyCode.M);
+            var click = GameObject.Find("Setting Menu(Clone)").GetComponent<AudioPlayer>();
+            Click("Place 0");
+            Assert.True(click.Source.isPlaying);
+            Assert.Equal(AudioPlayer.AudioVolume, click.Source.volume);
+
+            // The intro is shown once per clip.
+            PlayerPrefs.Save();
+            world.Restart();
+            GameConfig.Get().ShowIntro = true;
+            world.StartSession(tutorialPassed: true);
+            Engine.Step();
+            Assert.True(Scenes.GameHud.gameObject.activeSelf);
+            Assert.False(GameObject.Find("Intro Video"));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
         [Fact]
         public void EmptyChatTextIsNotSent()
         {

@@ -82,7 +82,7 @@ namespace Host
             canvas.gameObject.Add<DestroyObjectOnServer>();
             canvas.gameObject.Add<GameMenuOpener>(("popupPrefab", Engine.BuildAsset(MenuPrefab)));
             if (!g.popupBillboard) g.popupBillboard = Compose.Ui("Popup Billboard", GameHud, false);
-            g.popupBillboard.Add<AudioSource>().clip = Resources.Load<AudioClip>("Sounds/Popup");
+            g.popupBillboard.Add<AudioSource>();
             if (!g.qrImage) g.qrImage = Compose.Image("QR", GameHud, false);
             if (!g.spiner) g.spiner = GameRefs.spinner;
             var loading = Object.FindObjectOfType<PlayerFeaturesManager>(true).loadingObject;
@@ -111,15 +111,14 @@ namespace Host
             {
                 var place = Compose.Button("Place " + i, t, MenuPlaces[i]);
                 UnityEventTools.AddStringPersistentListener(place.onClick, menu.ShowPathToPlace, MenuPlaces[i]);
+                Compose.Wire(place.onClick, click.PlayAudio);
                 var teleport = Compose.Button("Teleport " + i, t, "Teleport");
                 UnityEventTools.AddStringPersistentListener(teleport.onClick, menu.TeleportToPlace, MenuPlaces[i]);
-                Compose.Wire(teleport.onClick, click.PlayAudio);
                 teleport.gameObject.Add<buttonColorEffects>(("newAlpha", 0.5f));
                 (menu.places[i], menu.teleportButtons[i]) = (place.gameObject, teleport.gameObject);
                 menu.placesMask[i] = Compose.Image("Mask " + i, t, false).gameObject;
             }
             var close = Compose.Button("Close Menu", t, "Close", menu.CloseMenu);
-            Compose.Wire(close.onClick, click.PlayAudio);
             close.gameObject.Add<buttonAnimations>(("pressAnim", close.gameObject.Add<Animator>()));
             GameObject Blink(string name) { var b = Compose.Image(name, t); b.enabled = false; b.gameObject.Add<Animator>().enabled = false; return b.gameObject; }
             root.Add<Blink_BorderTutorial>(("Place", Blink("Place Blink")), ("Teleport", Blink("Teleport Blink")));
@@ -244,8 +243,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The city music (MusicHandler with its AudioPlayer), the sound manager with a track choice in the left bar
-        /// (held 0.25 s it opens), and the intro video over the HUD.
+        /// The city music (MusicHandler with its AudioPlayer), the sound manager with a choice of tracks, and the intro
+        /// video over the HUD.
         /// </summary>
         static void GameAudio()
         {
@@ -256,13 +255,16 @@ namespace Host
             music.Add<MusicHandler>(("player", music.Add<AudioPlayer>(("clips", new[] { Clip("Music/City 1", 40), Clip("Music/City 2", 40) }), ("Source", source))));
 
             var sounds = Compose.Object("SoundManager");
-            var manager = sounds.Add<SoundManager>(("soundPlayer", sounds.Add<AudioSource>()), ("musicPlayer", sounds.Add<AudioSource>()),
+            AudioSource Player(string name, string flag)
+            {
+                var player = Compose.Object(name, sounds);
+                player.Add<AudioVolumeSetter>((flag, true));
+                return player.Add<AudioSource>();
+            }
+            var manager = sounds.Add<SoundManager>(("soundPlayer", Player("Sound Player", "isSound")), ("musicPlayer", Player("Music Player", "isMusic")),
                 ("soundVolume", 1f), ("musicVolume", 1f));
-            sounds.Add<AudioVolumeSetter>(("isSound", true));
             sounds.Add<musicDownloadPlay>();
-            var bar = Compose.Button("Music Button", GameHud, "Music");
-            var tracks = Compose.Ui("Tracks", bar.transform, false);
-            bar.gameObject.Add<LeftBarButtonHolder>(("optionObj", tracks));
+            var tracks = Compose.Ui("Music Tracks", GameHud);
             foreach (var name in new[] { "Chill 1", "Chill 2" })
                 UnityEventTools.AddObjectPersistentListener(Compose.Button(name, tracks.transform, name).onClick, manager.ChangeMusic, Clip("Music/" + name, 60));
 
