@@ -149,6 +149,8 @@ namespace Tests
             void Stage(int n, string what) => World.RunUntil(() => tutorial.tutorialCounter == n, 8, what);
 
             Stage(1, "the welcome");
+            Tap(KeyCode.M);
+            Assert.False(InGamePermissionManager.Instance.MenuIsOpen); // not before stage 4
             Input.SetAxis("Mouse X", 3);
             Stage(2, "looking around");
             Input.SetAxis("Mouse X", 0);
