@@ -74,7 +74,8 @@ namespace Host
             GameRefs.chatMouthpiece = mouthpiece.Add<ChatMouthpiece>(("ChatBubblePrefab", bubble));
         }
 
-        /// <summary>The menu opener (M) with the canvas it opens the menu popup on, and what the menu's calls read.</summary>
+        /// <summary>The menu opener (M) with the canvas it opens the menu popup on, and what the menu's calls read: the
+        /// popup sound, the QR image, the spinner and the teleport overlay (its Loadinger); the avatar popup's close.</summary>
         static void GameMenuPopup()
         {
             var g = GameManager;
