@@ -39,6 +39,7 @@ namespace Host
             GamePlayer();
             GameNetwork();
             GameSession();
+            GameSessionFeatures();
         }
 
         /// <summary>The main camera, the event system, the ground the player stands on, a fountain's particles and a terrain.</summary>
@@ -205,6 +206,7 @@ namespace Host
                 ("weaponsControlDetails", new WeaponsControlDetails { playerGunManager = guns }));
             player.Add<SelfiTaker>(("phone", Engine.BuildAsset(() => new GameObject("Phone"))));
             PlayerFeatures(player);
+            PlayerPlatformDetector(player);
             return player;
         }
 
