@@ -110,7 +110,7 @@ public class SkatePark : NetworkBehaviour
 
 
                                 GameObject ui = null;
-                                if (tablesCreated)
+                                if (i < createdUiObjects.Count)
                                 {
                                     ui = createdUiObjects[i];
                                 }
@@ -127,7 +127,7 @@ public class SkatePark : NetworkBehaviour
                                 
                                 ui.SetActive(true);
                                 
-                                if (!tablesCreated)
+                                if (i >= createdUiObjects.Count)
                                 {
                                     createdUiObjects.Add(ui);
                                     

@@ -34,10 +34,11 @@ namespace Tests
 
         /// <summary>Signs an account in over HTTP, fills PlayerData through the login's own parser, and hands over to
         /// "1-Game" through the Loadinger as scene 0 does; returns once the local player has spawned. With
-        /// tutorialPassed the account has passed the tutorial before, so the session starts without it.</summary>
+        /// tutorialPassed the account has passed the tutorial before, so the session starts without it. A test may make
+        /// the account (World.Email) first, to set it up before its sign-in.</summary>
         public PlayerMovments StartSession(string avatar = null, bool tutorialPassed = false)
         {
-            Server.CreateAccount(Email, Password, "Walker", "Walker Smith");
+            if (!Server.HasAccount(Email)) Server.CreateAccount(Email, Password, "Walker", "Walker Smith");
             Server.VerifyAccount(Email);
             string reply = new HttpClient().GetStringAsync(Server.BaseUrl + "index.aspx?action=emailPassCheck&email=" + Email +
                 "&pass=" + Password + "&ver=" + GameConfig.Get().UserVersion).Result;

@@ -38,6 +38,7 @@ namespace Host
             GameManagers();
             GameNetwork();
             GameSession();
+            GamePlaces();
         }
 
         /// <summary>The main camera, the event system, the ground the player stands on, a fountain's particles and a terrain.</summary>
@@ -196,6 +197,7 @@ namespace Host
             detector.Add<SphereCollider>(("isTrigger", true), ("radius", 30f));
             detector.Add<LandDetector>();
             movement.landDetectorObject = detector;
+            BallOnFeet(movement);
 
             var guns = player.Add<PlayerGunManager>(("animator", animator));
             guns.enabled = false;

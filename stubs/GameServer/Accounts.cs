@@ -21,6 +21,7 @@ namespace GameServer
         public DateTime Created;
         public bool Verified, Blocked;
         public string Wallet = "";
+        public string AccessTo = "";
         public int Xp, Rp, RewardBoost, NftStatus;
         public int[] PerkLevels = new int[PerkCount];
         public List<string> Lands = new List<string>();
@@ -259,7 +260,7 @@ namespace GameServer
             "id", a.Id.ToString(),
             "wallet", a.Wallet,
             "tags", "",
-            "accessto", "",
+            "accessto", a.AccessTo,
             "nft", a.PerkLevels.Any(l => l > 0) ? string.Join(",", a.PerkLevels) : "",
             "date", a.Created.ToString("yyyy-MM-dd HH:mm:ss"),
             "nftstatus", a.NftStatus.ToString(),
