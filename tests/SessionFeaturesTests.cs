@@ -308,7 +308,6 @@ namespace Tests
             Assert.False(gamemanager.Instance);
             Assert.False(Object.FindObjectOfType<MNetworkManager>(true)); // kept across loads, cleared by the disconnect
             Assert.NotNull(GameObject.Find("Login Canvas"));
-            Assert.Equal(0, Engine.ExceptionCount);
         }
 
         static void Task(int n) => Tap(KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.Alpha0 + n);

@@ -15,6 +15,7 @@ namespace Host
             Engine.RegisterScene(Game, 1, BuildGame);
             RegisterTowerDefence();
             RegisterPlayerPrefabs();
+            RegisterPlaces();
         }
     }
 }

@@ -275,7 +275,6 @@ namespace Host
             intro.Add<IntroVideoPlayer>(("canvasgObj", GameHud.gameObject), ("videoPlayer", video));
         }
 
-        static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
 
         /// <summary>Small scene-wired helpers: the ground's mobile material and the runtime light probes.</summary>
         static void GameHelpers()

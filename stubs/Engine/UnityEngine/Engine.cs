@@ -435,13 +435,21 @@ namespace UnityEngine
                 Debug.LogError($"Scene '{name ?? index.ToString()}' couldn't be loaded because it has not been added to the build settings.");
                 return;
             }
-            foreach (var root in Roots().Where(r => !r.keptOnLoad)) DestroyNow(root);
+            UnloadAll(Roots().Where(r => !r.keptOnLoad).ToList());
             sceneHandle++;
             ActiveSceneName = name;
             ActiveSceneIndex = scene.index;
             Time.OnLevelLoaded();
             Compose(scene.build);
             SceneManagement.SceneManager.RaiseSceneLoaded();
+        }
+
+        /// <summary>A scene's unload: every object is disabled first, then destroyed, the latest made first.</summary>
+        static void UnloadAll(List<GameObject> roots)
+        {
+            foreach (var c in roots.SelectMany(r => r.transform.SelfAndDescendants()).SelectMany(t => t.gameObject.components).ToList())
+                if (c is Behaviour b && b.enabledCalled && !b.destroyed) { b.enabledCalled = false; Call(b, "OnDisable"); }
+            for (int i = roots.Count - 1; i >= 0; i--) DestroyNow(roots[i]);
         }
 
         public static void RegisterPrefab(string path, Func<GameObject> build) { prefabBuilders[path] = build; prefabs.Remove(path); }
@@ -469,7 +477,7 @@ namespace UnityEngine
         /// registration and timer, so the next test starts from nothing.</summary>
         public static void Reset(string persistentDataPath = null)
         {
-            foreach (var root in Roots()) DestroyNow(root);
+            UnloadAll(Roots().ToList());
             objects.Clear(); behaviours.Clear(); pendingAwake.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
             lock (pendingTasks) pendingTasks.Clear();
             scenes.Clear(); prefabBuilders.Clear(); prefabs.Clear();
