@@ -150,17 +150,7 @@ public class GunBase : NetworkBehaviour
         if (playerGunManager.gameObject == ReferenceManager.Instance.playerMovments.gameObject)
         {
             List<Ray> rays = new List<Ray>();
-            if (weaponType == WeaponType.Revolver)
-            {
-                for (int i = 0; i < 5; i++)
-                {
-                    Vector2 center = new Vector2(Screen.width / 2, Screen.height / 2f);
-                    rays.Add(Camera.main.ScreenPointToRay(center));
-                }
-
-                playerGunManager.CmdFireRayWeaponToZombieOnServer(rays, fireRange, attackDamage);
-            }
-            else if (weaponType == WeaponType.Uzi || weaponType == WeaponType.M4)
+            if (weaponType == WeaponType.Revolver || weaponType == WeaponType.Uzi || weaponType == WeaponType.M4)
             {
                 Vector2 center = new Vector2(Screen.width / 2, Screen.height / 2f);
                 rays.Add(Camera.main.ScreenPointToRay(center));

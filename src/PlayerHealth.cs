@@ -1,11 +1,12 @@
 using Mirror;
+using StarterAssets;
 using UnityEngine;
 
 /// <summary>
 /// The player's health in the zombie game. Zombies damage it on the server; the remaining health
 /// reaches the owning client through a SyncVar, whose hook updates the health bar, the red damage
-/// overlay and the hurt sound. At zero the player dies once, and the owning client is sent back
-/// out of the game.
+/// overlay and the hurt sound. At zero the player dies once: the server drops the round's score,
+/// and the owning client is sent back out of the game.
 /// </summary>
 public class PlayerHealth : NetworkBehaviour, IDamagable
 {
@@ -54,6 +55,7 @@ public class PlayerHealth : NetworkBehaviour, IDamagable
             return;
         }
         isDead = true;
+        GetComponent<PlayerMovments>().ResetZombieRound();
         RpcDeath();
     }
 

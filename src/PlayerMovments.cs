@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using Cinemachine;
 using Mirror;
 using ReadyPlayerMe.Core;
@@ -176,6 +177,13 @@ namespace StarterAssets
 
         private void Update()
         {
+            // Only the server sets zombieGameStartedOnServer; ZombieGameEntery makes the player untargetable when they
+            // walk back out of the match, which ends their zombie round.
+            if (zombieGameStartedOnServer && !GetComponent<PlayerGunManager>().canBeTargetedByZombies)
+            {
+                EndZombieGame();
+            }
+
             if (!isLocalPlayer)
             {
                 return;
@@ -431,6 +439,36 @@ namespace StarterAssets
             {
                 gamemanager.Instance.AllAccessKeys[(int)netId] = accessKey;
             }
+        }
+
+        /// <summary>Server: saves the round's kills and weapons with the player's access key (ZombieEvent), tells the
+        /// player's client, which resets its zombie game, and forgets the round.</summary>
+        private void EndZombieGame()
+        {
+            PlayerGunManager guns = GetComponent<PlayerGunManager>();
+            string weapons = string.Join(",", new[] { guns.revolverUsedInGame ? "revolver" : null, guns.uziUsedInGame ? "uzi" : null,
+                guns.shotgunUsedInGame ? "shotgun" : null, guns.m4UsedInGame ? "m4" : null }.Where(w => w != null));
+            ZombieEvent.Instance.SaveGameEndScoreByZombiesKilledAmount((int)netId, zombieScore, weapons);
+            RpcZombieGameEnded(zombieScore, weapons);
+            ResetZombieRound();
+        }
+
+        [ClientRpc]
+        private void RpcZombieGameEnded(int score, string weapons)
+        {
+            if (!GameConfig.Get().IsServer() && ZombieEvent.Instance != null)
+            {
+                ZombieEvent.Instance.SaveGameEndScoreByZombiesKilledAmount((int)netId, score, weapons);
+            }
+        }
+
+        /// <summary>Server: forgets the player's zombie round (score and weapons used) when it ends or the player dies.</summary>
+        public void ResetZombieRound()
+        {
+            zombieGameStartedOnServer = false;
+            zombieScore = 0;
+            PlayerGunManager guns = GetComponent<PlayerGunManager>();
+            guns.revolverUsedInGame = guns.uziUsedInGame = guns.shotgunUsedInGame = guns.m4UsedInGame = false;
         }
 
         private void OnAvatarUrlChanged(string oldUrl, string newUrl)

@@ -38,6 +38,7 @@ namespace Host
             GameManagers();
             GameNetwork();
             GameSession();
+            GameZombies();
         }
 
         /// <summary>The main camera, the event system, the ground the player stands on, a fountain's particles and a terrain.</summary>
@@ -199,6 +200,7 @@ namespace Host
 
             var guns = player.Add<PlayerGunManager>(("animator", animator));
             guns.enabled = false;
+            PlayerGuns(player, guns);
             var skate = player.Add<SkateController>(("skateData", ScriptableObject.CreateInstance<SkateData>()));
             player.Add<ControllerModifier>(("ActiveControlType", ControlType.Walking), ("_characterController", controller), ("_animator", animator),
                 ("walkControlDetails", new WalkingControlDetails { WalkData = ScriptableObject.CreateInstance<WalkData>(), playerMovements = movement }),

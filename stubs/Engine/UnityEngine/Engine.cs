@@ -366,8 +366,20 @@ namespace UnityEngine
         static readonly FrameContext frameContext = new FrameContext();
 
         // ---------------- frame loop ----------------
+        static void DestroyDue()
+        {
+            foreach (var d in destroys.Where(d => d.time <= Time.time).ToList())
+            {
+                destroys.Remove(d);
+                DestroyNow(d.obj);
+            }
+        }
+
         public static void Step(float dt = 1f / 60f)
         {
+            // A Destroy made between frames (by the host or a test) ends before the next frame, as one made in a frame
+            // ends with it: an object instantiated then and destroying itself in Awake never starts.
+            DestroyDue();
             SynchronizationContext.SetSynchronizationContext(frameContext);
             Time.BeginFrame(dt);
             foreach (var b in behaviours.ToList())
@@ -393,11 +405,7 @@ namespace UnityEngine
             foreach (var b in behaviours.ToList()) if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
             ResumeCoroutines(true);
 
-            foreach (var d in destroys.Where(d => d.time <= Time.time).ToList())
-            {
-                destroys.Remove(d);
-                DestroyNow(d.obj);
-            }
+            DestroyDue();
             if (sceneRequest is { } req) { sceneRequest = null; LoadSceneNow(req.name, req.index); }
             Input.EndFrame();
         }
