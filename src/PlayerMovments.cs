@@ -453,6 +453,7 @@ namespace StarterAssets
             ResetZombieRound();
         }
 
+        /// <summary>The player's client resets its zombie game (ZombieEvent's client branch); the server saved already.</summary>
         [ClientRpc]
         private void RpcZombieGameEnded(int score, string weapons)
         {

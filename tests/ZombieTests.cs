@@ -84,6 +84,14 @@ namespace Tests
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
+        /// <summary>The dedicated server's save of today's round for the account (savereward with its access key).</summary>
+        static void SaveRoundAsTheServer(World world)
+        {
+            var http = new HttpClient();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", world.Server.AccessKey(World.Email));
+            http.GetStringAsync(world.Server.BaseUrl + "index.aspx?action=savereward&reward=16&multiple=0&killed=4&weapons=revolver").Wait();
+        }
+
         [Fact]
         public void WithoutAWeaponPerkOrTheDaysStartTheZombieGameRefuses()
         {
@@ -98,9 +106,7 @@ namespace Tests
             // Today's round was saved already (as the dedicated server saves it); with a perk the lobby opens, but its
             // poll shows why the match stays shut.
             world.Server.SetPerkLevels(World.Email, 0, 0, 0, 0, 0, 0, 0, 0, 1);
-            var http = new HttpClient();
-            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", world.Server.AccessKey(World.Email));
-            http.GetStringAsync(world.Server.BaseUrl + "index.aspx?action=savereward&reward=16&multiple=0&killed=4&weapons=revolver").Wait();
+            SaveRoundAsTheServer(world);
             World.RunUntil(() => InGamePermissionManager.Instance.HasAnyWeaponNft(), 8, "the perk");
             Walk(KeyCode.S, () => player.transform.position.z < 1.5f, "the way back");
             Walk(KeyCode.W, () => ev.enteredLobby, "the lobby");
