@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using Cinemachine;
 using Mirror;
 using ReadyPlayerMe.Core;
@@ -176,6 +177,13 @@ namespace StarterAssets
 
         private void Update()
         {
+            // Only the server sets zombieGameStartedOnServer; ZombieGameEntery makes the player untargetable when they
+            // walk back out of the match, which ends their zombie round.
+            if (zombieGameStartedOnServer && !GetComponent<PlayerGunManager>().canBeTargetedByZombies)
+            {
+                EndZombieGame();
+            }
+
             if (!isLocalPlayer)
             {
                 return;
@@ -438,6 +446,37 @@ namespace StarterAssets
             }
         }
 
+        /// <summary>Server: saves the round's kills and weapons with the player's access key (ZombieEvent), tells the
+        /// player's client, which resets its zombie game, and forgets the round.</summary>
+        private void EndZombieGame()
+        {
+            PlayerGunManager guns = GetComponent<PlayerGunManager>();
+            string weapons = string.Join(",", new[] { guns.revolverUsedInGame ? "revolver" : null, guns.uziUsedInGame ? "uzi" : null,
+                guns.shotgunUsedInGame ? "shotgun" : null, guns.m4UsedInGame ? "m4" : null }.Where(w => w != null));
+            ZombieEvent.Instance.SaveGameEndScoreByZombiesKilledAmount((int)netId, zombieScore, weapons);
+            RpcZombieGameEnded(zombieScore, weapons);
+            ResetZombieRound();
+        }
+
+        /// <summary>The player's client resets its zombie game (ZombieEvent's client branch); the server saved already.</summary>
+        [ClientRpc]
+        private void RpcZombieGameEnded(int score, string weapons)
+        {
+            if (!GameConfig.Get().IsServer() && ZombieEvent.Instance != null)
+            {
+                ZombieEvent.Instance.SaveGameEndScoreByZombiesKilledAmount((int)netId, score, weapons);
+            }
+        }
+
+        /// <summary>Server: forgets the player's zombie round (score and weapons used) when it ends or the player dies.</summary>
+        public void ResetZombieRound()
+        {
+            zombieGameStartedOnServer = false;
+            zombieScore = 0;
+            PlayerGunManager guns = GetComponent<PlayerGunManager>();
+            guns.revolverUsedInGame = guns.uziUsedInGame = guns.shotgunUsedInGame = guns.m4UsedInGame = false;
+        }
+
         private void OnAvatarUrlChanged(string oldUrl, string newUrl)
         {
             if (!isLocalPlayer && AvatarManager.Instance != null && !string.IsNullOrEmpty(newUrl))
@@ -485,6 +524,14 @@ namespace StarterAssets
             avatar.transform.localPosition = Vector3.zero;
             avatar.transform.localRotation = Quaternion.identity;
             Animator avatarAnimator = avatar.GetComponent<Animator>();
+            Animator rig = avatarAnimator != null ? avatarAnimator : _animator;
+            hipTransform = rig.GetBoneTransform(HumanBodyBones.Hips);
+            spineTransform = rig.GetBoneTransform(HumanBodyBones.Spine);
+            playerHead = rig.GetBoneTransform(HumanBodyBones.Head);
+            playerRightHand = rig.GetBoneTransform(HumanBodyBones.RightHand);
+            playerLeftHand = rig.GetBoneTransform(HumanBodyBones.LeftHand);
+            playerRightLeg = rig.GetBoneTransform(HumanBodyBones.RightFoot);
+            playerLeftLeg = rig.GetBoneTransform(HumanBodyBones.LeftFoot);
             if (avatarAnimator != null)
             {
                 _animator.avatar = avatarAnimator.avatar;
@@ -492,13 +539,6 @@ namespace StarterAssets
             }
 
             _animator.Rebind();
-            hipTransform = _animator.GetBoneTransform(HumanBodyBones.Hips);
-            spineTransform = _animator.GetBoneTransform(HumanBodyBones.Spine);
-            playerHead = _animator.GetBoneTransform(HumanBodyBones.Head);
-            playerRightHand = _animator.GetBoneTransform(HumanBodyBones.RightHand);
-            playerLeftHand = _animator.GetBoneTransform(HumanBodyBones.LeftHand);
-            playerRightLeg = _animator.GetBoneTransform(HumanBodyBones.RightFoot);
-            playerLeftLeg = _animator.GetBoneTransform(HumanBodyBones.LeftFoot);
             if (isLocalPlayer)
             {
                 gamemanager.Instance.isMale = metadata.OutfitGender != OutfitGender.Feminine;

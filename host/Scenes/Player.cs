@@ -51,7 +51,6 @@ namespace Host
             skate.skateNormalAnimName = "Skate Normal";
             skate.skateFastAnimName = "Skate Fast";
             skate.fallAnimName = "Skate Fall";
-            player.Add<BoneIkManager>(("bonesConfig", new System.Collections.Generic.List<BoneConfig>()));
         }
 
         /// <summary>The scene's part: the permissions the world starts with, the skates and their button, the jetpack HUD
