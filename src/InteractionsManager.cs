@@ -708,7 +708,7 @@ public class InteractionsManager : MonoBehaviour
         string getRequestUrl = GameConfig.Get().endPointBaseURL + "index.aspx";
         // The goods id comes from lastBillDetail at the moment of purchase, and the code does not
         // check it for null.
-        getRequestUrl += "?action=buyGoods&goodsid=" + lastBillDetail.assetID;
+        getRequestUrl += "?action=buyGoods&goodsid=" + lastBillDetail.goods;
         string result = "";
         using (UnityWebRequest webRequest = UnityWebRequest.Get(getRequestUrl))
         {
@@ -805,7 +805,7 @@ public class InteractionsManager : MonoBehaviour
 
         gamemanager.Instance.qrImage.gameObject.SetActive(false);
         gamemanager.Instance.spiner.SetActive(true);
-        string qrUrl = "https://static.assets.example/goods/";
+        string qrUrl = GameConfig.Get().assetBaseURL + "goods/";
         qrUrl += assetid + ".jpg";
 
         using (UnityWebRequest webRequest = UnityWebRequestTexture.GetTexture(qrUrl))

@@ -296,6 +296,7 @@ public class gamemanager : MonoBehaviour
         if (GameConfig.Get().IsServer())
             yield break;
 
+        NftManager.Instance.SetMyLandsData(playerdata.lands);
         yield return null;
         if (Loadinger.Instance)
         {

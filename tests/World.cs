@@ -34,11 +34,13 @@ namespace Tests
 
         /// <summary>Signs an account in over HTTP, fills PlayerData through the login's own parser, and hands over to
         /// "1-Game" through the Loadinger as scene 0 does; returns once the local player has spawned. With
-        /// tutorialPassed the account has passed the tutorial before, so the session starts without it.</summary>
-        public PlayerMovments StartSession(string avatar = null, bool tutorialPassed = false)
+        /// tutorialPassed the account has passed the tutorial before, so the session starts without it; beforeSignIn
+        /// gives the new account what it holds when it signs in (lands, tags).</summary>
+        public PlayerMovments StartSession(string avatar = null, bool tutorialPassed = false, Action beforeSignIn = null)
         {
             Server.CreateAccount(Email, Password, "Walker", "Walker Smith");
             Server.VerifyAccount(Email);
+            beforeSignIn?.Invoke();
             string reply = new HttpClient().GetStringAsync(Server.BaseUrl + "index.aspx?action=emailPassCheck&email=" + Email +
                 "&pass=" + Password + "&ver=" + GameConfig.Get().UserVersion).Result;
             var login = Compose.Object("Login", active: false).Add<LoginManager_New>(("playerData", PlayerData.Get()), ("gameConfig", GameConfig.Get()));

@@ -38,6 +38,7 @@ namespace Host
             GameManagers();
             GameNetwork();
             GameSession();
+            GameWorldArea();
         }
 
         /// <summary>The main camera, the event system, the ground the player stands on, a fountain's particles and a terrain.</summary>
@@ -205,6 +206,7 @@ namespace Host
                 ("skateControlDetails", new SkateControlDetails { SkateData = skate.skateData, controllerScript = skate }),
                 ("weaponsControlDetails", new WeaponsControlDetails { playerGunManager = guns }));
             player.Add<SelfiTaker>(("phone", Engine.BuildAsset(() => new GameObject("Phone"))));
+            PlayerWorldParts(player);
             return player;
         }
 
@@ -212,6 +214,7 @@ namespace Host
         {
             var cam = Compose.Object(name, player, active).Add<CinemachineVirtualCamera>();
             cam.Follow = target.transform;
+            cam.transform.localPosition = target.transform.localPosition; // the view from the camera root, where the crosshair's ray starts
             return cam;
         }
 

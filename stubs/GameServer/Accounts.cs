@@ -21,9 +21,9 @@ namespace GameServer
         public DateTime Created;
         public bool Verified, Blocked;
         public string Wallet = "";
-        public int Xp, Rp, RewardBoost, NftStatus;
+        public int Xp, Rp, RewardBoost, NftStatus, Balance, Rewards;
+        public string Tags = "";
         public int[] PerkLevels = new int[PerkCount];
-        public List<string> Lands = new List<string>();
         public Queue<string> Notifications = new Queue<string>();
         public DateTime? LastActivityReward;
         public int MailsSent;
@@ -258,13 +258,13 @@ namespace GameServer
             "nickname", a.NickName,
             "id", a.Id.ToString(),
             "wallet", a.Wallet,
-            "tags", "",
+            "tags", a.Tags,
             "accessto", "",
             "nft", a.PerkLevels.Any(l => l > 0) ? string.Join(",", a.PerkLevels) : "",
             "date", a.Created.ToString("yyyy-MM-dd HH:mm:ss"),
             "nftstatus", a.NftStatus.ToString(),
             "eventstatus", "0",
-            "lands", string.Join(",", a.Lands),
+            "lands", LandsListOf(a),
             "buildings", "",
             "use_def_avatar", "True",
             "datediff", HoursSinceCreated(a).ToString(),

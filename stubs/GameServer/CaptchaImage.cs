@@ -61,7 +61,7 @@ namespace GameServer
         }
 
         /// <summary>8-bit RGBA, no interlace, filter 0 on every row.</summary>
-        static byte[] EncodePng(int width, int height, byte[] rgba)
+        internal static byte[] EncodePng(int width, int height, byte[] rgba)
         {
             MemoryStream raw = new MemoryStream();
             using (ZLibStream z = new ZLibStream(raw, CompressionLevel.Optimal, leaveOpen: true))

@@ -33,7 +33,8 @@ namespace UnityEngine.Events
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
             foreach (var p in persistent)
-                copy.persistent.Add(new PersistentCall { target = map.TryGetValue(p.target, out var t) ? t : p.target, method = p.method, args = p.args });
+                copy.persistent.Add(new PersistentCall { target = map.TryGetValue(p.target, out var t) ? t : p.target, method = p.method,
+                    args = p.args?.Select(a => a is Object o && map.TryGetValue(o, out var m) ? m : a).ToArray() });
             return copy;
         }
 

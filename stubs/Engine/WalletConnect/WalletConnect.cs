@@ -54,9 +54,14 @@ namespace WalletConnectSharp.Unity
         public static WalletConnectUnitySession ActiveSession => session;
         public WalletConnectUnitySession Session => session;
 
+        /// <summary>As the package: the first WalletConnect object is kept across scene loads.</summary>
+        public bool persistThroughScenes = true;
+
         void Awake()
         {
-            if (Instance == null) Instance = this;
+            if (Instance != null) return;
+            Instance = this;
+            if (persistThroughScenes) DontDestroyOnLoad(gameObject);
         }
 
         void OnDestroy()
