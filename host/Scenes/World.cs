@@ -17,7 +17,7 @@ namespace Host
 {
     public static partial class Scenes
     {
-        const int TriggerLayer = 1, DetectorLayer = 2, InteractorLayer = 7, LandOrbLayer = 20, EnteredLandOrbLayer = 17, PlayersOnlyLayer = 9;
+        const int TriggerLayer = 1, DetectorLayer = 2, InteractorLayer = 7, PlayerLayer = 8, PlayersOnlyLayer = 9, EnteredLandOrbLayer = 17, LandOrbLayer = 20;
 
         /// <summary>The world's objects of "1-Game" (one call in BuildGame).</summary>
         static void GameWorldArea()
@@ -31,12 +31,14 @@ namespace Host
             GameLands();
         }
 
-        /// <summary>The player's world parts: the "Player" tag CallTrigger compares, the land detector meeting only the
-        /// lands' orbs, and the item interactor (a body-sized trigger the crosshair finds other players by and the lands'
-        /// orbs see entering). Both triggers carry a kinematic Rigidbody, as trigger-to-trigger contacts need one.</summary>
+        /// <summary>The player's world parts: the "Player" tag CallTrigger compares and a layer outside the crosshair's
+        /// mask, the land detector meeting only the lands' orbs, and the item interactor (a body-sized trigger the
+        /// crosshair finds other players by and the lands' orbs see entering). Both triggers carry a kinematic Rigidbody,
+        /// as trigger-to-trigger contacts need one.</summary>
         static void PlayerWorldParts(GameObject player)
         {
             player.tag = "Player";
+            player.layer = PlayerLayer;
             var detector = player.transform.Find("Land Detector").gameObject;
             detector.layer = DetectorLayer;
             detector.Add<Rigidbody>(("isKinematic", true));
@@ -193,6 +195,11 @@ namespace Host
                 jetpacks[i].jetpacksList = jetpacks;
             }
             GameRefs.jetPackNotOnSky = Compose.Ui("Jetpack Not On Sky", GameHud, active: false);
+
+            // The teleport's overlay (PlayerFeaturesManager.loadingObject), copied for each teleport the land items start.
+            var teleportOverlay = GameHud.Find("Teleport Loading");
+            teleportOverlay.gameObject.Add<Loadinger>(("loadingText", Compose.Text("Text", teleportOverlay)), ("backImage", Compose.Image("Back", teleportOverlay)));
+            teleportOverlay.gameObject.Add<CanvasGroup>();
 
             var landItem = PerkItem("Land Item", lands.transform, NftType.Land);
             landItem.gameObject.SetActive(false);
