@@ -290,6 +290,7 @@ namespace Host
             Engine.RegisterPrefab("Places/Night Club", () =>
             {
                 var club = new GameObject("Night Club");
+                club.transform.position = new Vector3(-220, 0, 40);
                 var geometry = Compose.Object("Geometry", club, active: false);
                 var dj = Solid("DJ Table", club.transform, new Vector3(0, 1, 5), new Vector3(3, 2, 1));
                 club.Add<NightClubeCode>(("geometryObject", geometry), ("djTableCollider", dj.GetComponent<BoxCollider>()), ("djTableCode", "djtable"));
@@ -310,12 +311,14 @@ namespace Host
             Engine.RegisterPrefab("Places/Nature Park", () =>
             {
                 var park = new GameObject("Nature Park");
+                park.transform.position = new Vector3(-260, 0, 40);
                 park.Add<NatureCode>(("mazeObject", Compose.Object("Maze Walls", park)));
                 return park;
             });
             Engine.RegisterPrefab("Places/Shop Mall", () =>
             {
                 var mall = new GameObject("Shop Mall");
+                mall.transform.position = new Vector3(-300, 0, 40);
                 mall.Add<ShopMall>().shopMaterials.Add(Resources.Load<Material>("Places/Shop Floor"));
                 return mall;
             });
