@@ -171,11 +171,12 @@ namespace Host
 
         /// <summary>The menu's pages this area fills: "My Items" (the perk items with their levels and allow ticks; the
         /// jetpacks exclude each other) and "My Lands" (AssetsLoaderMeunu: one item a land, with path and teleport). The
-        /// menu is opened by its own opener; the page buttons switch pages.</summary>
+        /// menu is opened by its own opener; the page buttons switch pages; Exit quits the game.</summary>
         static void GameMenuPages()
         {
             if (Object.FindObjectOfType<GameMenu>(true) == null) Compose.Object("GameMenu").Add<GameMenu>();
             var menu = Compose.Ui("Menu", GameHud, active: false);
+            Compose.Button("Exit", menu.transform, "Exit", menu.Add<exit>().exitGame);
             var items = Compose.Ui("My Items", menu.transform, active: false);
             var lands = Compose.Ui("My Lands", menu.transform, active: false);
             foreach (var page in new[] { items, lands })
