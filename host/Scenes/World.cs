@@ -4,10 +4,8 @@
 // HomeBuilder, the other lands' visibility, the mobile land buttons). Composed from the game's classes.
 using System.Collections.Generic;
 using System.Linq;
-using Mirror;
 using Michsky.UI.MTP;
 using StarterAssets;
-using TMPro;
 using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -6,7 +6,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public enum EventTriggerType { PointerDown = 2, PointerUp = 3 }
 
     public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
@@ -15,7 +15,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID = EventTriggerType.PointerDown;
             public TriggerEvent callback = new TriggerEvent();
         }
 
