@@ -42,6 +42,7 @@ namespace Host
             GameSessionFeatures();
             GamePlaces();
             GameZombies();
+            GameWorldArea();
         }
 
         /// <summary>The main camera, the event system, the ground the player stands on, a fountain's particles and a terrain.</summary>
@@ -211,6 +212,7 @@ namespace Host
             player.Add<SelfiTaker>(("phone", Engine.BuildAsset(() => new GameObject("Phone"))));
             PlayerFeatures(player);
             PlayerPlatformDetector(player);
+            PlayerWorldParts(player);
             return player;
         }
 
@@ -218,6 +220,7 @@ namespace Host
         {
             var cam = Compose.Object(name, player, active).Add<CinemachineVirtualCamera>();
             cam.Follow = target.transform;
+            cam.transform.localPosition = target.transform.localPosition; // the view from the camera root, where the crosshair's ray starts
             return cam;
         }
 

@@ -16,6 +16,7 @@ namespace Host
             RegisterTowerDefence();
             RegisterPlayerPrefabs();
             RegisterPlaces();
+            RegisterWorldPrefabs();
         }
     }
 }

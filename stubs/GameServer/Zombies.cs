@@ -18,7 +18,6 @@ namespace GameServer
         void RegisterZombieActions()
         {
             OnAction(Index, "start_zombie", StartZombie);
-            OnAction(Index, "savereward", SaveReward);
         }
 
         /// <summary>start_zombie (index, GET, Bearer): the day's ammunition as "msg":"rev,uzi,shotgun,m4", computed from
@@ -35,13 +34,10 @@ namespace GameServer
                 string.Join(",", a.PerkLevels.Skip(8).Take(4).Select(level => (level * AmmoPerWeaponLevel).ToString()))));
         }
 
-        /// <summary>savereward (index, GET reward, Bearer): the dedicated server saves a zombie round (reward=16, multiple,
-        /// killed, weapons) with the player's access key. Other reward ids are not known here.</summary>
-        Response SaveReward(Request request)
+        /// <summary>savereward's zombie round (reward=16, multiple, killed, weapons), which the dedicated server sends with the
+        /// player's access key.</summary>
+        Response SaveZombieRound(Request request, Account a)
         {
-            Account a = AccountOf(request);
-            if (a == null) return Unauthorized();
-            if (request.Field("reward") != ZombieReward.ToString()) return Error("Unknown reward.");
             if (!int.TryParse(request.Field("killed"), out int killed) || !int.TryParse(request.Field("multiple"), out int multiple))
                 return Error("The round's score is missing.");
             if (!zombieRounds.TryGetValue(a, out var rounds)) zombieRounds[a] = rounds = new List<(System.DateTime, ZombieRound)>();
