@@ -271,7 +271,7 @@ public class JakpotCode : NetworkBehaviour
     {
         for (int i = 0; i < rotSlots.Count; i++)
         {
-            slots[i].transform.localEulerAngles = startSlotsEaul[0];
+            slots[i].transform.localEulerAngles = startSlotsEaul[i];
             rotSlots[i] = false;
         }
         CmdTurnBackFromJakpot(ReferenceManager.Instance.playerMovments);

@@ -100,7 +100,7 @@ public class SpinnerGameCenter : NetworkBehaviour
         InGamePermissionManager.Instance.SetSimplePlayerFeatures(true);
         InGamePermissionManager.Instance.SetPlayerFreez(false);
 
-        PlayerFeaturesManager.Instance.TeleportPalyerToPositionIE(afterRotatePoint.position, false);
+        StartCoroutine(PlayerFeaturesManager.Instance.TeleportPalyerToPositionIE(afterRotatePoint.position, false));
         CmdSetSpiningOnServer(false);
     }
 

@@ -38,6 +38,7 @@ namespace Host
             GameManagers();
             GameNetwork();
             GameSession();
+            GameHub();
         }
 
         /// <summary>The main camera, the event system, the ground the player stands on, a fountain's particles and a terrain.</summary>
@@ -205,6 +206,7 @@ namespace Host
                 ("skateControlDetails", new SkateControlDetails { SkateData = skate.skateData, controllerScript = skate }),
                 ("weaponsControlDetails", new WeaponsControlDetails { playerGunManager = guns }));
             player.Add<SelfiTaker>(("phone", Engine.BuildAsset(() => new GameObject("Phone"))));
+            GameHubPlayer(player);
             return player;
         }
 

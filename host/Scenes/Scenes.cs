@@ -14,6 +14,7 @@ namespace Host
             Engine.RegisterScene(Login, 0, BuildLogin);
             Engine.RegisterScene(Game, 1, BuildGame);
             RegisterTowerDefence();
+            RegisterGameHub();
         }
     }
 }

@@ -252,7 +252,7 @@ namespace MiniGames.BoatRider
                 {
                     audioPlayer.PlayOneShot(shieldOffSFX);
                 }
-                StopCoroutine(ShieldTimer());
+                StopCoroutine("ShieldTimer");
             }
             else
             {
@@ -293,7 +293,7 @@ namespace MiniGames.BoatRider
                 {
                     magnetGraphic.SetActive(false);
                 }
-                StopCoroutine(Magnet());
+                StopCoroutine("Magnet");
                 if (myAnimator)
                 {
                     myAnimator.SetTrigger("Over");
@@ -322,13 +322,13 @@ namespace MiniGames.BoatRider
             {
                 audioPlayer.PlayOneShot(shieldSFX);
             }
-            StopCoroutine(ShieldTimer());
+            StopCoroutine("ShieldTimer");
             isProtected = true;
             if (shieldGraphic)
             {
                 shieldGraphic.SetActive(true);
             }
-            StartCoroutine(ShieldTimer());
+            StartCoroutine("ShieldTimer");
         }
 
         IEnumerator ShieldTimer()
@@ -346,8 +346,8 @@ namespace MiniGames.BoatRider
         {
             // Time is reset first, so a boost taken during another boost never stacks above 1.5.
             Time.timeScale = 1;
-            StopCoroutine(SpeedUp());
-            StartCoroutine(SpeedUp());
+            StopCoroutine("SpeedUp");
+            StartCoroutine("SpeedUp");
         }
 
         /// <summary>
@@ -393,8 +393,8 @@ namespace MiniGames.BoatRider
 
         public void EnableMagnet()
         {
-            StopCoroutine(Magnet());
-            StartCoroutine(Magnet());
+            StopCoroutine("Magnet");
+            StartCoroutine("Magnet");
         }
 
 
