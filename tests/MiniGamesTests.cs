@@ -54,7 +54,7 @@ namespace Tests
             return game;
         }
 
-        static ArcadeConsole Console(string game) => GameObject.Find(game + " Console").GetComponent<ArcadeConsole>();
+        static ArcadeConsole ArcadeOf(string game) => GameObject.Find(game + " Console").GetComponent<ArcadeConsole>();
 
         [Fact]
         public void HubSwitchesTheCitySoundRunsItsTutorialOnceAndShowsTheScoreboards()
@@ -127,7 +127,7 @@ namespace Tests
             world.Server.AddMiniGameScore(Rider, 21, 42);
             var player = Session(world);
             world.Server.AddMiniGameScore(World.Email, 21, 7);
-            var console = Console(Scenes.BoatRiderGame);
+            var console = ArcadeOf(Scenes.BoatRiderGame);
             var camera = Camera.main;
 
             WalkTo(0, 8.3f);
@@ -165,7 +165,7 @@ namespace Tests
             using var world = new World();
             Session(world);
             for (int i = 0; i < 3; i++) world.Server.AddMiniGameScore(World.Email, 21, 5);
-            var console = Console(Scenes.BoatRiderGame);
+            var console = ArcadeOf(Scenes.BoatRiderGame);
             WalkTo(0, 8.3f);
 
             console.arcadeIsReady = false;
@@ -234,7 +234,7 @@ namespace Tests
             UIInput.Click(controller.gameOverPanel.transform.Find("Exit").gameObject);
             Engine.Step();
             Assert.False(boat || Permissions.IsFreezed);
-            Assert.Equal(Console(Scenes.BoatRiderGame).playerEndGameTransform.position, player.transform.position);
+            Assert.Equal(ArcadeOf(Scenes.BoatRiderGame).playerEndGameTransform.position, player.transform.position);
             Assert.Single(world.Server.MiniGameScores(World.Email, 21));
             Assert.Equal(0, Engine.ExceptionCount);
         }

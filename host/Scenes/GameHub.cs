@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Cinemachine;
 using MiniGames.AirplaneEndless;
 using MiniGames.BoatRider;
-using TMPro;
 using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
