@@ -21,9 +21,7 @@ namespace GameServer
         public DateTime Created;
         public bool Verified, Blocked;
         public string Wallet = "";
-        public int Xp, Rp, RewardBoost, NftStatus;
-        /// <summary>$BABA the account may spend (none unless a test's own call gives it).</summary>
-        public int Balance;
+        public int Xp, Rp, RewardBoost, NftStatus, Balance;
         public int[] PerkLevels = new int[PerkCount];
         public List<string> Lands = new List<string>();
         public Queue<string> Notifications = new Queue<string>();

@@ -33,7 +33,7 @@ namespace GameServer
         {
             OnAction(Index, "gamehubScoreboard", Signed(GameHubScoreboard));
             OnAction(Index, "minigameStart", Signed(MiniGameStart));
-            OnAction(Index, "savereward", Signed(SaveReward));
+            OnAction(Index, "savereward", Signed(SaveMiniGameReward));
             OnAction(Index, "jackpotrequest", Signed(JackpotRequest));
             OnAction(Index, "jackpotresult", Signed(JackpotResult));
             OnAction(Index, "bigprizewheelrequest", Signed(WheelRequest));
@@ -68,7 +68,7 @@ namespace GameServer
 
         /// <summary>savereward (GET reward = game id, code = "baba,score,seconds" XOR-ed with the access key and base64,
         /// as utils.shaderE makes it; Bearer): stores the play while plays are left; the reply is the player's best score.</summary>
-        Response SaveReward(Request request, Account a)
+        Response SaveMiniGameReward(Request request, Account a)
         {
             int game = GameId(request, "reward");
             if (!HubGames.Any(g => g.id == game)) return Error("Unknown game.", 404);
