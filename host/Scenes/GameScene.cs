@@ -34,11 +34,11 @@ namespace Host
 
             GameWorld();
             GameHudObjects(cameraManager);
+            GameHub();
             GameWeather();
             GameManagers();
             GameNetwork();
             GameSession();
-            GameHub();
         }
 
         /// <summary>The main camera, the event system, the ground the player stands on, a fountain's particles and a terrain.</summary>
@@ -205,8 +205,8 @@ namespace Host
                 ("walkControlDetails", new WalkingControlDetails { WalkData = ScriptableObject.CreateInstance<WalkData>(), playerMovements = movement }),
                 ("skateControlDetails", new SkateControlDetails { SkateData = skate.skateData, controllerScript = skate }),
                 ("weaponsControlDetails", new WeaponsControlDetails { playerGunManager = guns }));
-            player.Add<SelfiTaker>(("phone", Engine.BuildAsset(() => new GameObject("Phone"))));
             GameHubPlayer(player);
+            player.Add<SelfiTaker>(("phone", Engine.BuildAsset(() => new GameObject("Phone"))));
             return player;
         }
 

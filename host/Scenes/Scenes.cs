@@ -13,8 +13,8 @@ namespace Host
         {
             Engine.RegisterScene(Login, 0, BuildLogin);
             Engine.RegisterScene(Game, 1, BuildGame);
-            RegisterTowerDefence();
             RegisterGameHub();
+            RegisterTowerDefence();
         }
     }
 }
