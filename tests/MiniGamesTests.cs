@@ -26,12 +26,12 @@ namespace Tests
             return player;
         }
 
-        /// <summary>Holds a key until the condition holds, then lets the player come to rest.</summary>
-        static void Walk(KeyCode key, Func<bool> until)
+        /// <summary>Holds the keys until the condition holds, then lets the player come to rest.</summary>
+        static void Walk(Func<bool> until, params KeyCode[] keys)
         {
-            Input.PressKey(key);
-            World.RunUntil(until, 15, "walking with " + key);
-            Input.ReleaseKey(key);
+            foreach (var key in keys) Input.PressKey(key);
+            World.RunUntil(until, 30, "walking with " + string.Join("+", keys));
+            foreach (var key in keys) Input.ReleaseKey(key);
             Engine.RunFor(0.5f);
         }
 
@@ -39,8 +39,17 @@ namespace Tests
         static void WalkTo(float x, float z)
         {
             float dx = Mathf.Sign(x - Me.position.x), dz = Mathf.Sign(z - Me.position.z);
-            if (Mathf.Abs(Me.position.x - x) > 0.2f) Walk(dx > 0 ? KeyCode.D : KeyCode.A, () => (Me.position.x - x) * dx >= 0);
-            Walk(dz > 0 ? KeyCode.W : KeyCode.S, () => (Me.position.z - z) * dz >= 0);
+            if (Mathf.Abs(Me.position.x - x) > 0.2f) Walk(() => (Me.position.x - x) * dx >= 0, dx > 0 ? KeyCode.D : KeyCode.A);
+            Walk(() => (Me.position.z - z) * dz >= 0, dz > 0 ? KeyCode.W : KeyCode.S);
+        }
+
+        /// <summary>Runs from the spawn point south-east to the hub's front (it faces north), then walks up to the target
+        /// of its row and faces it.</summary>
+        static void Approach(string target, float ahead = 1.7f)
+        {
+            if (Me.position.z > -38) Walk(() => Me.position.z <= -38, KeyCode.S, KeyCode.D, KeyCode.LeftShift);
+            var at = GameObject.Find(target).transform.position;
+            WalkTo(at.x, at.z + ahead);
         }
 
         static void Click() => Input.TapKey(KeyCode.Mouse0);
@@ -69,9 +78,12 @@ namespace Tests
             World.RunUntil(() => TutorialManager.Instance != null && TutorialManager.Instance.TutorialCountinuing, 2, "the tutorial");
             var hub = GameCenterCode.Instance;
             var cameras = Compose.Get<GameObject[]>(hub, "tutorialCameras");
-            var orb = GameObject.Find("Orb 0").transform.position;
+            var orbs = Object.FindObjectOfType<OrbsLightGameHub>().gameObjects.ToArray();
+            var orbsAt = orbs.Select(o => o.transform.position).ToArray();
 
-            Walk(KeyCode.W, () => !hub.citySound.enabled);
+            Walk(() => Me.position.z <= -38, KeyCode.S, KeyCode.D, KeyCode.LeftShift);
+            Walk(() => Me.position.x >= 60, KeyCode.D);
+            Walk(() => !hub.citySound.enabled, KeyCode.S);
             Assert.True(cameras[0].activeSelf && Permissions.IsFreezed);
             Assert.False(TutorialManager.Instance.SkipButton.activeSelf);
             Engine.RunFor(2f);
@@ -83,13 +95,13 @@ namespace Tests
             Engine.RunFor(0.1f);
             Assert.False(cameras[1].activeSelf || Permissions.IsFreezed);
             Assert.Equal(1, PlayerPrefs.GetInt("GameHubTutsEnded"));
-            Assert.NotEqual(orb, GameObject.Find("Orb 0").transform.position);
+            Assert.NotEqual(orbsAt, orbs.Select(o => o.transform.position));
             Assert.True(hub.AnimateMaterialsList[0].mat.GetTextureOffset("_MainTex").x > 0);
 
             // Leaving turns the city sound on and resumes the session's tutorial; coming back shows no hub tutorial.
-            Walk(KeyCode.S, () => hub.citySound.enabled);
+            Walk(() => hub.citySound.enabled, KeyCode.W);
             Assert.True(TutorialManager.Instance.SkipButton.activeSelf);
-            Walk(KeyCode.W, () => !hub.citySound.enabled);
+            Walk(() => !hub.citySound.enabled, KeyCode.S);
             Assert.False(cameras[0].activeSelf || Permissions.IsFreezed);
 
             // The boards show the saved scores (the first poll after 15 s); a click on a board zooms on it.
@@ -98,7 +110,7 @@ namespace Tests
             Assert.Equal("42", boards[0].publicTextsBoardGameCenterData[0].playerScoreText.text);
             Assert.Equal("--", boards[0].publicTextsBoardGameCenterData[1].playerNameText.text);
             Assert.Equal("--", boards[1].publicTextsBoardGameCenterData[0].playerScoreText.text);
-            WalkTo(-12, 8.3f);
+            Approach("Boat Rider Board");
             Assert.Equal("Zoom", gamemanager.Instance.placeholderTitle.text);
             Click();
             World.RunUntil(() => boards[0].zoomedOnMe && boards[0].cvCam.activeSelf, 1, "the zoom");
@@ -113,7 +125,7 @@ namespace Tests
             Engine.LoadSceneNow(Scenes.Game);
             Engine.RunFor(0.5f);
             var remote = Object.Instantiate(ReferenceManager.Instance.NetworkManager.playerPrefab).GetComponent<PlayerMovments>();
-            remote.transform.position = new Vector3(0, 0, 5);
+            remote.transform.position = GameObject.Find("Enter Game Center").transform.position;
             Engine.RunFor(0.1f);
             Assert.Equal(new[] { remote }, GameCenterCode.Instance.inAreaPlayers);
             Assert.True(GameCenterCode.Instance.citySound.enabled);
@@ -130,7 +142,7 @@ namespace Tests
             var console = ArcadeOf(Scenes.BoatRiderGame);
             var camera = Camera.main;
 
-            WalkTo(0, 8.3f);
+            Approach("BoatRider Console");
             Assert.Equal("Play BoatRider", gamemanager.Instance.placeholderTitle.text);
             Click();
             World.RunUntil(() => console.isOccupide, 1, "the console");
@@ -166,7 +178,7 @@ namespace Tests
             Session(world);
             for (int i = 0; i < 3; i++) world.Server.AddMiniGameScore(World.Email, 21, 5);
             var console = ArcadeOf(Scenes.BoatRiderGame);
-            WalkTo(0, 8.3f);
+            Approach("BoatRider Console");
 
             console.arcadeIsReady = false;
             Click();
@@ -196,7 +208,7 @@ namespace Tests
         {
             using var world = new World();
             var player = Session(world);
-            WalkTo(0, 8.3f);
+            Approach("BoatRider Console");
             var game = StartScreen();
             var boat = Object.FindObjectOfType<BRBoatControllers>();
             var river = Object.FindObjectOfType<BRScrollController>();
@@ -244,7 +256,7 @@ namespace Tests
         {
             using var world = new World();
             Session(world);
-            WalkTo(4, 8.3f);
+            Approach("AirplaneEndless Console");
             var game = StartScreen();
             Assert.Equal(50, Object.FindObjectOfType<AE_Manager>().xCoinToOneBaba);
             Assert.Equal("Each 50 Coins to 1 Baba$", game.coinToBabaTextTmp.text);
@@ -259,7 +271,7 @@ namespace Tests
             Session(world);
             var jackpot = Object.FindObjectOfType<JakpotCode>();
             var rest = jackpot.slots.Select(s => s.localRotation).ToArray();
-            WalkTo(-4, 8.3f);
+            Approach("Jackpot");
             Assert.Equal("Play Hot Fire(25 $BABA)", gamemanager.Instance.placeholderTitle.text);
 
             Click();
@@ -297,12 +309,12 @@ namespace Tests
             using var world = new World();
             var player = Session(world);
             var wheel = Object.FindObjectOfType<SpinnerGameCenter>();
-            WalkTo(8, 10.8f);
+            Approach("Wheel Start Pad", 1.2f);
             World.RunUntil(() => Vector3.Distance(player.transform.position, wheel.afterRotatePoint.position) <= 2.01f, 3, "the player sent off the pad");
             Assert.False(wheel.cvCam.activeSelf || wheel._spinning || Permissions.IsFreezed);
 
             world.Server.GiveBalance(World.Email, 60);
-            WalkTo(8, 10.8f);
+            Approach("Wheel Start Pad", 1.2f);
             World.RunUntil(() => wheel.cvCam.activeSelf, 1, "the spin");
             Assert.True(Permissions.IsFreezed && wheel._spinning);
             World.RunUntil(() => wheel.textObject.activeSelf, 30, "the prize");
