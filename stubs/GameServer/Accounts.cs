@@ -21,12 +21,13 @@ namespace GameServer
         public DateTime Created;
         public bool Verified, Blocked;
         public string Wallet = "";
-        public int Xp, Rp, RewardBoost, NftStatus, Balance;
+        public int Xp, Rp, RewardBoost, NftStatus;
         public int[] PerkLevels = new int[PerkCount];
         public List<string> Lands = new List<string>();
         public Queue<string> Notifications = new Queue<string>();
         public DateTime? LastActivityReward;
         public int MailsSent;
+        public int Balance;
     }
 
     public partial class Server
