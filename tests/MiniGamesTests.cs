@@ -43,13 +43,19 @@ namespace Tests
             Walk(() => (Me.position.z - z) * dz >= 0, dz > 0 ? KeyCode.W : KeyCode.S);
         }
 
-        /// <summary>Runs from the spawn point south-east to the hub's front (it faces north), then walks up to the target
-        /// of its row and faces it.</summary>
+        /// <summary>Runs from the spawn point south-east, past the other areas, to the south of the hub's door.</summary>
+        static void ToHubFront()
+        {
+            Walk(() => Me.position.z <= -38, KeyCode.S, KeyCode.D, KeyCode.LeftShift);
+            Walk(() => Me.position.z <= -95, KeyCode.S, KeyCode.LeftShift);
+        }
+
+        /// <summary>Walks up to a target of the hub's row (from the spawn point, through the door) and faces it.</summary>
         static void Approach(string target, float ahead = 1.7f)
         {
-            if (Me.position.z > -38) Walk(() => Me.position.z <= -38, KeyCode.S, KeyCode.D, KeyCode.LeftShift);
+            if (Me.position.z > -38) ToHubFront();
             var at = GameObject.Find(target).transform.position;
-            WalkTo(at.x, at.z + ahead);
+            WalkTo(at.x, at.z - ahead);
         }
 
         static void Click() => Input.TapKey(KeyCode.Mouse0);
@@ -81,9 +87,9 @@ namespace Tests
             var orbs = Object.FindObjectOfType<OrbsLightGameHub>().gameObjects.ToArray();
             var orbsAt = orbs.Select(o => o.transform.position).ToArray();
 
-            Walk(() => Me.position.z <= -38, KeyCode.S, KeyCode.D, KeyCode.LeftShift);
+            ToHubFront();
             Walk(() => Me.position.x >= 60, KeyCode.D);
-            Walk(() => !hub.citySound.enabled, KeyCode.S);
+            Walk(() => !hub.citySound.enabled, KeyCode.W);
             Assert.True(cameras[0].activeSelf && Permissions.IsFreezed);
             Assert.False(TutorialManager.Instance.SkipButton.activeSelf);
             Engine.RunFor(2f);
@@ -99,9 +105,9 @@ namespace Tests
             Assert.True(hub.AnimateMaterialsList[0].mat.GetTextureOffset("_MainTex").x > 0);
 
             // Leaving turns the city sound on and resumes the session's tutorial; coming back shows no hub tutorial.
-            Walk(() => hub.citySound.enabled, KeyCode.W);
+            Walk(() => hub.citySound.enabled, KeyCode.S);
             Assert.True(TutorialManager.Instance.SkipButton.activeSelf);
-            Walk(() => !hub.citySound.enabled, KeyCode.S);
+            Walk(() => !hub.citySound.enabled, KeyCode.W);
             Assert.False(cameras[0].activeSelf || Permissions.IsFreezed);
 
             // The boards show the saved scores (the first poll after 15 s); a click on a board zooms on it.

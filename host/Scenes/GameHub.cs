@@ -1,9 +1,9 @@
 // The game hub of "1-Game" (GameCenterCode with its scoreboards, arcade consoles, jackpot machine, prize wheel and the
 // enter/exit detectors) and the mini-game prefabs its consoles load from Resources "MiniGames/<gameName>".
-// The hub stands south-east of the spawn point, away from the other areas, facing north (-z): in its own space the
-// exit detector lies across z = 3, the enter detector across z = 5, and a row at z = 10..12 of, by x: boards (-12, -8),
-// the jackpot (-4), the Boat Rider (0) and Airplane (4) consoles and the wheel's start pad (8). The mini-games are built
-// far above the world (y 500, 600) so nothing of it touches them.
+// The hub stands south-east of the spawn point, away from the other areas, at (60, 0, -90), its door to the south:
+// the exit detector lies across z = 3, the enter detector across z = 5, and a row at z = 10..12 of, by x: boards
+// (-12, -8), the jackpot (-4), the Boat Rider (0) and Airplane (4) consoles and the wheel's start pad (8) (positions
+// relative to the hub). The mini-games are built far above the world (y 500, 600) so nothing of it touches them.
 using System.Collections.Generic;
 using Cinemachine;
 using MiniGames.AirplaneEndless;
@@ -31,7 +31,7 @@ namespace Host
         {
             if (!GameRefs.mainChatObject) GameRefs.mainChatObject = Compose.Ui("Main Chat", GameHud);
             var hub = Compose.Object("Game Center").transform;
-            hub.SetPositionAndRotation(new Vector3(60, 0, -40), Quaternion.Euler(0, 180, 0));
+            hub.position = new Vector3(60, 0, -90);
             var screen = Compose.Object("Screen", hub);
             screen.Add<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "Screen" };
             var center = hub.gameObject.Add<GameCenterCode>(("citySound", Compose.Object("City Sound").Add<AudioSource>()),
