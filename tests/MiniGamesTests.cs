@@ -315,13 +315,15 @@ namespace Tests
             using var world = new World();
             var player = Session(world);
             var wheel = Object.FindObjectOfType<SpinnerGameCenter>();
-            Approach("Wheel Start Pad", 1.2f);
+            float pad = GameObject.Find("Wheel Start Pad").transform.position.z;
+            Approach("Wheel Start Pad", 1.5f);
+            Walk(() => Me.position.z >= pad - 1.2f, KeyCode.W);
             World.RunUntil(() => Vector3.Distance(player.transform.position, wheel.afterRotatePoint.position) <= 2.01f, 3, "the player sent off the pad");
             Assert.False(wheel.cvCam.activeSelf || wheel._spinning || Permissions.IsFreezed);
 
             world.Server.GiveBalance(World.Email, 60);
-            Approach("Wheel Start Pad", 1.2f);
-            World.RunUntil(() => wheel.cvCam.activeSelf, 1, "the spin");
+            Approach("Wheel Start Pad", 1.5f);
+            Walk(() => wheel.cvCam.activeSelf, KeyCode.W);
             Assert.True(Permissions.IsFreezed && wheel._spinning);
             World.RunUntil(() => wheel.textObject.activeSelf, 30, "the prize");
             int prize = wheel.itemNames.IndexOf(wheel.text3dText.text);
