@@ -34,6 +34,7 @@ namespace Host
 
             GameWorld();
             GameHudObjects(cameraManager);
+            GameHub();
             GameWeather();
             GameManagers();
             GamePlayer();
@@ -209,6 +210,7 @@ namespace Host
                 ("walkControlDetails", new WalkingControlDetails { WalkData = ScriptableObject.CreateInstance<WalkData>(), playerMovements = movement }),
                 ("skateControlDetails", new SkateControlDetails { SkateData = skate.skateData, controllerScript = skate }),
                 ("weaponsControlDetails", new WeaponsControlDetails { playerGunManager = guns }));
+            GameHubPlayer(player);
             player.Add<SelfiTaker>(("phone", Engine.BuildAsset(() => new GameObject("Phone"))));
             PlayerFeatures(player);
             PlayerPlatformDetector(player);
