@@ -28,7 +28,6 @@ namespace GameServer
         public Queue<string> Notifications = new Queue<string>();
         public DateTime? LastActivityReward;
         public int MailsSent;
-        public int Balance;
     }
 
     public partial class Server

@@ -33,7 +33,6 @@ namespace GameServer
         {
             OnAction(Index, "gamehubScoreboard", Signed(GameHubScoreboard));
             OnAction(Index, "minigameStart", Signed(MiniGameStart));
-            OnAction(Index, "savereward", Signed(SaveMiniGameReward));
             OnAction(Index, "jackpotrequest", Signed(JackpotRequest));
             OnAction(Index, "jackpotresult", Signed(JackpotResult));
             OnAction(Index, "bigprizewheelrequest", Signed(WheelRequest));
@@ -66,8 +65,8 @@ namespace GameServer
             return Response.Text(TopPlayers(game) + "," + PlaysLeft(a, game) + "," + HubGames.First(g => g.id == game).coinRate + "," + BestScore(a, game));
         }
 
-        /// <summary>savereward (GET reward = game id, code = "baba,score,seconds" XOR-ed with the access key and base64,
-        /// as utils.shaderE makes it; Bearer): stores the play while plays are left; the reply is the player's best score.</summary>
+        /// <summary>savereward's mini-game result (reward = game id, code = "baba,score,seconds" XOR-ed with the access key
+        /// and base64, as utils.shaderE makes it): stores the play while plays are left; the reply is the best score.</summary>
         Response SaveMiniGameReward(Request request, Account a)
         {
             int game = GameId(request, "reward");
@@ -139,8 +138,6 @@ namespace GameServer
         // ---- test-only (in-process, never reachable over HTTP) ----
 
         /// <summary>Test-only: adds to the account's $BABA balance (jackpot and wheel spins are paid from it).</summary>
-        public void GiveBalance(string email, int amount) { lock (gate) Existing(email).Balance += amount; }
-        public int Balance(string email) { lock (gate) return Existing(email).Balance; }
 
         /// <summary>Test-only: a mini-game play the account finished earlier today (e.g. another player's).</summary>
         public void AddMiniGameScore(string email, int game, int score)

@@ -168,15 +168,8 @@ namespace GameServer
             return Response.Text("not found: " + request.Path, 404);
         }
 
-        /// <summary>Registers an action of an endpoint (Index, Net or Ajax). An action that several areas answer (savereward:
-        /// mini-game results, zombie rounds) is registered by each; a handler's 404 leaves the request to the next one.</summary>
-        protected void OnAction(string endpoint, string action, Handler handler)
-        {
-            Dictionary<string, Handler> table = actions[endpoint];
-            table[action] = table.TryGetValue(action, out Handler first)
-                ? request => { Response r = first(request); return r.Status == 404 ? handler(request) : r; }
-                : handler;
-        }
+        /// <summary>Registers an action of an endpoint (Index, Net or Ajax).</summary>
+        protected void OnAction(string endpoint, string action, Handler handler) => actions[endpoint].Add(action, handler);
 
         /// <summary>Registers a page by its path under the base URL, e.g. "panel/captcha.aspx".</summary>
         protected void OnPage(string path, Handler handler) => pages.Add(path, handler);

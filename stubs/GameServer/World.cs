@@ -153,13 +153,14 @@ namespace GameServer
                 ? Response.Text(m.Title + "|" + m.MediaId + "|" + m.Stock + "|" + m.Price)
                 : Response.Text("There is no such asset.", 404);
 
-        /// <summary>savereward (index, GET reward, Bearer): the game server saves a gift pad's reward for the player whose
-        /// key it sends.</summary>
+        /// <summary>savereward (index, GET reward, Bearer): a zombie round (reward 16), a mini-game's result (with its code)
+        /// or a gift pad's reward, which the game server saves for the player whose key it sends.</summary>
         Response SaveReward(Request request)
         {
             Account a = AccountOf(request);
             if (a == null) return Unauthorized();
             if (request.Field("reward") == ZombieReward.ToString()) return SaveZombieRound(request, a);
+            if (request.Field("code") != "") return SaveMiniGameReward(request, a);
             if (!int.TryParse(request.Field("reward"), out int reward) || reward < 0) return Error("There is no such reward.");
             a.Rewards++;
             return Response.Json(Json("status", "success", "reward", reward.ToString()));
