@@ -117,7 +117,7 @@ namespace Tests
             world.Server.CreateAccount(World.Email, World.Password, "Walker", "Walker Smith");
             world.Server.SetAccessPoints(World.Email, "vccamskate");
             Play(world);
-            Walk(KeyCode.W, () => SkatePark.Instance != null, 10);
+            Walk(KeyCode.W, () => SkatePark.Instance != null, 25); // its section starts at z 40
             var rows = SkatePark.Instance.createdUiObjects;
             string Row(int i) => string.Join(" ", new[] { 0, 1, 2 }.Select(c => rows[i].transform.GetChild(c).GetComponent<TMPro.TMP_Text>().text));
 

@@ -29,13 +29,9 @@ namespace Host
             r.baloonLobbyEnter = Compose.Text("Balloon Lobby", hud, "Stand in the balloon to take a ride", active: false).gameObject;
             if (r.skate == null) r.skate = Engine.BuildAsset(() => new GameObject("Skate"));
 
-            // The skate park's section is a kinematic body, so its trigger meets the player's land detector (a trigger
-            // too: Unity sends trigger messages between two triggers only when one has a Rigidbody); it lies in the
-            // world, as the land detector reads the parent of what it meets.
-            var section = Compose.Get<List<Sections>>(GameManager, "placeCreators").Find(s => s.sourceObjectName == "SkatePart_0");
-            section.transform.SetParent(GameObject.Find("World").transform);
-            section.transform.position = SkateParkAt;
-            section.gameObject.Add<Rigidbody>(("isKinematic", true));
+            // The skate park's section loads it when the player's item interactor enters (z 40; the land detector meets
+            // only the lands' orbs).
+            Compose.Get<List<Sections>>(GameManager, "placeCreators").Find(s => s.sourceObjectName == "SkatePart_0").transform.position = SkateParkAt;
 
             Stadium();
             GraveYardQuest(hud);

@@ -75,7 +75,7 @@ namespace Host
             r.energyDepleteObject = Compose.Text("Energy Depleted", GameHud, "Out of fuel", active: false).gameObject;
             r.jetPackDisabled = Compose.Text("JetPack Disabled", GameHud, "Jetpacks are not allowed here", active: false).gameObject;
             var zone = Compose.Object("No JetPack Zone");
-            zone.transform.position = new Vector3(-40, 5, 0);
+            zone.transform.position = new Vector3(-20, 5, 0);
             zone.Add<BoxCollider>(("isTrigger", true), ("size", new Vector3(10, 10, 10)));
             zone.Add<JetPackCanceler>();
 

@@ -123,7 +123,7 @@ namespace Host
         static void GameBoards()
         {
             var boards = Compose.Object("Boards");
-            boards.transform.position = new Vector3(-40, 0, 0);
+            boards.transform.position = new Vector3(-40, 0, -200);
             var b1 = Board("b1", boards.transform, new Vector3(0, 2, 15));
             Zone("Billboard Zone", b1.transform, Vector3.zero, new Vector3(16, 6, 16)).Add<billTrig>();
 
@@ -145,7 +145,7 @@ namespace Host
         static void GameNfts()
         {
             var exhibits = Compose.Object("NFT Exhibits");
-            exhibits.transform.position = new Vector3(-80, 0, 15);
+            exhibits.transform.position = new Vector3(-80, 0, -185);
             Solid("NFT Sunset Gallery", exhibits.transform, new Vector3(0, 1.5f, 0), new Vector3(3, 3, 0.2f)).Add<NFTdetails>(("nftAssetId", "7"));
             Solid("NFT Night Drive", exhibits.transform, new Vector3(-6, 1.5f, 0), new Vector3(3, 3, 0.2f))
                 .Add<NFTdetails>(("nftAssetId", "8"), ("isMusic", true), ("isArtGallery", false));
@@ -225,7 +225,7 @@ namespace Host
         static void GameGiftPads()
         {
             var gifts = Compose.Object("Gifts");
-            gifts.transform.position = new Vector3(-120, 0, 0);
+            gifts.transform.position = new Vector3(-120, 0, -200);
             var pad = Zone("Gift Pad", gifts.transform, new Vector3(0, 0, 10), new Vector3(3, 2, 3));
             pad.Add<gift>(("teleportTo", "GiftTarget"), ("rewardCode", 5), ("myMusic", pad.Add<AudioSource>(("clip", Resources.Load<AudioClip>("Sounds/Gift")))));
             var target = Compose.Object("Gift Target", gifts);
@@ -238,7 +238,7 @@ namespace Host
         static void GamePlaceTriggers()
         {
             var places = Compose.Object("Places");
-            places.transform.position = new Vector3(-160, 0, 0);
+            places.transform.position = new Vector3(-160, 0, -200);
             var t = places.transform;
             Zone("Teleport Pad", t, new Vector3(0, 0, 10), new Vector3(3, 2, 3)).Add<teleportTo>(("location", "PlaceTarget"));
             var target = Compose.Object("Place Target", t);
@@ -289,7 +289,7 @@ namespace Host
             Engine.RegisterPrefab("Places/Night Club", () =>
             {
                 var club = new GameObject("Night Club");
-                club.transform.position = new Vector3(-220, 0, 40);
+                club.transform.position = new Vector3(-220, 0, -160);
                 var geometry = Compose.Object("Geometry", club, active: false);
                 var dj = Solid("DJ Table", club.transform, new Vector3(0, 1, 5), new Vector3(3, 2, 1));
                 club.Add<NightClubeCode>(("geometryObject", geometry), ("djTableCollider", dj.GetComponent<BoxCollider>()), ("djTableCode", "djtable"));
@@ -310,14 +310,14 @@ namespace Host
             Engine.RegisterPrefab("Places/Nature Park", () =>
             {
                 var park = new GameObject("Nature Park");
-                park.transform.position = new Vector3(-260, 0, 40);
+                park.transform.position = new Vector3(-260, 0, -160);
                 park.Add<NatureCode>(("mazeObject", Compose.Object("Maze Walls", park)));
                 return park;
             });
             Engine.RegisterPrefab("Places/Shop Mall", () =>
             {
                 var mall = new GameObject("Shop Mall");
-                mall.transform.position = new Vector3(-300, 0, 40);
+                mall.transform.position = new Vector3(-300, 0, -160);
                 mall.Add<ShopMall>().shopMaterials.Add(Resources.Load<Material>("Places/Shop Floor"));
                 return mall;
             });

@@ -1,6 +1,6 @@
 // Scene "1-Game"'s zombie area (ZombieEvent with its canvas and tutorial cameras, the lobby and match triggers, the
-// arena's zombies with their way points) and the guns on the player prefab. The area lies along +z in front of the
-// spawn: lobby exit z 1.5, ZombieEvent's perk check z 3, lobby door z 4, lobby entry z 5, tutorial starter beside the
+// arena's zombies with their way points) and the guns on the player prefab. The area lies along +z from its origin
+// (ZombieArea): lobby exit z 1.5, ZombieEvent's perk check z 3, lobby door z 4, lobby entry z 5, tutorial starter beside the
 // path (x 5, z 7), match entrance z 10, match door z 11, match start z 13, then the arena: a zombie at z 24 patrolling
 // across x -10..10 and a boss at z 40.
 using System.Collections.Generic;
@@ -15,7 +15,7 @@ namespace Host
 {
     public static partial class Scenes
     {
-        /// <summary>Where the zombie area lies, west of everything else: its lobby entrance faces +z.</summary>
+        /// <summary>Where the zombie area lies, west beyond the graveyard: its lobby entrance faces +z.</summary>
         public static readonly Vector3 ZombieArea = new Vector3(-200, 0, 0);
 
         /// <summary>The layer of the zombies' bodies, the only one the guns' rays hit.</summary>
