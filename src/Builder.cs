@@ -186,6 +186,34 @@ public class Builder : MonoBehaviour
         {
             ReferenceManager.Instance.MobileUiObject.SetActive(false);
         }
+
+        // The RLD runtime's events, as the project's copy of the package called the builder.
+        rTObjectSelection.Changed += args =>
+        {
+            UpdateCurrentSelectingObject(rTObjectSelection.SelectedObjects.LastOrDefault());
+            if (hierarcheyObject.activeInHierarchy) ShowSelectedObjectsInHierarchy();
+        };
+        rTObjectSelection.WillBeDeleted += () => rTObjectSelection.SelectedObjects.ForEach(OnDeleteObject);
+        rTObjectSelection.Duplicated += result =>
+        {
+            for (int i = 0; i < result.NumDuplicatedRoots; i++)
+            {
+                BuilderCreatedModel copy = result.DuplicateRoots[i].GetComponent<BuilderCreatedModel>();
+                copy.OnDuplicateForceGetAttachedComponents(result.SourceRoots[i].GetComponents<IComponentCode>());
+                OnDeleteObjectUndo(copy.gameObject);
+            }
+            CalculateMaterialAndVerticesUsed();
+        };
+        rTUndoRedo.UndoEnd += action =>
+        {
+            (action as DeleteSelectedObjectsAction)?.DeletedObjects.ForEach(OnDeleteObjectUndo);
+            (action as DuplicateSelectedObjectsAction)?.DuplicateRoots.ForEach(OnDeleteObject);
+        };
+        rTUndoRedo.RedoEnd += action =>
+        {
+            (action as DeleteSelectedObjectsAction)?.DeletedObjects.ForEach(OnDeleteObjectRedo);
+            (action as DuplicateSelectedObjectsAction)?.DuplicateRoots.ForEach(OnDeleteObjectUndo);
+        };
     }
 
     private void OnDestroy()

@@ -43,6 +43,7 @@ namespace Host
             GamePlaces();
             GameZombies();
             GameWorldArea();
+            GameBuilder();
         }
 
         /// <summary>The main camera, the event system, the ground the player stands on, a fountain's particles and a terrain.</summary>

@@ -17,6 +17,7 @@ namespace Host
             RegisterPlayerPrefabs();
             RegisterPlaces();
             RegisterWorldPrefabs();
+            RegisterBuilderPrefabs();
         }
     }
 }

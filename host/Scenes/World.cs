@@ -45,6 +45,7 @@ namespace Host
             interactor.Add<BoxCollider>(("isTrigger", true), ("center", new Vector3(0, 1, 0)), ("size", new Vector3(0.6f, 2, 0.6f)));
             interactor.Add<Rigidbody>(("isKinematic", true));
             interactor.Add<PlayerItemInteractor>();
+            interactor.transform.SetSiblingIndex(10); // where LandCode.OnStartEditThisLand finds it
         }
 
         static GameObject Zone(string name, Transform parent, Vector3 position, Vector3 size, int layer = TriggerLayer)
@@ -360,7 +361,7 @@ namespace Host
             for (int layer = 0; layer < 32; layer++)
                 Physics.IgnoreLayerCollision(DetectorLayer, layer, layer != LandOrbLayer && layer != EnteredLandOrbLayer);
 
-            Compose.Object("HomeBuilder").Add<HomeBuilder>(("builderData", r.BuilderData));
+            (Object.FindObjectOfType<HomeBuilder>(true) ?? Compose.Object("HomeBuilder").Add<HomeBuilder>()).builderData = r.BuilderData;
             r.hudObject = GameHud.Find("Top Left Details").gameObject;
             r.pathLand = Compose.Object("Path Target").transform;
             Compose.Object("Marker", r.pathLand, active: false);

@@ -32,14 +32,15 @@ namespace GameServer
         public int ClassType, State, Baba, Xp;
         public float MaxHeight = 30;
         public readonly List<LandProfile> Profiles = new List<LandProfile>();
+        public readonly List<string> Packs = new List<string>(); // the builder services bought for it (purchase_services)
         public LandProfile Active => Profiles.Find(p => p.Active);
     }
 
-    /// <summary>One build profile of a land: "id#name#active#image" in the info block, and the build published from it
-    /// (the land string of LandCode: records ending in '*').</summary>
+    /// <summary>One build profile of a land: "id#name#active#image" in the info block, the build saved on it and the build
+    /// published from it (the land string of LandCode: records ending in '*').</summary>
     internal sealed class LandProfile
     {
-        public string Id, Name, Image = "", Published = "";
+        public string Id, Name, Image = "", Saved = "", Published = "";
         public bool Active;
     }
 
@@ -167,18 +168,19 @@ namespace GameServer
 
         /// <summary>loadbuilding (index, GET landid, publish=true, Bearer): the build published from the land's active
         /// profile, then "-----" and the land's info: class type; vertex multiplier; state; baba; xp; profiles
-        /// ("id#name#active#image" joined by '%'); max height; packs.</summary>
+        /// ("id#name#active#image" joined by '%'); max height; packs. With develope=true the saved build instead (Builder.cs).</summary>
         Response LoadBuilding(Request request)
         {
             if (AccountOf(request) == null) return Unauthorized();
             lands.TryGetValue(request.Field("landid"), out Land land);
             if (land == null) return Response.Text("-----0;1;0;0;0;;30;");
+            if (request.Field("develope") == "true") return LoadDevelopBuilding(request, land);
             return Response.Text((land.Active?.Published ?? "") + "-----" + LandInfo(land));
         }
 
         static string LandInfo(Land l) => string.Join(";", l.ClassType, "1", l.State, l.Baba, l.Xp,
             string.Join("%", l.Profiles.Select(p => p.Id + "#" + p.Name + "#" + p.Active + "#" + p.Image)),
-            l.MaxHeight.ToString(CultureInfo.InvariantCulture), "");
+            l.MaxHeight.ToString(CultureInfo.InvariantCulture), string.Join(",", l.Packs));
 
         Land LandOf(string landId)
         {
