@@ -194,6 +194,7 @@ public class Builder : MonoBehaviour
             if (hierarcheyObject.activeInHierarchy) ShowSelectedObjectsInHierarchy();
         };
         rTObjectSelection.WillBeDeleted += () => rTObjectSelection.SelectedObjects.ForEach(OnDeleteObject);
+        rTObjectSelection.Deleted += CalculateMaterialAndVerticesUsed;
         rTObjectSelection.Duplicated += result =>
         {
             for (int i = 0; i < result.NumDuplicatedRoots; i++)
@@ -208,11 +209,13 @@ public class Builder : MonoBehaviour
         {
             (action as DeleteSelectedObjectsAction)?.DeletedObjects.ForEach(OnDeleteObjectUndo);
             (action as DuplicateSelectedObjectsAction)?.DuplicateRoots.ForEach(OnDeleteObject);
+            CalculateMaterialAndVerticesUsed();
         };
         rTUndoRedo.RedoEnd += action =>
         {
             (action as DeleteSelectedObjectsAction)?.DeletedObjects.ForEach(OnDeleteObjectRedo);
             (action as DuplicateSelectedObjectsAction)?.DuplicateRoots.ForEach(OnDeleteObjectUndo);
+            CalculateMaterialAndVerticesUsed();
         };
     }
 

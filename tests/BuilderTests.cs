@@ -224,8 +224,10 @@ namespace Tests
             Click("HUD/Toolbox/Delete");
             Assert.Equal(new[] { wall }, Land.BuildedObjects);
             Assert.False(copy.gameObject.activeSelf);
+            Assert.Equal("Vertex Limit : 200/1000", b.vertexUsedText.text);
             Click("HUD/Toolbox/Undo");
             Assert.Equal(new[] { wall, copy }, Land.BuildedObjects);
+            Assert.Equal("Vertex Limit : 400/1000", b.vertexUsedText.text);
             Click("HUD/Toolbox/Redo");
             Assert.Equal(new[] { wall }, b.builderCreatedModels);
             Click("HUD/Toolbox/Undo");
