@@ -18,6 +18,7 @@ namespace Host
             RegisterPlayerPrefabs();
             RegisterPlaces();
             RegisterWorldPrefabs();
+            RegisterBuilderPrefabs();
         }
     }
 }
