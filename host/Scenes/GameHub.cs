@@ -29,7 +29,6 @@ namespace Host
 
         static void GameHub()
         {
-            if (!GameRefs.mainChatObject) GameRefs.mainChatObject = Compose.Ui("Main Chat", GameHud);
             var hub = Compose.Object("Game Center").transform;
             hub.position = new Vector3(60, 0, -90);
             var screen = Compose.Object("Screen", hub);

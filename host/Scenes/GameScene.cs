@@ -4,9 +4,9 @@
 // reaches the shared parts through GameRefs, GameManager and GameHud.
 // Layout (x, z; the player spawns at the origin; keep areas apart): Places north (skate park x -50..50, z 40..140),
 // east (stadium x 25..45, z -20..20), west (graveyard x -81..-39, z -8..4), south (balloon x -8..8, z -61..-32), obstacle
-// challenge x 97..103, z 99..141; Player's no-jetpack zone x -25..-15, z -5..5; World's lands x 60..140, z -2..45 and its
-// boards, NFT exhibits, gift pad and place triggers with the places they load x -315..-27, z -220..-140; Zombies
-// x -210..-190, z 0..48; SessionFeatures' menu places x 60..480, z 70..90 and map lands x -320..-100, z -100.
+// challenge x 97..103, z 99..141; Player's no-jetpack zone x -25..-15, z -5..5; World's lands x 60..140, z -2..45 and
+// x -320..-90, z -100..-90 (the ones the map search lists) and its boards, NFT exhibits, gift pad and place triggers with
+// the places they load x -315..-27, z -220..-140; Zombies x -210..-190, z 0..48; SessionFeatures' menu places x 60..480, z 70..90.
 using System.Collections.Generic;
 using Cinemachine;
 using Funly.SkyStudio;

@@ -47,6 +47,7 @@ namespace Host
                     ("emojiParent", Compose.Ui("Emoji", row.transform).transform));
                 return row;
             }
+            GameRefs.mainChatObject = main;
             var input = Compose.Input("Chat Input", main.transform);
             input.placeholder.gameObject.SetActive(false);
             var pack = Compose.Ui("Emoji Pack", main.transform);
@@ -74,22 +75,13 @@ namespace Host
             GameRefs.chatMouthpiece = mouthpiece.Add<ChatMouthpiece>(("ChatBubblePrefab", bubble));
         }
 
-        /// <summary>The menu opener (M) with the canvas it opens the menu popup on, and what the menu's calls read: the
-        /// popup sound, the QR image, the spinner and the teleport overlay (its Loadinger); the avatar popup's close.</summary>
+        /// <summary>The menu opener (M) with the canvas it opens the menu popup on (the popup's sound, QR image and spinner
+        /// that the menu's calls read are World's billboard popup's; the teleport overlay is Player's); the avatar popup's close.</summary>
         static void GameMenuPopup()
         {
-            var g = GameManager;
             var canvas = Compose.Canvas("Canvas");
             canvas.gameObject.Add<DestroyObjectOnServer>();
             canvas.gameObject.Add<GameMenuOpener>(("popupPrefab", Engine.BuildAsset(MenuPrefab)));
-            if (!g.popupBillboard) g.popupBillboard = Compose.Ui("Popup Billboard", GameHud, false);
-            g.popupBillboard.Add<AudioSource>();
-            if (!g.qrImage) g.qrImage = Compose.Image("QR", GameHud, false);
-            if (!g.spiner) g.spiner = GameRefs.spinner;
-            var loading = Object.FindObjectOfType<PlayerFeaturesManager>(true).loadingObject;
-            if (!loading.GetComponent<Loadinger>())
-                loading.Add<Loadinger>(("loadingText", Compose.Text("Text", loading.transform)), ("backImage", Compose.Image("Back", loading.transform)));
-            loading.Add<CanvasGroup>();
             GameManager.creatAvatar_popup.Add<Animator>();
             var avatarPopup = GameManager.creatAvatar_popup.Add<CreateAvatar_Handler>();
             Compose.Button("Close", avatarPopup.transform, "Close", avatarPopup.close_popUp);
@@ -97,7 +89,8 @@ namespace Host
 
         /// <summary>
         /// The menu popup: each place with its show-path card, teleport button and tutorial mask; the close button; the
-        /// settings panel (setCurrentSetting, anti-aliasing and frame-rate choices); account deletion and disconnect.
+        /// settings panel (setCurrentSetting, anti-aliasing and frame-rate choices); account deletion and disconnect; World's
+        /// pages (My Items, My Lands) and Exit.
         /// </summary>
         static GameObject MenuPrefab()
         {
@@ -135,6 +128,7 @@ namespace Host
             var disconnect = Compose.Object("Disconnect", t, false);
             disconnect.Add<DisconnectManager>();
             UnityEventTools.AddBoolPersistentListener(Compose.Button("Disconnect Button", t, "Disconnect").onClick, disconnect.SetActive, true);
+            MenuPages(t);
             return root;
         }
 
@@ -168,9 +162,8 @@ namespace Host
 
         /// <summary>
         /// The full map's search (field, eight suggestions, eight markers, the selected place's image, show-path and
-        /// teleport), its open and close buttons, and the places and lands it finds: the menu's places (main locations,
-        /// each tagged with its name, with its spawn point as child 0; the two parks start the tutorial's next stage)
-        /// and a few lands in the land list it reads.
+        /// teleport), its open and close buttons, and the places it finds besides World's lands: the menu's places (main
+        /// locations, each tagged with its name, with its spawn point as child 0; the two parks start the tutorial's next stage).
         /// </summary>
         static void GameMapSearch()
         {
@@ -190,16 +183,6 @@ namespace Host
                 }
                 locations.mainLocationsConfigs.Add(new MainLocationsConfig { id = MenuPlaces[i], landObject = place, landImage = Resources.Load<Sprite>("Places/" + MenuPlaces[i]) });
             }
-            var lands = Compose.Object("Lands", world).Add<MeshCreator>();
-            for (int i = 0; i < 12; i++)
-            {
-                string id = i < 10 ? "A1" + i : "B" + i;
-                var land = Compose.Object(id, world);
-                land.transform.position = new Vector3(-100 - 20 * i, 0, -100);
-                lands.landsMeshDataCreatedList.Add(new LandMeshCreateData { id = id, landObject = land });
-            }
-            locations.meshCreator = lands;
-            r.pathLand = Compose.Object("Path Land").transform;
 
             var map = GameHud.Find("MiniMap");
             r.searchIconObjecet = Compose.Button("Open Map", map, "Map", r.BLMiniMap.ToggleSize).gameObject;

@@ -23,7 +23,6 @@ namespace Host
             GameInteractionUi();
             GameBoards();
             GameNfts();
-            GameMenuPages();
             GameGiftPads();
             GamePlaceTriggers();
             GameLands();
@@ -66,7 +65,8 @@ namespace Host
             return go;
         }
 
-        /// <summary>The crosshair's sprites, the billboard's goods popup, the NFT market popup and the kick window.</summary>
+        /// <summary>The crosshair's sprites, the billboard's goods popup (its sound, QR image and spinner are also what the game
+        /// menu's calls read), the NFT market popup, the kick window and the message the menu's perk page shows.</summary>
         static void GameInteractionUi()
         {
             var g = GameManager;
@@ -116,6 +116,7 @@ namespace Host
             UnityEventTools.AddBoolPersistentListener(kick.onClick, g.UserFinalKickWindow.SetActive, false);
             var cancel = Compose.Button("Cancel", g.UserFinalKickWindow.transform, "Cancel");
             UnityEventTools.AddBoolPersistentListener(cancel.onClick, g.UserFinalKickWindow.SetActive, false);
+            GameRefs.jetPackNotOnSky = Compose.Ui("Jetpack Not On Sky", GameHud, active: false);
         }
 
         /// <summary>Billboard "b1" polls its details while the player is near (billTrig) and goods boards "g1", "g2" are
@@ -167,19 +168,17 @@ namespace Host
             return (popup, image);
         }
 
-        /// <summary>The menu's pages this area fills: "My Items" (the perk items with their levels and allow ticks; the
-        /// jetpacks exclude each other) and "My Lands" (AssetsLoaderMeunu: one item a land, with path and teleport). The
-        /// menu is opened by its own opener; the page buttons switch pages; Exit quits the game.</summary>
-        static void GameMenuPages()
+        /// <summary>The pages this area fills in the menu popup (SessionFeatures' MenuPrefab): "My Items" (the perk items with
+        /// their levels and allow ticks; the jetpacks exclude each other) and "My Lands" (AssetsLoaderMeunu: one item a land,
+        /// with path and teleport). The page buttons switch pages; Exit quits the game.</summary>
+        static void MenuPages(Transform menu)
         {
-            if (Object.FindObjectOfType<GameMenu>(true) == null) Compose.Object("GameMenu").Add<GameMenu>();
-            var menu = Compose.Ui("Menu", GameHud, active: false);
-            Compose.Button("Exit", menu.transform, "Exit", menu.Add<exit>().exitGame);
-            var items = Compose.Ui("My Items", menu.transform, active: false);
-            var lands = Compose.Ui("My Lands", menu.transform, active: false);
+            Compose.Button("Exit", menu, "Exit", menu.gameObject.Add<exit>().exitGame);
+            var items = Compose.Ui("My Items", menu, active: false);
+            var lands = Compose.Ui("My Lands", menu, active: false);
             foreach (var page in new[] { items, lands })
             {
-                var tab = Compose.Button(page.name + " Tab", menu.transform, page.name);
+                var tab = Compose.Button(page.name + " Tab", menu, page.name);
                 UnityEventTools.AddBoolPersistentListener(tab.onClick, page.SetActive, true);
                 UnityEventTools.AddBoolPersistentListener(tab.onClick, (page == items ? lands : items).SetActive, false);
             }
@@ -193,12 +192,6 @@ namespace Host
                 jetpacks[i].jetPackIndex = i;
                 jetpacks[i].jetpacksList = jetpacks;
             }
-            GameRefs.jetPackNotOnSky = Compose.Ui("Jetpack Not On Sky", GameHud, active: false);
-
-            // The teleport's overlay (PlayerFeaturesManager.loadingObject), copied for each teleport the land items start.
-            var teleportOverlay = GameHud.Find("Teleport Loading");
-            teleportOverlay.gameObject.Add<Loadinger>(("loadingText", Compose.Text("Text", teleportOverlay)), ("backImage", Compose.Image("Back", teleportOverlay)));
-            teleportOverlay.gameObject.Add<CanvasGroup>();
 
             var landItem = PerkItem("Land Item", lands.transform, NftType.Land);
             landItem.gameObject.SetActive(false);
@@ -344,7 +337,7 @@ namespace Host
         /// The lands: MeshCreator reads Resources "mapdata" and each land becomes an object with its plate mesh, a solid
         /// plate collider and renderer (switched on for the player's own lands), the orb trigger (child 0, layer 20) the
         /// player's interactor enters, the click detector and the stop collider; every land is one of MeshCreator's lands to
-        /// load. HomeBuilder loads the published builds the land detector queues; a HUD button toggles the other lands'
+        /// load, and the lands the map search (LocationManager) finds. HomeBuilder loads the published builds the land detector queues; a HUD button toggles the other lands'
         /// visibility; the mobile land buttons press a land's numbered inputs; a wall around land "d36" opens for its owner.
         /// </summary>
         static void GameLands()
@@ -352,6 +345,7 @@ namespace Host
             var r = GameRefs;
             var creator = Compose.Object("MeshCreator").Add<MeshCreator>();
             creator.RetriveDataFromList();
+            Object.FindObjectOfType<LocationManager>(true).meshCreator = creator;
             var lands = Compose.Object("Lands");
             foreach (var data in creator.landsMeshDataCreatedList) data.landObject = Land(data, lands.transform);
             creator.StartBuilding();

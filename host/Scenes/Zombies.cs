@@ -36,9 +36,7 @@ namespace Host
         static void GameZombies()
         {
             var r = GameRefs;
-            // The lobby clears the loaded lands and hides the main chat; areas owning those may have composed them.
-            if (!Object.FindObjectOfType<HomeBuilder>(true)) Compose.Object("HomeBuilder").Add<HomeBuilder>();
-            if (!r.mainChatObject) r.mainChatObject = Compose.Ui("Main Chat", GameHud);
+            // The lobby clears the loaded lands (World's HomeBuilder) and hides the main chat (SessionFeatures').
             r.zombieLobbyCantEnter = Compose.Text("Zombie Lobby Cant Enter", GameHud, "You need a weapon NFT to enter the zombie lobby.", false).gameObject;
             var area = Compose.Object("Zombie Event Place");
             area.transform.position = ZombieArea;
