@@ -40,13 +40,10 @@ public class SampleLandProfile : MonoBehaviour
 
     private void LandProfileNameFilledChanged(string arg0)
     {
-        // With no data yet, a fresh LandProfilesData is used, so the lookup matches whichever
-        // profile has its default profileNumber.
-        if (landProfilesData == null) landProfilesData = new LandProfilesData();
-
-        // Both name fields rename the matching profile in the current land; Find returning null
-        // makes this throw.
-        HomeBuilder.Instance.currentBuildingLand.landProfilesDatas.Find(x => x.profileNumber == landProfilesData.profileNumber).profileName = arg0;
+        // Only a loaded profile's row renames it, to its name field's text; the create form has no
+        // profile, and its new-name field (also cleared on enable) names the profile to make.
+        if (landProfilesData != null)
+            HomeBuilder.Instance.currentBuildingLand.landProfilesDatas.Find(x => x.profileNumber == landProfilesData.profileNumber).profileName = currentLandNameFiled.text;
 
         newLandButton.interactable = newLandNameFiled.text.Length > 0;
     }

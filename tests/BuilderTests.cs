@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static Tests.BuilderKit;
 
 namespace Tests
 {
@@ -14,42 +15,6 @@ namespace Tests
         /// <summary>A wall with an input button component (key 3), as LandCode saves it.</summary>
         const string Wall = "0;0;0;0;;;;(125,1,15);(0,0,0);(1,1,1);-1;ib;InputButton[Button[ib1[1[{True{{{{3{Pressed>1>{Released>1>{;0;Button;True;-1;*";
 
-        /// <summary>Signs in holding land d36 (with the saved build) and returns the local player once the overlay ended.</summary>
-        static PlayerMovments Play(World world, string saved = null)
-        {
-            if (saved != null) world.Server.SaveBuild("d36", saved);
-            var player = world.StartSession(tutorialPassed: true, beforeSignIn: () => world.Server.GiveLand(World.Email, "d36", "Lakeside", "3601"));
-            World.RunUntil(() => Loadinger.Instance == null, 10, "the loading overlay to end");
-            return player;
-        }
-
-        /// <summary>Ctrl+click on the land from its edge; returns the builder once it has loaded the land.</summary>
-        static Builder Enter(PlayerMovments player)
-        {
-            player.transform.SetPositionAndRotation(new Vector3(120, 0, -3), Quaternion.identity);
-            Engine.RunFor(0.3f);
-            Input.PressKey(KeyCode.LeftControl);
-            Input.PressKey(KeyCode.Mouse0);
-            World.RunUntil(() => Builder.Instance != null && Builder.Instance.packSelectionCreatedUis.Count > 0, 5, "the builder to load the land");
-            Input.ReleaseKey(KeyCode.Mouse0);
-            Input.ReleaseKey(KeyCode.LeftControl);
-            return Builder.Instance;
-        }
-
-        static void Click(string path) => Assert.True(UIInput.Click(Builder.Instance.transform.Find(path).gameObject), path);
-
-        /// <summary>Opens the pack, the category and the type, and clicks the model's button.</summary>
-        static void Pick(string pack, int category, int type, int model)
-        {
-            var b = Builder.Instance;
-            if (b.modelSelectionPanel.activeSelf) Click("HUD/Model Pack/Pack Panel/Back To Packs");
-            UIInput.Click(b.packSelectionCreatedUis.Single(p => p.nameText.text == pack).selectBtn);
-            UIInput.Click(b.modelCategoryCreatedUis[category].selectBtn);
-            UIInput.Click(b.modelTypeCreatedUis[type].selectBtn);
-            UIInput.Click(b.modelSelectionCreatedUis[model].selectBtn);
-        }
-
-        static LandCode Land => HomeBuilder.Instance.currentBuildingLand;
         static bool SaveButtonFree => Builder.Instance.autoSaveObjects[0].GetComponent<UnityEngine.UI.Button>().interactable;
         static string SavePopup => GameObject.Find("Save Popup(Clone)")?.GetComponentInChildren<TMP_Text>().text;
 
@@ -81,7 +46,7 @@ namespace Tests
             Assert.StartsWith("0;0;0;0;;;;(15,1.1,15);(0,0,0);(1,1,1);-1;ib;Default[", records[0]); // local to the land at (110,-0.1,0)
             Assert.Contains("%InputButton[Button[ib1[1[{True{{{{3{Pressed>1>{Released>1>{%", records[0]);
             Assert.StartsWith("0;1;0;0;", records[1]);
-            Assert.Equal(world.Server.BaseUrl + "assets/lands/d36-1.jpg", image);
+            Assert.Equal("d36-1", image); // the picture of profile 1
             Assert.True(player.gameObject.activeSelf && player.followCamera.gameObject.activeSelf && InteractionsManager.Instance.gameObject.activeSelf);
             Assert.False(InGamePermissionManager.Instance.IsBuildingOnLand || InGamePermissionManager.Instance.IsFreezed);
 

@@ -50,6 +50,7 @@ namespace Host
             GameZombies();
             GameWorldArea();
             GameBuilder();
+            GameBuilderPanels();
         }
 
         /// <summary>The main camera, the event system, the ground the player stands on, a fountain's particles and a terrain.</summary>

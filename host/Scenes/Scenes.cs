@@ -19,6 +19,7 @@ namespace Host
             RegisterPlaces();
             RegisterWorldPrefabs();
             RegisterBuilderPrefabs();
+            RegisterBuilderPanelPrefabs();
         }
     }
 }

@@ -1,10 +1,12 @@
 // Stand-in for the game's HTTP server (not the real server): the land builder's saves (savebuilding2, and the
-// development build loadbuilding&develope=true answers), the land's screenshot (buildingselfi) and the builder's paid
-// services (purchase_services).
+// development build loadbuilding&develope=true answers) on the land's build profiles (made, switched and renamed through
+// those two actions), the land's screenshot (buildingselfi, the profile's picture) and the builder's paid services
+// (purchase_services).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 
 namespace GameServer
@@ -23,16 +25,22 @@ namespace GameServer
         }
 
         /// <summary>loadbuilding&amp;develope=true: the build last saved on the profile asked for (id), else on the
-        /// active one, then "-----" and the land's info.</summary>
+        /// active one, then "-----" and the land's info. The owner's active=true makes that profile the active one, and
+        /// a profile name renames it.</summary>
         Response LoadDevelopBuilding(Request request, Land land)
         {
             LandProfile p = land.Profiles.Find(x => x.Id == request.Field("id")) ?? land.Active;
+            if (p != null && land.Owner == AccountOf(request))
+            {
+                if (request.Field("active") == "true") land.Profiles.ForEach(x => x.Active = x == p);
+                if (request.Field("profile") != "") p.Name = request.Field("profile");
+            }
             return Response.Text((p?.Saved ?? "") + "-----" + LandInfo(land));
         }
 
         /// <summary>savebuilding2 (index, gzip=true, POST landid, landdata = Deflate + Base64 of the land string or of
         /// "empty", landpublish, id, profile, active; Bearer): the owner's build saved on the profile with that id (id "0"
-        /// makes a new active profile with that name); published too when landpublish is true.</summary>
+        /// makes a new active profile; an existing one takes the name sent); published too when landpublish is true.</summary>
         Response SaveBuilding(Request request)
         {
             Account a = AccountOf(request);
@@ -52,15 +60,17 @@ namespace GameServer
             if (p == null)
             {
                 land.Profiles.ForEach(x => x.Active = false);
-                land.Profiles.Add(p = new LandProfile { Id = (land.Profiles.Count + 1).ToString(), Name = request.Field("profile"), Active = true });
+                land.Profiles.Add(p = new LandProfile { Id = (land.Profiles.Count + 1).ToString(), Active = true });
             }
+            p.Name = request.Field("profile");
             p.Saved = build == "empty" ? "" : build;
             if (request.Field("landpublish").Equals("true", StringComparison.OrdinalIgnoreCase)) p.Published = p.Saved;
             return Response.Json(Json("status", "success", "id", p.Id));
         }
 
         /// <summary>buildingselfi (index, GET landid, id; POST photo = Base64 of the picture; Bearer): the owner's
-        /// screenshot of the land, served as the profile's image.</summary>
+        /// screenshot of the land, the profile's picture: its name in the info block, served at
+        /// selfies/buildings/&lt;name&gt;.jpg.</summary>
         Response BuildingSelfie(Request request)
         {
             Account a = AccountOf(request);
@@ -71,9 +81,8 @@ namespace GameServer
             byte[] photo;
             try { photo = Convert.FromBase64String(request.Field("photo")); }
             catch (FormatException) { return Error("The photo cannot be read."); }
-            string path = "lands/" + land.Id + "-" + p.Id + ".jpg";
-            assets[path] = photo;
-            p.Image = BaseUrl + "assets/" + path;
+            p.Image = land.Id + "-" + p.Id;
+            pages["selfies/buildings/" + p.Image + ".jpg"] = _ => Response.Bytes(photo, "image/jpeg");
             return Response.Json(Json("status", "success", "image", p.Image));
         }
 
@@ -105,7 +114,7 @@ namespace GameServer
             }
         }
 
-        /// <summary>Test-only: the active profile's saved and published builds and its image link.</summary>
+        /// <summary>Test-only: the active profile's saved and published builds and its picture's name.</summary>
         public (string Saved, string Published, string Image) Builds(string landId)
         {
             lock (gate)
@@ -114,5 +123,15 @@ namespace GameServer
                 return (p?.Saved, p?.Published, p?.Image);
             }
         }
+
+        /// <summary>Test-only: the land's profiles as "id name active" with the build saved on each.</summary>
+        public (string Profile, string Saved)[] Profiles(string landId)
+        {
+            lock (gate) return LandOf(landId).Profiles.Select(p => (p.Id + " " + p.Name + " " + p.Active, p.Saved)).ToArray();
+        }
+
+        /// <summary>Test-only: the land's class (landTypeConfigs' landTypeNumber, which sets its vertex and material
+        /// limits).</summary>
+        public void SetLandClass(string landId, int classType) { lock (gate) LandOf(landId).ClassType = classType; }
     }
 }
