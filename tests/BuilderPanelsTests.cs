@@ -122,10 +122,11 @@ namespace Tests
             Type(position.yRotationField, "90");
             Type(position.tagField, "door");
             Type(position.layerField, "walls");
-            Assert.True(UIInput.Choose(position.handlePositionDropDown, 2));
+            Assert.True(UIInput.Choose(position.spaceDropDown, 1) && UIInput.Choose(position.handlePositionDropDown, 2));
             Assert.True(position.customPivotObject.activeSelf);
             Assert.Equal(90, wall.transform.eulerAngles.y, 3);
-            Assert.Equal(("door", "walls", 2), (wall.GetComponent<DefaultComponentCode>().tag, wall.GetComponent<DefaultComponentCode>().layer, wall.GetComponent<DefaultComponentCode>().handlePositionValue));
+            var values = wall.GetComponent<DefaultComponentCode>();
+            Assert.Equal(("door", "walls", 1, 2), (values.tag, values.layer, values.spaceValue, values.handlePositionValue));
 
             Pick("Basic", 0, 0, 0);
             var other = Land.BuildedObjects[1];
