@@ -81,7 +81,9 @@ public class ConditionalEventComponentCode : MonoBehaviour, IComponentCode
           
             }
         
-        if (!(events.Count >= eventsList.Count && HomeBuilder.EventIsValied(singleEvent)))
+        // Rows left empty ask for nothing (saving drops them), and an empty list is never met.
+        int listed = eventsList.FindAll(HomeBuilder.EventIsValied).Count;
+        if (!(listed > 0 && events.Count >= listed && HomeBuilder.EventIsValied(singleEvent)))
         {
             return;
         }

@@ -66,6 +66,11 @@ public class EventRandomizerComponentCodeUI : MonoBehaviour, IComponentCodeUI
             codeThis.isOn = enableToggle.isOn;
             codeThis.enableEvent = HomeBuilder.InputFieldToEvent(enableEvent, "");
             codeThis.disableEvent = HomeBuilder.InputFieldToEvent(disableEvent, "");
+            codeThis.eventsList.Clear();
+            for (int i = 0; i < createdAddObjets.Count; i++)
+            {
+                codeThis.eventsList.Add(HomeBuilder.InputFieldToEvent(createdAddObjets[i].transform.GetChild(1).GetComponent<TMP_InputField>(), ""));
+            }
 
             //check if value inserted is correct
             int amountRandom = int.Parse(amountToRandomizeFiled.text);
@@ -74,8 +79,6 @@ public class EventRandomizerComponentCodeUI : MonoBehaviour, IComponentCodeUI
                 amountRandom = 0;
 
             int validEventCount = 0;
-            // Counts valid events in the current list before the rows are read back, so a row just
-            // edited is counted only on the next change.
             for (int i = 0; i < codeThis.eventsList.Count; i++)
             {
                 if (HomeBuilder.EventIsValied(codeThis.eventsList[i]))
@@ -90,11 +93,6 @@ public class EventRandomizerComponentCodeUI : MonoBehaviour, IComponentCodeUI
             //then store it
             codeThis.amountToRandomize = amountRandom;
 
-            codeThis.eventsList.Clear();
-            for (int i = 0; i < createdAddObjets.Count; i++)
-            {
-                codeThis.eventsList.Add(HomeBuilder.InputFieldToEvent(createdAddObjets[i].transform.GetChild(1).GetComponent<TMP_InputField>(), ""));
-            }
         }
         catch (Exception e)
         {

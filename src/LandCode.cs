@@ -373,17 +373,19 @@ public class LandCode : MonoBehaviour
             // does not see this one again.
             eventComponents.Remove(currentEvent);
 
-            for (int j = 0; j < BuildedObjects.Count; j++)
+            // Handed round a copy of the list, since a handler may take its object off the land (Destroy).
+            List<BuilderCreatedModel> models = new List<BuilderCreatedModel>(BuildedObjects);
+            for (int j = 0; j < models.Count; j++)
             {
-                if (BuildedObjects[j] == null)
+                if (models[j] == null)
                 {
                     continue;
                 }
-                if (BuildedObjects[j].attachedComponents != null)
+                if (models[j].attachedComponents != null)
                 {
-                    for (int k = 0; k < BuildedObjects[j].attachedComponents.Count; k++)
+                    for (int k = 0; k < models[j].attachedComponents.Count; k++)
                     {
-                        BuildedObjects[j].attachedComponents[k].HandleEvent(currentEvent);
+                        models[j].attachedComponents[k].HandleEvent(currentEvent);
                     }
                 }
             }
