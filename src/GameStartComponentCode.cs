@@ -41,6 +41,7 @@ public class GameStartComponentCode : MonoBehaviour,IComponentCode
         var duplicatedCode = icomComponentCode as GameStartComponentCode;
         eventToStart = HomeBuilder.DuplicateEventFromSource(duplicatedCode.eventToStart);
         onGameStartedEvent = HomeBuilder.DuplicateEventFromSource(duplicatedCode.onGameStartedEvent);
+        autoStart = duplicatedCode.autoStart;
     }
 
     public void HandleEvent(EventComponent eventToRise)

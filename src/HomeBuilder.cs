@@ -197,7 +197,8 @@ public class HomeBuilder : MonoBehaviour
             return;
         }
 
-        if (landCode.landFullyLoaded)
+        // A land the own-land load is loading is not queued beside it, or it would get each model twice.
+        if (landCode.landFullyLoaded || landCode == currentLoadingLand)
         {
             return;
         }

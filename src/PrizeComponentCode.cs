@@ -53,6 +53,8 @@ public class PrizeComponentCode : MonoBehaviour, IComponentCode
         // The source must be a PrizeComponentCode; any other type gives null and the next line
         // throws.
         PrizeComponentCode originalComponentCode = (icomComponentCode as PrizeComponentCode);
+        eventToGizePrize = HomeBuilder.DuplicateEventFromSource(originalComponentCode.eventToGizePrize);
+        gameName = originalComponentCode.gameName;
         currentState = originalComponentCode.currentState;
         baba = originalComponentCode.baba;
         xp = originalComponentCode.xp;

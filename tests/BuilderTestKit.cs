@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using StarterAssets;
 using TMPro;
@@ -29,6 +30,8 @@ namespace Tests
         /// <summary>Ctrl+click on the land from its edge; returns the builder once it has loaded the land.</summary>
         public static Builder Enter(PlayerMovments player)
         {
+            // The land takes a new load only a second after its last one, so the builder then loads the saved build.
+            World.RunUntil(() => Time.time - LandD36.lastTimeCreateLandOrderRecived > 1, 2, "a second since the land's last load");
             player.transform.SetPositionAndRotation(new Vector3(120, 0, -3), Quaternion.identity);
             Engine.RunFor(0.3f);
             Input.PressKey(KeyCode.LeftControl);
@@ -154,6 +157,36 @@ namespace Tests
         {
             LandD36.AddNewEventToList(new EventComponent { id = id, value = value });
             Engine.RunFor(0.1f);
+        }
+
+        /// <summary>The ids of the events land d36 hands to its components from now on, in order (a listener on its
+        /// first model; call it after Leave).</summary>
+        public static List<string> Listen()
+        {
+            var model = LandD36.BuildedObjects[0];
+            var log = model.gameObject.AddComponent<EventLog>();
+            model.attachedComponents.Add(log);
+            return log.Ids;
+        }
+
+        sealed class EventLog : MonoBehaviour, IComponentCode
+        {
+            public readonly List<string> Ids = new List<string>();
+            public string customName { get; set; }
+            public string orderName { get; set; }
+            public string id { get; set; }
+            public ComponentType ComponentType { get; set; } = ComponentType.GameEnd; // a type no builder component has
+            public LandCode landCode { get; set; }
+            public void HandleEvent(EventComponent e) => Ids.Add(e.id);
+            public void Start() { }
+            public string ReturnValuesStringToSaveData() => "";
+            public void LoadValuesFromStringData(string[] data) { }
+            public List<EventComponent> MyEvents() => new List<EventComponent>();
+            public void OnDestroy() { }
+            public void OnPlayerEnterTheLand() { }
+            public void SetInitialValuesForObject() { }
+            public void LoadObjectBackToInitialValues() { }
+            public void ApplyDuplication(IComponentCode source) { }
         }
     }
 }

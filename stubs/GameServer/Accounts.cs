@@ -270,7 +270,7 @@ namespace GameServer
             "use_def_avatar", "True",
             "datediff", HoursSinceCreated(a).ToString(),
             "token_badge", "0",
-            "nft_new", "",
+            "nft_new", NftsOf(a),
             "userclan", "",
             "clanname", "",
             "server", ServerIp,

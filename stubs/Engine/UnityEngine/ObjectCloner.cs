@@ -58,11 +58,15 @@ namespace UnityEngine
                 {
                     if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
                     if (f.IsDefined(typeof(CompilerGeneratedAttribute)) && !f.IsDefined(typeof(SerializeField)) && !engineType) continue;
+                    if (InterfaceTyped(f.FieldType)) continue; // Unity does not serialize interface fields (nor their lists)
                     if (engineType || f.IsPublic || f.IsDefined(typeof(SerializeField))) list.Add(f);
                 }
             }
             return fieldCache[type] = list.ToArray();
         }
+
+        static bool InterfaceTyped(Type t) =>
+            (t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : t).IsInterface;
 
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
         {
