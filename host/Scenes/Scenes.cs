@@ -21,6 +21,7 @@ namespace Host
             RegisterBuilderPrefabs();
             RegisterBuilderPanelPrefabs();
             RegisterComponentsLogicA();
+            RegisterLogicBPrefabs();
         }
     }
 }
