@@ -197,7 +197,9 @@ public class HomeBuilder : MonoBehaviour
             return;
         }
 
-        if (landCode.landFullyLoaded)
+        // A land its own build is loading into (GetBuildDataFromServerAndLoadModels) is not queued
+        // as well, so its models are not spawned twice.
+        if (landCode.landFullyLoaded || landCode == currentLoadingLand)
         {
             return;
         }

@@ -26,10 +26,11 @@ namespace Tests
             return player;
         }
 
-        /// <summary>Ctrl+click on the land from its edge; returns the builder once it has loaded the land.</summary>
+        /// <summary>Ctrl+click on the land from its edge, looking north onto it; returns the builder once it has loaded the land.</summary>
         public static Builder Enter(PlayerMovments player)
         {
             player.transform.SetPositionAndRotation(new Vector3(120, 0, -3), Quaternion.identity);
+            player._cinemachineTargetYaw = 0; // the view north, onto the land (a teleport may have turned it)
             Engine.RunFor(0.3f);
             Input.PressKey(KeyCode.LeftControl);
             Input.PressKey(KeyCode.Mouse0);
