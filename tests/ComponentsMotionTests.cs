@@ -29,6 +29,20 @@ namespace Tests
             return ear.heard;
         }
 
+        /// <summary>Places a wall and moves it to x (along the land, from its west edge) through its Default panel; the
+        /// walls stand at the land's north side.</summary>
+        static BuilderCreatedModel Wall(float x)
+        {
+            Pick("Basic", 0, 0, 0);
+            var wall = Land.BuildedObjects.Last();
+            Select(wall);
+            Properties();
+            var position = Panels<DefaultComponentUI>(ComponentType.Default).Single();
+            Open(position);
+            Type(position.xPositionField, x.ToString());
+            return wall;
+        }
+
         [Fact]
         public void FollowMovesTheModelToThePlayerRaisingItsStartAndReachedEvents()
         {
@@ -48,10 +62,8 @@ namespace Tests
             var wall = LandD36.BuildedObjects.Single().transform;
             Assert.Equal("go", string.Join(",", heard));
             Assert.Equal(0, Vector3.Distance(wall.position, new Vector3(125, 0.5f, 27.5f)), 0.2); // 4 m/s, height kept
-            var sw = System.Diagnostics.Stopwatch.StartNew();
             Engine.RunFor(4);
-            System.Console.WriteLine("RUN4 " + sw.ElapsedMilliseconds + " behaviours " + Object.FindObjectsOfType<MonoBehaviour>(true).Length + " gos " + Object.FindObjectsOfType<Transform>(true).Length);
-            Assert.Equal(1.5f, Vector3.Distance(wall.position, player.hipTransform.position), 1);
+            Assert.Equal(1.5f, Vector3.Distance(wall.position, player.hipTransform.position), 0.1);
             Assert.Equal(new[] { "go", "there" }, heard);
 
             Enter(player);
@@ -86,6 +98,192 @@ namespace Tests
             Enter(player);
             var code = Land.BuildedObjects.Single().GetComponent<TeleportComponentCode>();
             Assert.Equal((new Vector3(125, 0.5f, 29.5f), new Vector3(0, 90, 0), "jump", "landed"), (code.pos, code.rot, code.startTeleport.id, code.onTeleportEnd.id));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void RigidBodyGivesTheModelItsBodyUntilItsOffEventDestroysIt()
+        {
+            using var world = new World();
+            var player = Play(world);
+            Enter(player);
+            Pick("Basic", 0, 0, 0);
+            Select(Land.BuildedObjects.Single());
+            var panel = AddComponent<RigidbodyComponentCodeUI>(ComponentType.RigidBody);
+            Type(panel.mass, "2");
+            Type(panel.drag, "0.5");
+            Type(panel.bounce, "0.8");
+            Type(panel.friction, "0.2");
+            Type(panel.eventToDisableFiled, "calm");
+            UIInput.Click(panel.freezXpos.gameObject);
+            UIInput.Click(panel.freezYrot.gameObject);
+            Assert.Null(Land.BuildedObjects.Single().GetComponent<Rigidbody>()); // no body while building
+            Leave();
+            WalkOn(player);
+            Engine.RunFor(0.5f);
+            var body = LandD36.BuildedObjects.Single().GetComponent<Rigidbody>();
+            Assert.Equal((2f, 0.5f, RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezeRotationY), (body.mass, body.drag, body.constraints));
+            Assert.True(body.velocity.y < -1 && body.useGravity);
+            Raise("calm");
+            Assert.Null(LandD36.BuildedObjects.Single().GetComponent<Rigidbody>());
+
+            Enter(player);
+            var code = Land.BuildedObjects.Single().GetComponent<RigidbodyComponentCode>();
+            Assert.Equal((2f, 0.5f, 0.8f, 0.2f, "calm"), (code.mass, code.drag, code.bounce, code.friction, code.eventToDisable.id));
+            Assert.True(code.freezXposition && code.freezYrotation && !code.freezZposition);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void ForceAddsTheRigidBodyItNeedsAndPushesTheModelReleasingItsGrabFirst()
+        {
+            using var world = new World();
+            var player = Play(world);
+            Enter(player);
+            Pick("Basic", 0, 0, 0);
+            Select(Land.BuildedObjects.Single());
+            var force = AddComponent<ForceonComponentCodeUI>(ComponentType.Force);
+            Assert.True(force.warningObject.activeSelf);
+            Assert.True(UIInput.Click(force.warningObject.transform.Find("Add Rigidbody").gameObject));
+            Engine.RunFor(0.1f);
+            force = Panels<ForceonComponentCodeUI>(ComponentType.Force).Single(); // the panels were made again
+            var body = Panels<RigidbodyComponentCodeUI>(ComponentType.RigidBody).Single();
+            Open(force);
+            Open(body);
+            Assert.False(force.warningObject.activeSelf);
+            UIInput.Click(body.useGravity.gameObject);
+            Type(force.dY, "3");
+            Type(force.pulseForceEvent, "push");
+            var grab = AddComponent<GrabComponentCodeUI>(ComponentType.Grab);
+            Type(grab.grab, "hold");
+            Leave();
+            WalkOn(player);
+            Engine.RunFor(0.5f); // the force finds the grab half a second after it starts
+            Raise("hold");
+            var wall = LandD36.BuildedObjects.Single();
+            Assert.Same(player.transform, wall.transform.parent);
+            Raise("push");
+            Assert.Same(LandD36.landObjectsParent.transform, wall.transform.parent);
+            Assert.Equal(new Vector3(0, 3, 0), wall.GetComponent<Rigidbody>().velocity);
+
+            Enter(player);
+            var code = Land.BuildedObjects.Single().GetComponent<ForceonComponentCode>();
+            Assert.Equal((new Vector3(0, 3, 0), "push"), (code.d, code.pulseForceEvent.id));
+            Assert.False(Land.BuildedObjects.Single().GetComponent<RigidbodyComponentCode>().useGravity);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void GrabHoldsTheModelBeforeThePlayerUntilItsReleaseEvent()
+        {
+            using var world = new World();
+            var player = Play(world);
+            Enter(player);
+            Pick("Basic", 0, 0, 0);
+            Select(Land.BuildedObjects.Single());
+            var panel = AddComponent<GrabComponentCodeUI>(ComponentType.Grab);
+            Type(panel.grab, "take");
+            Type(panel.release, "drop");
+            Leave();
+            WalkOn(player);
+            Raise("take");
+            var wall = LandD36.BuildedObjects.Single().transform;
+            Assert.Equal((player.transform, new Vector3(125, 1, 16)), (wall.parent, wall.position));
+            player.transform.position = new Vector3(120, 0, 20);
+            Raise("drop");
+            player.transform.position = new Vector3(130, 0, 10);
+            Engine.RunFor(0.1f);
+            Assert.Equal((LandD36.landObjectsParent.transform, new Vector3(120, 1, 21)), (wall.parent, wall.position));
+
+            Enter(player);
+            var code = Land.BuildedObjects.Single().GetComponent<GrabComponentCode>();
+            Assert.Equal(("take", "drop"), (code.grab.id, code.release.id));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void LookAtTurnsTheModelTowardThePlayerAtItsCappedSpeedUntilItsOffEvent()
+        {
+            using var world = new World();
+            var player = Play(world);
+            Enter(player);
+            Pick("Basic", 0, 0, 0);
+            Select(Land.BuildedObjects.Single());
+            var panel = AddComponent<LookAtComponentCodeUI>(ComponentType.LookAt);
+            Type(panel.speedField, "50");
+            Type(panel.eventToDisableeFiled, "freeze");
+            Leave();
+            WalkOn(player);
+            player.transform.position = new Vector3(139, 0, 29.5f); // east of the wall
+            Engine.RunFor(0.3f);
+            var wall = LandD36.BuildedObjects.Single().transform;
+            Assert.Equal(45, wall.eulerAngles.y, 5.0); // 150 degrees a second at most
+            Engine.RunFor(0.5f);
+            Assert.Equal(new Vector3(0, 90, 0), Vector3Int.RoundToInt(wall.eulerAngles)); // upright: x frozen
+            Raise("freeze");
+            player.transform.position = new Vector3(125, 0, 15);
+            Engine.RunFor(0.5f);
+            Assert.Equal(90, wall.eulerAngles.y, 1.0);
+
+            Enter(player);
+            var code = Land.BuildedObjects.Single().GetComponent<LookAtComponentCode>();
+            Assert.Equal((50f, "freeze", true), (code.speed, code.eventToDisable.id, code.freezX));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void RotateAroundSpinsAModelWithinItsClampAndOrbitsAnotherAroundIt()
+        {
+            using var world = new World();
+            var player = Play(world);
+            Enter(player);
+            Wall(15);
+            var spin = AddComponent<RotateAroundComponentCodeUI>(ComponentType.RotateAround);
+            Type(spin.yAxisField, "1");
+            Type(spin.yAxislimitMax, "60");
+            var orbiter = Wall(10);
+            var orbit = AddComponent<RotateAroundComponentCodeUI>(ComponentType.RotateAround);
+            Assert.True(UIInput.Choose(orbit.targetType, 1) && orbit.otherObjectSearchUI.activeSelf && !orbit.yAxislimitObject.activeSelf);
+            Type(orbit.objectSearchField, "wall");
+            Type(orbit.yAxisField, "3"); // orbit radius 3
+            Type(orbit.timeToCrossfade, "90");
+            Leave();
+            WalkOn(player);
+            Engine.RunFor(1);
+            var (center, moon) = (LandD36.BuildedObjects[0].transform, LandD36.BuildedObjects[1].transform);
+            Assert.Equal(60, center.eulerAngles.y, 1.0);
+            Assert.Equal(3, Vector3.Distance(center.position, moon.position), 0.01);
+            Assert.Equal(90, Vector3.SignedAngle(Vector3.left, moon.position - center.position, Vector3.up), 5.0); // a quarter turn, west to north
+
+            Enter(player);
+            var code = Land.BuildedObjects[1].GetComponent<RotateAroundComponentCode>();
+            Assert.Equal((1, Land.BuildedObjects[0].modelId, new Vector3(0, 3, 0), 90f), (code.targetType, code.targetId, code.axis, code.rotateSpeed));
+            Assert.Equal(60, Land.BuildedObjects[0].GetComponent<RotateAroundComponentCode>().yAxislimitMax);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void SetPositionPutsTheModelOnItsTargetPlusTheOffsetInItsPlacedRotation()
+        {
+            using var world = new World();
+            var player = Play(world);
+            Enter(player);
+            Wall(15);
+            Wall(5);
+            var panel = AddComponent<SetPositionComponentCodeUI>(ComponentType.SetPosition);
+            Type(panel.eventToSet, "stack");
+            Type(panel.objectSearchField, "wall");
+            Type(panel.ySetField, "1");
+            Leave();
+            WalkOn(player);
+            var mover = LandD36.BuildedObjects[1].transform;
+            mover.eulerAngles = new Vector3(0, 30, 0);
+            Raise("stack");
+            Assert.Equal((new Vector3(125, 1.5f, 29.5f), Vector3.zero), (mover.position, mover.eulerAngles));
+
+            Enter(player);
+            var code = Land.BuildedObjects[1].GetComponent<SetPositionComponentCode>();
+            Assert.Equal(("stack", Land.BuildedObjects[0].modelId, Vector3.up), (code.eventToSet.id, code.targetId, code.offset));
             Assert.Equal(0, Engine.ExceptionCount);
         }
     }
