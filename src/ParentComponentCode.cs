@@ -222,9 +222,9 @@ public class ParentComponentCode : MonoBehaviour, IComponentCode
         {
             landCode = LandCode.GetLandForComponents(this.gameObject);
         }
-        // Chooses between removing and setting by whether the current parent is the land's own
-        // transform.
-        if (transform.parent != landCode.transform)
+        // Chooses between removing and setting by whether the current parent is the land's object
+        // root, where RemoveParent puts the object.
+        if (transform.parent != landCode.landObjectsParent.transform)
         {
             RemoveParent();
         }

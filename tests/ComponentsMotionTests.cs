@@ -286,5 +286,44 @@ namespace Tests
             Assert.Equal(("stack", Land.BuildedObjects[0].modelId, Vector3.up), (code.eventToSet.id, code.targetId, code.offset));
             Assert.Equal(0, Engine.ExceptionCount);
         }
+
+        [Fact]
+        public void ParentAttachesAModelToAnotherAndOneToThePlayersHandBySetToggleAndRemoveEvents()
+        {
+            using var world = new World();
+            var player = Play(world);
+            Enter(player);
+            Wall(15);
+            Wall(5);
+            var onWall = AddComponent<ParentComponentCodeUI>(ComponentType.Parent);
+            Type(onWall.eventNameField, "wall"); // the first wall's name
+            UIInput.Click(onWall.autoParentToggle.gameObject);
+            Assert.Same(Land.BuildedObjects[0].transform, Land.BuildedObjects[1].transform.parent);
+            Wall(25);
+            var held = AddComponent<ParentComponentCodeUI>(ComponentType.Parent);
+            Assert.True(UIInput.Choose(held.parentTypeDp, 1) && UIInput.Choose(held.playerParentTypeDp, 2)); // the right hand
+            Type(held.posYfiled, "0.2");
+            Type(held.eventSetParent, "take");
+            Type(held.eventRemoveParent, "drop");
+            Type(held.eventToggleParent, "flip");
+            Leave();
+            WalkOn(player);
+            var (wall, other, block) = (LandD36.BuildedObjects[0].transform, LandD36.BuildedObjects[1].transform, LandD36.BuildedObjects[2].transform);
+            Assert.Equal((wall, LandD36.landObjectsParent.transform), (other.parent, block.parent));
+            Raise("take");
+            Assert.Equal((player.playerRightHand, new Vector3(0, 0.2f, 0)), (block.parent, block.localPosition));
+            Raise("flip");
+            Assert.Same(LandD36.landObjectsParent.transform, block.parent);
+            Raise("flip");
+            Assert.Same(player.playerRightHand, block.parent);
+            Raise("drop");
+            Assert.Same(LandD36.landObjectsParent.transform, block.parent);
+
+            Enter(player);
+            var code = Land.BuildedObjects[2].GetComponent<ParentComponentCode>();
+            Assert.Equal((1, 2, new Vector3(0, 0.2f, 0), "flip"), (code.parentType, code.playerParentType, code.playerParentOffset, code.eventToggleParent.id));
+            Assert.Equal((Land.BuildedObjects[0].modelId, true), (Land.BuildedObjects[1].GetComponent<ParentComponentCode>().parentId, Land.BuildedObjects[1].GetComponent<ParentComponentCode>().autoParent));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
     }
 }
