@@ -325,5 +325,45 @@ namespace Tests
             Assert.Equal((Land.BuildedObjects[0].modelId, true), (Land.BuildedObjects[1].GetComponent<ParentComponentCode>().parentId, Land.BuildedObjects[1].GetComponent<ParentComponentCode>().autoParent));
             Assert.Equal(0, Engine.ExceptionCount);
         }
+
+        [Fact]
+        public void TransformPlaysItsKeyInPreviewAlongItsPathAndOnItsEventRaisingItsStartAndFinishEvents()
+        {
+            using var world = new World();
+            var player = Play(world);
+            Enter(player);
+            Pick("Basic", 0, 0, 0);
+            var wall = Land.BuildedObjects.Single().transform;
+            Select(Land.BuildedObjects.Single());
+            var panel = AddComponent<TransformComponentCodeUI>(ComponentType.Transform);
+            Type(panel.eventToPlayField, "lift");
+            Assert.True(UIInput.Click(panel.transform.Find("Config/Add Key").gameObject));
+            Assert.True(UIInput.Click(panel._allSampleAnimCompKeyOpeneters.Single().gameObject)); // opens the key
+            var key = panel._currentActiveTransformComponent;
+            Type(key.posYField, "2");
+            Type(key.timeField, "1");
+            Type(key.onStartPlayingEventField, "up");
+            Type(key.onFinishPlayingEventField, "top");
+            Engine.Step();
+            Assert.Equal(new[] { new Vector3(125, 0.5f, 29.5f), new Vector3(125, 2.5f, 29.5f) }, new[] { panel.line.GetPosition(0), panel.line.GetPosition(1) });
+            UIInput.Click(key.previewObject);
+            Engine.RunFor(0.5f);
+            Assert.Equal((1.5f, false), (Mathf.Round(wall.position.y * 10) / 10, panel.line.enabled)); // halfway, the path hidden
+            Engine.RunFor(1);
+            Assert.Equal(new Vector3(125, 0.5f, 29.5f), wall.position); // back where it was placed
+            Leave();
+            var heard = Listen();
+            WalkOn(player);
+            Raise("lift");
+            Engine.RunFor(1.2f);
+            Assert.Equal(new Vector3(125, 2.5f, 29.5f), LandD36.BuildedObjects.Single().transform.position);
+            Assert.Equal(new[] { "lift", "up", "top" }, heard);
+
+            Enter(player);
+            var saved = Land.BuildedObjects.Single().GetComponent<TransformComponentCode>();
+            var k = saved.keyTransformConfigs.Single();
+            Assert.Equal(("lift", new Vector3(0, 2, 0), 1f, "up", "top"), (saved.eventToPlay.id, k.targetPos, k.time, k.onStartPlayingEventField.id, k.onFinishPlayingEventField.id));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
     }
 }

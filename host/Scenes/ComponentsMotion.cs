@@ -78,7 +78,7 @@ namespace Host
 
             var row = Compose.Button("Key", keys, "Key", active: false);
             var opener = ui.sampleAnimCompKeyOpeneter = row.gameObject.Add<SampleAnimCompKeyOpeneter>(("transformComponentCodeUI", ui),
-                ("nameText", row.GetComponentInChildren<TMP_Text>()), ("openArrowObject", Compose.Ui("Open", row.transform, active: false)),
+                ("nameText", row.GetComponentInChildren<TMP_Text>(true)), ("openArrowObject", Compose.Ui("Open", row.transform, active: false)),
                 ("closeArrowObject", Compose.Ui("Closed", row.transform)));
             Compose.Wire(row.onClick, opener.ToggleOpenKeyEdit);
             UnityEventTools.AddObjectPersistentListener(Compose.Button("Delete Key", row.transform, "Delete").onClick, ui.DeleteAnimationKey, opener);
