@@ -72,9 +72,9 @@ public class FollowComponentCode : MonoBehaviour, IComponentCode
         distance = myCode.distance;
         startFollowEvent = HomeBuilder.DuplicateEventFromSource(myCode.startFollowEvent);
         reachedFollowEvent = HomeBuilder.DuplicateEventFromSource(myCode.reachedFollowEvent);
-        // The target Transform is shared with the source, not re-resolved; targetTag is not
-        // copied.
+        // The target Transform is shared with the source, not re-resolved.
         targetObject = myCode.targetObject;
+        targetTag = myCode.targetTag;
     }
 
 
@@ -117,8 +117,8 @@ public class FollowComponentCode : MonoBehaviour, IComponentCode
         {
             return;
         }
-        // Following only runs while the main player is inside this land.
-        if (!landCode.mainPlayerEnteredLand)
+        // Following only runs while the main player is inside this land, toward a target found.
+        if (!landCode.mainPlayerEnteredLand || targetObject == null)
         {
             return;
         }

@@ -365,5 +365,33 @@ namespace Tests
             Assert.Equal(("lift", new Vector3(0, 2, 0), 1f, "up", "top"), (saved.eventToPlay.id, k.targetPos, k.time, k.onStartPlayingEventField.id, k.onFinishPlayingEventField.id));
             Assert.Equal(0, Engine.ExceptionCount);
         }
+
+        [Fact]
+        public void FollowTowardATaggedModelKeepsItsTagWhenDuplicatedAndWaitsWhenNoModelHasIt()
+        {
+            using var world = new World();
+            var player = Play(world);
+            Enter(player);
+            Wall(15);
+            Type(Panels<DefaultComponentUI>(ComponentType.Default).Single().tagField, "home");
+            Wall(5);
+            var follow = AddComponent<FollowComponentCodeUi>(ComponentType.Follow);
+            Assert.True(UIInput.Choose(follow.targetDp, 1) && follow.targetTagField.transform.parent.gameObject.activeSelf);
+            Type(follow.targetTagField, "home");
+            Type(follow.speedField, "5");
+            Option(follow, "Duplicate");
+            var lost = AddComponent<FollowComponentCodeUi>(ComponentType.Follow);
+            UIInput.Choose(lost.targetDp, 1);
+            Type(lost.targetTagField, "nowhere");
+            Wall(25);
+            Click("HUD/Properties/Properties Panel/Components Panel/Paste Component");
+            Leave();
+            WalkOn(player);
+            Engine.RunFor(4);
+            var x = LandD36.BuildedObjects.Select(m => m.transform.position.x).ToArray();
+            Assert.Equal(-1.5, x[1] - x[0], 0.15); // both stopped by the tagged wall
+            Assert.Equal(1.5, x[2] - x[0], 0.15);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
     }
 }
