@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using StarterAssets;
 using static Tests.BuilderKit;
-using UnityEngine.EventSystems;
 
 namespace Tests
 {
@@ -29,28 +29,40 @@ namespace Tests
             return ear.heard;
         }
 
+        /// <summary>Signs in holding land d36, enters its builder and places one wall, selected; returns the player.</summary>
+        static PlayerMovments OneWall(World world)
+        {
+            var player = Play(world);
+            Enter(player);
+            Pick("Basic", 0, 0, 0);
+            Select(Land.BuildedObjects.Single());
+            return player;
+        }
+
+        /// <summary>Enters the builder again (the build reloaded from the stand-in) and returns the model's component.</summary>
+        static T Reloaded<T>(PlayerMovments player, int model = 0)
+        {
+            Enter(player);
+            return Land.BuildedObjects[model].GetComponent<T>();
+        }
+
         /// <summary>Places a wall and moves it to x (along the land, from its west edge) through its Default panel; the
         /// walls stand at the land's north side.</summary>
-        static BuilderCreatedModel Wall(float x)
+        static void Wall(float x)
         {
             Pick("Basic", 0, 0, 0);
-            var wall = Land.BuildedObjects.Last();
-            Select(wall);
+            Select(Land.BuildedObjects.Last());
             Properties();
             var position = Panels<DefaultComponentUI>(ComponentType.Default).Single();
             Open(position);
             Type(position.xPositionField, x.ToString());
-            return wall;
         }
 
         [Fact]
         public void FollowMovesTheModelToThePlayerRaisingItsStartAndReachedEvents()
         {
             using var world = new World();
-            var player = Play(world);
-            Enter(player);
-            Pick("Basic", 0, 0, 0);
-            Select(Land.BuildedObjects.Single());
+            var player = OneWall(world);
             var follow = AddComponent<FollowComponentCodeUi>(ComponentType.Follow);
             Type(follow.speedField, "4");
             Type(follow.onStartFollowEvent, "go");
@@ -66,8 +78,7 @@ namespace Tests
             Assert.Equal(1.5f, Vector3.Distance(wall.position, player.hipTransform.position), 0.1);
             Assert.Equal(new[] { "go", "there" }, heard);
 
-            Enter(player);
-            var code = Land.BuildedObjects.Single().GetComponent<FollowComponentCode>();
+            var code = Reloaded<FollowComponentCode>(player);
             Assert.Equal((4f, "go", "there"), (code.speed, code.startFollowEvent.id, code.reachedFollowEvent.id));
             Assert.Equal(0, Engine.ExceptionCount);
         }
@@ -76,10 +87,7 @@ namespace Tests
         public void TeleportTakesThePlayerToThePointRecordedWithTheDummyTurnedAndRaisesItsEndEvent()
         {
             using var world = new World();
-            var player = Play(world);
-            Enter(player);
-            Pick("Basic", 0, 0, 0);
-            Select(Land.BuildedObjects.Single());
+            var player = OneWall(world);
             var teleport = AddComponent<TeleportComponentCodeUI>(ComponentType.Teleport);
             Type(teleport.startTeleport, "jump");
             Type(teleport.onTeleportEnd, "landed");
@@ -95,8 +103,7 @@ namespace Tests
             Engine.RunFor(0.2f);
             Assert.Equal((125f, 29.5f, 90f), (player.transform.position.x, player.transform.position.z, player.transform.eulerAngles.y));
             Assert.Equal(new[] { "jump", "landed" }, heard);
-            Enter(player);
-            var code = Land.BuildedObjects.Single().GetComponent<TeleportComponentCode>();
+            var code = Reloaded<TeleportComponentCode>(player);
             Assert.Equal((new Vector3(125, 0.5f, 29.5f), new Vector3(0, 90, 0), "jump", "landed"), (code.pos, code.rot, code.startTeleport.id, code.onTeleportEnd.id));
             Assert.Equal(0, Engine.ExceptionCount);
         }
@@ -105,10 +112,7 @@ namespace Tests
         public void RigidBodyGivesTheModelItsBodyUntilItsOffEventDestroysIt()
         {
             using var world = new World();
-            var player = Play(world);
-            Enter(player);
-            Pick("Basic", 0, 0, 0);
-            Select(Land.BuildedObjects.Single());
+            var player = OneWall(world);
             var panel = AddComponent<RigidbodyComponentCodeUI>(ComponentType.RigidBody);
             Type(panel.mass, "2");
             Type(panel.drag, "0.5");
@@ -127,8 +131,7 @@ namespace Tests
             Raise("calm");
             Assert.Null(LandD36.BuildedObjects.Single().GetComponent<Rigidbody>());
 
-            Enter(player);
-            var code = Land.BuildedObjects.Single().GetComponent<RigidbodyComponentCode>();
+            var code = Reloaded<RigidbodyComponentCode>(player);
             Assert.Equal((2f, 0.5f, 0.8f, 0.2f, "calm"), (code.mass, code.drag, code.bounce, code.friction, code.eventToDisable.id));
             Assert.True(code.freezXposition && code.freezYrotation && !code.freezZposition);
             Assert.Equal(0, Engine.ExceptionCount);
@@ -138,10 +141,7 @@ namespace Tests
         public void ForceAddsTheRigidBodyItNeedsAndPushesTheModelReleasingItsGrabFirst()
         {
             using var world = new World();
-            var player = Play(world);
-            Enter(player);
-            Pick("Basic", 0, 0, 0);
-            Select(Land.BuildedObjects.Single());
+            var player = OneWall(world);
             var force = AddComponent<ForceonComponentCodeUI>(ComponentType.Force);
             Assert.True(force.warningObject.activeSelf);
             Assert.True(UIInput.Click(force.warningObject.transform.Find("Add Rigidbody").gameObject));
@@ -166,8 +166,7 @@ namespace Tests
             Assert.Same(LandD36.landObjectsParent.transform, wall.transform.parent);
             Assert.Equal(new Vector3(0, 3, 0), wall.GetComponent<Rigidbody>().velocity);
 
-            Enter(player);
-            var code = Land.BuildedObjects.Single().GetComponent<ForceonComponentCode>();
+            var code = Reloaded<ForceonComponentCode>(player);
             Assert.Equal((new Vector3(0, 3, 0), "push"), (code.d, code.pulseForceEvent.id));
             Assert.False(Land.BuildedObjects.Single().GetComponent<RigidbodyComponentCode>().useGravity);
             Assert.Equal(0, Engine.ExceptionCount);
@@ -177,10 +176,7 @@ namespace Tests
         public void GrabHoldsTheModelBeforeThePlayerUntilItsReleaseEvent()
         {
             using var world = new World();
-            var player = Play(world);
-            Enter(player);
-            Pick("Basic", 0, 0, 0);
-            Select(Land.BuildedObjects.Single());
+            var player = OneWall(world);
             var panel = AddComponent<GrabComponentCodeUI>(ComponentType.Grab);
             Type(panel.grab, "take");
             Type(panel.release, "drop");
@@ -195,8 +191,7 @@ namespace Tests
             Engine.RunFor(0.1f);
             Assert.Equal((LandD36.landObjectsParent.transform, new Vector3(120, 1, 21)), (wall.parent, wall.position));
 
-            Enter(player);
-            var code = Land.BuildedObjects.Single().GetComponent<GrabComponentCode>();
+            var code = Reloaded<GrabComponentCode>(player);
             Assert.Equal(("take", "drop"), (code.grab.id, code.release.id));
             Assert.Equal(0, Engine.ExceptionCount);
         }
@@ -205,10 +200,7 @@ namespace Tests
         public void LookAtTurnsTheModelTowardThePlayerAtItsCappedSpeedUntilItsOffEvent()
         {
             using var world = new World();
-            var player = Play(world);
-            Enter(player);
-            Pick("Basic", 0, 0, 0);
-            Select(Land.BuildedObjects.Single());
+            var player = OneWall(world);
             var panel = AddComponent<LookAtComponentCodeUI>(ComponentType.LookAt);
             Type(panel.speedField, "50");
             Type(panel.eventToDisableeFiled, "freeze");
@@ -225,8 +217,7 @@ namespace Tests
             Engine.RunFor(0.5f);
             Assert.Equal(90, wall.eulerAngles.y, 1.0);
 
-            Enter(player);
-            var code = Land.BuildedObjects.Single().GetComponent<LookAtComponentCode>();
+            var code = Reloaded<LookAtComponentCode>(player);
             Assert.Equal((50f, "freeze", true), (code.speed, code.eventToDisable.id, code.freezX));
             Assert.Equal(0, Engine.ExceptionCount);
         }
@@ -241,7 +232,7 @@ namespace Tests
             var spin = AddComponent<RotateAroundComponentCodeUI>(ComponentType.RotateAround);
             Type(spin.yAxisField, "1");
             Type(spin.yAxislimitMax, "60");
-            var orbiter = Wall(10);
+            Wall(10);
             var orbit = AddComponent<RotateAroundComponentCodeUI>(ComponentType.RotateAround);
             Assert.True(UIInput.Choose(orbit.targetType, 1) && orbit.otherObjectSearchUI.activeSelf && !orbit.yAxislimitObject.activeSelf);
             Type(orbit.objectSearchField, "wall");
@@ -255,8 +246,7 @@ namespace Tests
             Assert.Equal(3, Vector3.Distance(center.position, moon.position), 0.01);
             Assert.Equal(90, Vector3.SignedAngle(Vector3.left, moon.position - center.position, Vector3.up), 5.0); // a quarter turn, west to north
 
-            Enter(player);
-            var code = Land.BuildedObjects[1].GetComponent<RotateAroundComponentCode>();
+            var code = Reloaded<RotateAroundComponentCode>(player, 1);
             Assert.Equal((1, Land.BuildedObjects[0].modelId, new Vector3(0, 3, 0), 90f), (code.targetType, code.targetId, code.axis, code.rotateSpeed));
             Assert.Equal(60, Land.BuildedObjects[0].GetComponent<RotateAroundComponentCode>().yAxislimitMax);
             Assert.Equal(0, Engine.ExceptionCount);
@@ -281,8 +271,7 @@ namespace Tests
             Raise("stack");
             Assert.Equal((new Vector3(125, 1.5f, 29.5f), Vector3.zero), (mover.position, mover.eulerAngles));
 
-            Enter(player);
-            var code = Land.BuildedObjects[1].GetComponent<SetPositionComponentCode>();
+            var code = Reloaded<SetPositionComponentCode>(player, 1);
             Assert.Equal(("stack", Land.BuildedObjects[0].modelId, Vector3.up), (code.eventToSet.id, code.targetId, code.offset));
             Assert.Equal(0, Engine.ExceptionCount);
         }
@@ -319,8 +308,7 @@ namespace Tests
             Raise("drop");
             Assert.Same(LandD36.landObjectsParent.transform, block.parent);
 
-            Enter(player);
-            var code = Land.BuildedObjects[2].GetComponent<ParentComponentCode>();
+            var code = Reloaded<ParentComponentCode>(player, 2);
             Assert.Equal((1, 2, new Vector3(0, 0.2f, 0), "flip"), (code.parentType, code.playerParentType, code.playerParentOffset, code.eventToggleParent.id));
             Assert.Equal((Land.BuildedObjects[0].modelId, true), (Land.BuildedObjects[1].GetComponent<ParentComponentCode>().parentId, Land.BuildedObjects[1].GetComponent<ParentComponentCode>().autoParent));
             Assert.Equal(0, Engine.ExceptionCount);
@@ -330,11 +318,8 @@ namespace Tests
         public void TransformPlaysItsKeyInPreviewAlongItsPathAndOnItsEventRaisingItsStartAndFinishEvents()
         {
             using var world = new World();
-            var player = Play(world);
-            Enter(player);
-            Pick("Basic", 0, 0, 0);
+            var player = OneWall(world);
             var wall = Land.BuildedObjects.Single().transform;
-            Select(Land.BuildedObjects.Single());
             var panel = AddComponent<TransformComponentCodeUI>(ComponentType.Transform);
             Type(panel.eventToPlayField, "lift");
             Assert.True(UIInput.Click(panel.transform.Find("Config/Add Key").gameObject));
@@ -359,8 +344,7 @@ namespace Tests
             Assert.Equal(new Vector3(125, 2.5f, 29.5f), LandD36.BuildedObjects.Single().transform.position);
             Assert.Equal(new[] { "lift", "up", "top" }, heard);
 
-            Enter(player);
-            var saved = Land.BuildedObjects.Single().GetComponent<TransformComponentCode>();
+            var saved = Reloaded<TransformComponentCode>(player);
             var k = saved.keyTransformConfigs.Single();
             Assert.Equal(("lift", new Vector3(0, 2, 0), 1f, "up", "top"), (saved.eventToPlay.id, k.targetPos, k.time, k.onStartPlayingEventField.id, k.onFinishPlayingEventField.id));
             Assert.Equal(0, Engine.ExceptionCount);

@@ -4,7 +4,6 @@
 // (a row group, an object search, the Force panel's Rigidbody warning, the Teleport panel's record button, the Transform
 // panel's key list with its key template and key details template, preview buttons and path line); every other field
 // gets its row from ComponentPanels.
-using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEditor.Events;
@@ -92,7 +91,8 @@ namespace Host
             d.canvasGroups.Add(fields.AddComponent<CanvasGroup>());
             var f = fields.transform;
             UnityAction change = ui.OnComponentValueChange;
-            d.easeTypeField = ComponentPanels.Dropdown(f, "easeTypeField", change, Enumerable.Range(0, 36).Select(i => new TransformComponentCode().ReturnEaseByNumber(i).ToString()).ToArray());
+            var eases = new TransformComponentCode(); // the game's table of ease numbers
+            d.easeTypeField = ComponentPanels.Dropdown(f, "easeTypeField", change, Enumerable.Range(0, 36).Select(i => eases.ReturnEaseByNumber(i).ToString()).ToArray());
             d.easeModelField = ComponentPanels.Dropdown(f, "easeModelField", change);
             d.onStartPlayingEventField = ComponentPanels.Input(f, "onStartPlayingEventField", change);
             d.onFinishPlayingEventField = ComponentPanels.Input(f, "onFinishPlayingEventField", change);
