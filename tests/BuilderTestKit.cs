@@ -27,12 +27,13 @@ namespace Tests
             return player;
         }
 
-        /// <summary>Ctrl+click on the land from its edge; returns the builder once it has loaded the land.</summary>
+        /// <summary>Ctrl+click on the land from its edge, looking north onto it; returns the builder once it has loaded the land.</summary>
         public static Builder Enter(PlayerMovments player)
         {
             // The land takes a new load only a second after its last one, so the builder then loads the saved build.
             World.RunUntil(() => Time.time - LandD36.lastTimeCreateLandOrderRecived > 1, 2, "a second since the land's last load");
             player.transform.SetPositionAndRotation(new Vector3(120, 0, -3), Quaternion.identity);
+            player._cinemachineTargetYaw = 0; // the view north, onto the land (a teleport may have turned it)
             Engine.RunFor(0.3f);
             Input.PressKey(KeyCode.LeftControl);
             Input.PressKey(KeyCode.Mouse0);
