@@ -57,6 +57,8 @@ public class CameraShotComponentCode : MonoBehaviour, IComponentCode
         toggleEvent = HomeBuilder.DuplicateEventFromSource(item.toggleEvent);
         pos = item.pos;
         rot = item.rot;
+        timeToCrossfade = item.timeToCrossfade;
+        crossfadeType = item.crossfadeType;
     }
 
     public void HandleEvent(EventComponent eventToRise)
@@ -314,7 +316,10 @@ public class CameraShotComponentCode : MonoBehaviour, IComponentCode
         {
         }
 
-        toggleEvent = HomeBuilder.StringToEvent(data[8]);
+        if (data.Length > 8)
+        {
+            toggleEvent = HomeBuilder.StringToEvent(data[8]);
+        }
     }
 
     public void SetInitialValuesForObject()

@@ -102,6 +102,7 @@ public class CameraShotComponentCodeUI : MonoBehaviour, IComponentCodeUI
             var resetRot = Camera.main.transform.eulerAngles;
             resetRot.z = 0;
             Camera.main.transform.eulerAngles = resetRot;
+            configOpenChecked = true;
         }
     }
 

@@ -197,7 +197,8 @@ public class HomeBuilder : MonoBehaviour
             return;
         }
 
-        if (landCode.landFullyLoaded)
+        // A land our own load is filling is not queued again as a public land, or both would spawn its models.
+        if (landCode.landFullyLoaded || landCode == currentLoadingLand)
         {
             return;
         }

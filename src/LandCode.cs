@@ -289,7 +289,7 @@ public class LandCode : MonoBehaviour
             yield break;
         }
 
-        HomeBuilder.Instance.GetOurLandBuildData(this);
+        HomeBuilder.Instance.GetOurLandBuildData(this, false);
 
         if (ReferenceManager.Instance.mainPlayerEnteredLand != null)
         {

@@ -77,12 +77,12 @@ public class VfxComponentCode : MonoBehaviour, IComponentCode
         {
 
         }
+        started = true;
     }
 
     private void OnEnable()
     {
-        // Skips the first enable, which happens before Start. Nothing in the shown code sets
-        // started to true.
+        // Skips the first enable, which happens before Start.
         if(started)
             StartCoroutine(AfterStart());
     }

@@ -192,8 +192,7 @@ public class VfxComponentCodeUI : MonoBehaviour, IComponentCodeUI
         GameObject dummy = (relatedCodeComponent as VfxComponentCode).UpdateValues(false);
         asVfxComp.overridePlayForUi = true;
 
-        // Options are appended without clearing, so each reopen of the panel adds the category
-        // list again.
+        particleTypeDp.ClearOptions();
         particleTypeDp.AddOptions(GetAllCategoryOptionsData());
 
         for (int i = 0; i < particleTypeDp.options.Count; i++)
@@ -207,6 +206,7 @@ public class VfxComponentCodeUI : MonoBehaviour, IComponentCodeUI
         }
         // If the stored category is not in the list, the dropdown's current index is used as-is.
         string cat = particleTypeDp.options[particleTypeDp.value].text;
+        particleModelDp.ClearOptions();
         particleModelDp.AddOptions(GetOptionsDataForDpByCategory(cat));
 
         for (int i = 0; i < particleModelDp.options.Count; i++)

@@ -149,6 +149,14 @@ namespace Tests
             World.RunUntil(() => ReferenceManager.Instance.mainPlayerEnteredLand == LandD36, 2, "the player on the land");
         }
 
+        /// <summary>Walks the player off land d36 (back where Enter starts); returns once the land knows the player left. A
+        /// player that Leave put on the land's corner walks off, then WalkOn, for the land's components to see it enter.</summary>
+        public static void WalkOff(PlayerMovments player)
+        {
+            player.transform.SetPositionAndRotation(new Vector3(120, 0, -3), Quaternion.identity);
+            World.RunUntil(() => !LandD36.mainPlayerEnteredLand, 2, "the player off the land");
+        }
+
         /// <summary>Raises the event on land d36 and gives its components a moment to handle it.</summary>
         public static void Raise(string id, string value = "")
         {

@@ -51,6 +51,7 @@ namespace Host
             GameWorldArea();
             GameBuilder();
             GameBuilderPanels();
+            GameComponentsMedia();
         }
 
         /// <summary>The main camera, the event system, the ground the player stands on, a fountain's particles and a terrain.</summary>
@@ -190,7 +191,7 @@ namespace Host
             player.Add<NetworkIdentity>();
             player.Add<NetworkTransform>();
             var controller = player.Add<CharacterController>(("m_Center", new Vector3(0, 1, 0)), ("m_Height", 2f), ("m_Radius", 0.3f));
-            var animator = player.Add<Animator>();
+            var animator = player.Add<Animator>(("m_Controller", PlayerAnimatorController()));
             player.Add<NetworkAnimator>();
             player.Add<PlayerInput>();
             player.Add<StarterAssetsInputs>();

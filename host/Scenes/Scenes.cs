@@ -20,6 +20,7 @@ namespace Host
             RegisterWorldPrefabs();
             RegisterBuilderPrefabs();
             RegisterBuilderPanelPrefabs();
+            RegisterComponentsMedia();
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Animator (engine not available here): keeps parameters, layer weights and the current state
-// of each layer; Play sets the state and its normalizedTime advances with simulated time over the state's clip
-// length (the controller's clip for that state or of that name, else 1 s). Nothing is animated or blended.
+// of each layer; Play (or an integer parameter a state's condition names) sets the state and its normalizedTime
+// advances with simulated time over the state's clip length (the controller's clip for that state or of that name,
+// else 1 s). Nothing is animated or blended.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -164,7 +165,19 @@ namespace UnityEngine
         public float GetFloat(int id) => Param(id) switch { float f => f, int i => i, _ => 0f };
 
         public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
-        public void SetInteger(int id, int value) { if (Inactive) return; Register(); parameters[id] = value; }
+        public void SetInteger(int id, int value) { if (Inactive) return; Register(); parameters[id] = value; FollowConditions(id, value); }
+
+        // The controller's states entered when an integer parameter takes their value (see RuntimeAnimatorController.AddState).
+        void FollowConditions(int id, int value)
+        {
+            foreach (var s in ControllerStates.Where(s => s.whenInteger != null && StringToHash(s.whenInteger) == id).ToList())
+            {
+                var current = GetLayer(s.layer);
+                if (s.equals == value && current.name != s.name) layers[s.layer] = new LayerState { name = s.name, clip = s.clip };
+                else if (s.equals != value && current.name == s.name && layers.Remove(s.layer)) GetLayer(s.layer);
+            }
+        }
+
         public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => Param(id) switch { int i => i, float f => (int)f, _ => 0 };
 

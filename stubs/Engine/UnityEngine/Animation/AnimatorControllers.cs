@@ -1,5 +1,6 @@
 // Stand-in for Unity's AnimationClip, RuntimeAnimatorController and AnimatorOverrideController (engine not available
-// here): clips keep a name and a length; a controller keeps its states (name, layer, clip) for Animator to look up.
+// here): clips keep a name and a length; a controller keeps its states (name, layer, clip, the integer condition that
+// enters it) for Animator to look up.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +27,8 @@ namespace UnityEngine
             public int layer;
             public string name;
             public AnimationClip clip;
+            public string whenInteger;
+            public int equals;
         }
 
         [NonSerialized] readonly List<State> states = new List<State>();
@@ -33,10 +36,12 @@ namespace UnityEngine
         public RuntimeAnimatorController() { }
 
         /// <summary>Stand-in only (Unity builds controllers in the editor): adds a state playing clip on a layer.
-        /// The first state of a layer is its default state. Returns this controller for chaining.</summary>
-        public RuntimeAnimatorController AddState(string stateName, AnimationClip clip = null, int layer = 0)
+        /// The first state of a layer is its default state. With whenInteger, the state is entered from any state when that
+        /// integer parameter takes the value equals, and left for the default state when it changes (an Any State
+        /// transition on a condition). Returns this controller for chaining.</summary>
+        public RuntimeAnimatorController AddState(string stateName, AnimationClip clip = null, int layer = 0, string whenInteger = null, int equals = 0)
         {
-            states.Add(new State { layer = layer, name = stateName, clip = clip });
+            states.Add(new State { layer = layer, name = stateName, clip = clip, whenInteger = whenInteger, equals = equals });
             return this;
         }
 
@@ -60,7 +65,7 @@ namespace UnityEngine
 
         internal override IEnumerable<State> States =>
             runtimeAnimatorController == null ? Enumerable.Empty<State>()
-            : runtimeAnimatorController.States.Select(s => new State { layer = s.layer, name = s.name, clip = Apply(s.clip) });
+            : runtimeAnimatorController.States.Select(s => new State { layer = s.layer, name = s.name, clip = Apply(s.clip), whenInteger = s.whenInteger, equals = s.equals });
 
         IEnumerable<AnimationClip> OriginalClips =>
             runtimeAnimatorController == null ? Enumerable.Empty<AnimationClip>() : runtimeAnimatorController.animationClips;
