@@ -22,6 +22,7 @@ namespace Host
             RegisterBuilderPanelPrefabs();
             RegisterComponentsLogicA();
             RegisterLogicBPrefabs();
+            RegisterComponentsMedia();
         }
     }
 }
