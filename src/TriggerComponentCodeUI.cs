@@ -151,6 +151,8 @@ public class TriggerComponentCodeUI : MonoBehaviour, IComponentCodeUI
     }
     public void OnComponentConfigPartOpen()
     {
+        // Cleared first, so the rows refilled below do not rebuild the tag list from half of them.
+        configOpenChecked = false;
         TriggerComponentCode tcc = relatedCodeComponent as TriggerComponentCode;
         #region Value Assigner
 

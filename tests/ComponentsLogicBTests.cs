@@ -262,5 +262,151 @@ namespace Tests
             Assert.Equal(("spawn", "spawned"), (code.eventToSpawn.id, code.onSpawnEvent.id));
             Assert.Equal(0, Engine.ExceptionCount);
         }
+
+        [Fact]
+        public void TagChangerRetagsItsObjectAndTheLookAtsFollowTheNewTag()
+        {
+            using var world = new World();
+            var player = Play(world, "0;0;0;0;;;;(115,1,15);(0,0,0);(1,1,1);-1;eye;LookAt[[la1[1[{True{{{1{True{False{False{10{goal{;0;Eye;True;-1;*");
+            Enter(player);
+            Pick("Basic", 0, 0, 0);
+            Select(Land.BuildedObjects.Last());
+            var ui = AddComponent<TagChangerComponentCodeUI>(ComponentType.TagChanger);
+            Type(ui.singleEventField, "retag");
+            Type(ui.newTagField, "goal");
+            Leave();
+            WalkOn(player);
+            var (eye, wall) = (LandD36.BuildedObjects[0].GetComponent<LookAtComponentCode>(), LandD36.BuildedObjects[1]);
+            Assert.Null(Host.Compose.Get<Transform>(eye, "target"));
+            Raise("retag");
+            Assert.Equal("goal", wall.GetComponent<DefaultComponentCode>().tag);
+            Assert.Same(wall.transform, Host.Compose.Get<Transform>(eye, "target"));
+            Enter(player);
+            var code = Land.BuildedObjects[1].GetComponent<TagChangerComponentCode>();
+            Assert.Equal(("retag", "goal"), (code.singleEvent.id, code.newTag));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void TimerCountsDownShowingItsTimeTakesSecondsAndLoops()
+        {
+            using var world = new World();
+            var (player, _) = Wall(world);
+            var ui = AddComponent<TimerComponentCodeUi>(ComponentType.Timer);
+            Type(ui.timeInSecondsFiled, "5");
+            Type(ui.eventToPlayEventFiled, "go");
+            Type(ui.onTimerStartEventFiled, "started");
+            Type(ui.onTimerOverEventFiled, "over");
+            Type(ui.eventToAddSecondsFiled, "bonus");
+            Type(ui.addSecondsAmountFiled, "60");
+            Type(ui.eventToReduceSecondsFiled, "fine");
+            Type(ui.reduceSecondsAmountFiled, "62");
+            UIInput.Click(ui.isLoop.gameObject);
+            Leave();
+            var heard = Listen();
+            WalkOn(player);
+            Raise("go");
+            Raise("bonus");
+            Assert.True(ReferenceManager.Instance.builderTimerObject.activeSelf);
+            Assert.Equal("00:01:04", ReferenceManager.Instance.builderTimerText.text);
+            Raise("fine");
+            Assert.Equal("00:00:02", ReferenceManager.Instance.builderTimerText.text);
+            World.RunUntil(() => heard.Count(e => e == "started") == 2, 5, "the timer over and again");
+            Assert.Equal(new[] { "go", "started", "bonus", "fine", "over", "started" }, heard);
+            Enter(player);
+            var code = Land.BuildedObjects[0].GetComponent<TimerComponentCode>();
+            Assert.Equal((5, "go", "over", 60, 62, true), (code.timeInSeconds, code.eventToPlay.id, code.OnTimerOverEvent.id, code.AddSecondAmountEvent, code.ReduceSecondAmountEvent, code.isLoop));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void TriggerZoneTellsThePlayerOrTaggedObjectsComingAndGoing()
+        {
+            using var world = new World();
+            var (player, wall) = Wall(world);
+            var ui = AddComponent<TriggerComponentCodeUI>(ComponentType.Trigger);
+            Type(ui.sizeXboxFiled, "4");
+            Type(ui.triggerEnterSendEventFiled, "in");
+            Type(ui.triggerExitSendEventFiled, "out");
+            Pick("Basic", 1, 0, 0);
+            Select(Land.BuildedObjects.Last());
+            ui = AddComponent<TriggerComponentCodeUI>(ComponentType.Trigger);
+            Assert.True(UIInput.Choose(ui.shapeDp, 1) && UIInput.Choose(ui.targetDp, 1));
+            Type(ui.radiusFiled, "2");
+            foreach (var tag in new[] { "crate", "ball" })
+            {
+                UIInput.Click(ui.addTagListObject.transform.Find("Add Tag").gameObject);
+                Type(ui.createdAddObjets.Last().GetComponentInChildren<TMP_InputField>(), tag);
+            }
+            Type(ui.triggerEnterSendEventFiled, "hit");
+            Open(ui);
+            Open(ui); // closed and opened again
+            Pick("Basic", 1, 0, 0);
+            Select(Land.BuildedObjects.Last());
+            Properties();
+            var position = Panels<DefaultComponentUI>(ComponentType.Default).Single();
+            Open(position);
+            Type(position.tagField, "ball");
+            Leave();
+            var heard = Listen();
+            WalkOn(player);
+            var ball = LandD36.BuildedObjects[2].transform;
+            ball.position += Vector3.right * 10;
+            player.transform.position = wall.transform.position;
+            Engine.RunFor(0.1f);
+            player.transform.position += Vector3.back * 10;
+            Engine.RunFor(0.1f);
+            ball.position -= Vector3.right * 10;
+            Engine.RunFor(0.1f);
+            Assert.Equal(new[] { "in", "out", "hit" }, heard);
+            Enter(player);
+            var codes = Land.BuildedObjects.Take(2).Select(m => m.GetComponent<TriggerComponentCode>()).ToArray();
+            Assert.Equal(new[] { "0 4 0 in out", "1 2 1 hit crate,ball" }, codes.Select(c => c.colliderType + " " + (c.colliderType == 0 ? c.boxSizeX : c.radius) + " " + c.targetType + " " + c.triggerEnterEvent.id + " " + (c.triggerExitEvent?.id ?? string.Join(",", c.tagsList))));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void ValueCounterCountsItsListsOnTheHudOrASliderAndTellsTheTarget()
+        {
+            using var world = new World();
+            var (player, _) = Wall(world);
+            ValueCounterComponentCodeUI Counter(string target, int shownOn)
+            {
+                var ui = AddComponent<ValueCounterComponentCodeUI>(ComponentType.ValueCounter);
+                Type(ui.targetValueField, target);
+                Assert.True(UIInput.Choose(ui.targetNumber, shownOn));
+                UIInput.Click(ui.configPartObject.transform.Find("Add Event").gameObject);
+                Type(ui.createdAddObjets.Single().GetComponentInChildren<TMP_InputField>(), "coin");
+                return ui;
+            }
+            var hudCounter = Counter("3", 0);
+            Assert.True(UIInput.Choose(hudCounter.textTypeFormat, 2));
+            UIInput.Click(hudCounter.configPartObject.transform.Find("Add Subtract Event").gameObject);
+            Type(hudCounter.createdReduceObjets.Single().GetComponentInChildren<TMP_InputField>(), "trap");
+            Type(hudCounter.onValuesMatchedSendField, "full");
+            Counter("4", 1);
+            Leave();
+            var heard = Listen();
+            WalkOn(player);
+            var hud = ReferenceManager.Instance.valueCounterHud;
+            Engine.RunFor(0.1f); // the counters start on the land's next physics step
+            Assert.Equal((true, "0 out of 3"), (hud.gameObject.activeSelf, hud.hudText.text));
+            Raise("coin");
+            Raise("coin");
+            Raise("trap");
+            Assert.Equal("1 out of 3", hud.hudText.text);
+            var slider = LandD36.BuildedObjects[0].GetComponents<ValueCounterComponentCode>()[1].sliderObject;
+            Assert.Equal(0.5f, slider.GetComponentsInChildren<UnityEngine.UI.Image>()[1].fillAmount);
+            Assert.Equal(player.playerHead.position + Vector3.up * 0.4f, slider.transform.position);
+            Raise("coin");
+            Raise("coin");
+            Assert.Equal("full", heard.Last());
+            Assert.False(hud.gameObject.activeSelf);
+            Enter(player);
+            var codes = Land.BuildedObjects[0].GetComponents<ValueCounterComponentCode>();
+            Assert.Equal(new[] { "3 0 2 coin trap full", "4 1 0 coin  " }, codes.Select(c => c.targetValue + " " + c.targetNumber + " " + c.textType + " " +
+                string.Join(",", c.eventsToAdd.Select(e => e.id)) + " " + string.Join(",", c.eventsToReduce.Select(e => e.id)) + " " + c.onValueMatchedEvent?.id));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
     }
 }

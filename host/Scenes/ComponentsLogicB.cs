@@ -2,7 +2,8 @@
 // Letter Input, Nft Limiter, Nft Requirement, Reset, Spawner, Tag Changer, Timer, Trigger and Value Counter (Game Starter
 // and Prize are in BuilderPanels.cs), and the HUD parts these components show while played: the letter input HUD, the
 // timer's text, the engineer's game-start popup, the value counter's HUD text and its slider prefab
-// (Resources "HomeBuilder/ValueCounterSlider": a bar whose child 0's child 0 is the fill image).
+// (Resources "HomeBuilder/ValueCounterSlider": a bar whose child 0's child 0 is the fill image). The Tree model is solid on
+// the builder objects' layer 19, where Trigger zones meet tagged objects.
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -19,6 +20,14 @@ namespace Host
                 var slider = new GameObject("ValueCounterSlider");
                 Compose.Image("Fill", Compose.Image("Bar", slider.transform).transform).type = Image.Type.Filled;
                 return slider;
+            });
+            Engine.RegisterPrefab("Basic Pack/Prefabs/Nature/Trees/Tree", () =>
+            {
+                var tree = new GameObject("Tree") { layer = 19 };
+                tree.Add<MeshFilter>().sharedMesh = Resources.Load<Mesh>("Basic Pack/Meshes/Tree");
+                tree.Add<MeshRenderer>().sharedMaterial = Resources.Load<Material>("Basic Pack/Materials/Nature/Bark");
+                tree.Add<BoxCollider>();
+                return tree;
             });
         }
 
