@@ -13,8 +13,8 @@ namespace Tests
     /// holding it, enter the builder with Ctrl+click, place a model, select it in the hierarchy, add a component through
     /// the properties panel's add menu (see host/Scenes/BuilderPanels.cs), type into fields, leave the builder saving,
     /// walk onto the land and raise an event there. A component test: Play, Enter, Pick, Select, AddComponent and edit
-    /// its panel, Leave, WalkOn, Raise and see the result; then Enter again (the build reloads from the stand-in) and
-    /// find the component on Land.BuildedObjects.
+    /// its panel, Leave, WalkOn, Raise and see the result (Listen hears the events the land hands on); then Enter again
+    /// (the build reloads from the stand-in) and find the component on Land.BuildedObjects.
     /// </summary>
     public static class BuilderKit
     {
