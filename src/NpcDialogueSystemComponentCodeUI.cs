@@ -189,6 +189,7 @@ public class NpcDialogueSystemComponentCodeUI : MonoBehaviour, IComponentCodeUI
             }
             newConversation.gameObject.SetActive(true);
 
+            newConversation.graphData = toDeleteCode.dialogGraphConfigs[i].graphData;
             newConversation.relatedDialogGraphConfig = toDeleteCode.dialogGraphConfigs[i];
 
             _allConversationPartComponent.Add(newConversation);

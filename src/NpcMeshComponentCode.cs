@@ -395,8 +395,7 @@ public class NpcMeshComponentCode : MonoBehaviour, IComponentCode
         BoxCollider bc = GetComponent<BoxCollider>();
         if (bc)
         {
-            // True only when a trigger collider exists and is this same box collider.
-            if (!(!c||c!=bc))
+            if (!c||c!=bc)
             {
                 Destroy(bc);
             }
@@ -417,8 +416,7 @@ public class NpcMeshComponentCode : MonoBehaviour, IComponentCode
         MeshCollider mc = GetComponent<MeshCollider>();
         if (mc)
         {
-            // Same test as for the box collider.
-            if (!(!c||c!=mc))
+            if (!c||c!=mc)
             {
                 Destroy(mc);
             }
@@ -468,14 +466,15 @@ public class NpcMeshComponentCode : MonoBehaviour, IComponentCode
     
     
     /// <summary>
-    /// Failure clears the flags and retries right away; the attempt counter in LoadAvatar bounds
-    /// the retries.
+    /// Failure clears the flags and retries right away, up to three attempts in all as in
+    /// FixedUpdate.
     /// </summary>
     public void AvatarLoaderOnFailed(object sender, FailureEventArgs e)
     {
         avatarLoaded = false;
         loadingAvatar = false;
-        LoadAvatar();
+        if (loadCounter <= 2)
+            LoadAvatar();
     }
 
     public void UpdateAvatarUrl(string link)

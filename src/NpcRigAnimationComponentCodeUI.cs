@@ -231,14 +231,12 @@ public class NpcRigAnimationComponentCodeUI : MonoBehaviour, IComponentCodeUI
 
             if (HomeBuilder.EventIsValied(showeRCFC.rigOnEventAnimations[i].eventToEnable))
             {
-                // Unlike the open path, which shows the event id, this fills the fields with the
-                // full event string.
-                rigPart.eventToStartPlayingFiled.text = HomeBuilder.EventToString(showeRCFC.rigOnEventAnimations[i].eventToEnable);
+                rigPart.eventToStartPlayingFiled.text = showeRCFC.rigOnEventAnimations[i].eventToEnable.id;
             }
 
             if (HomeBuilder.EventIsValied(showeRCFC.rigOnEventAnimations[i].onAnimationEndEvent))
             {
-                rigPart.eventOnFinishedPlayingFiled.text = HomeBuilder.EventToString(showeRCFC.rigOnEventAnimations[i].onAnimationEndEvent);
+                rigPart.eventOnFinishedPlayingFiled.text = showeRCFC.rigOnEventAnimations[i].onAnimationEndEvent.id;
             }
 
             rigPartO.SetActive(true);

@@ -17,8 +17,7 @@ public class SampleRigAnimationPartComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds both dropdowns from the category index; the selected animation is set to that same
-    /// index.
+    /// Rebuilds both dropdowns from the category index; the category's first animation is selected.
     /// </summary>
     public void UpdateAnimationLists(int val)
     {
@@ -28,6 +27,6 @@ public class SampleRigAnimationPartComponent : MonoBehaviour
         animToPlaySelect.AddOptions(NpcRigAnimationComponentCodeUI.GetOptionsDataForDpByCategory(val));
         // Setting value after rebuilding the options keeps the category selection visible.
         animToPlayCategory.value = val;
-        animToPlaySelect.value = val;
+        animToPlaySelect.value = 0;
     }
 }

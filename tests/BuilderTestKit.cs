@@ -35,9 +35,11 @@ namespace Tests
             player.transform.SetPositionAndRotation(new Vector3(120, 0, -3), Quaternion.identity);
             player._cinemachineTargetYaw = 0; // the view north, onto the land (a teleport may have turned it)
             Engine.RunFor(0.3f);
+            // The land drops a load asked within a second of its last one (the one Leave waits for).
+            World.RunUntil(() => Time.time - LandD36.lastTimeCreateLandOrderRecived >= 1f, 2, "a second since the land's last load");
             Input.PressKey(KeyCode.LeftControl);
             Input.PressKey(KeyCode.Mouse0);
-            World.RunUntil(() => Builder.Instance != null && Builder.Instance.packSelectionCreatedUis.Count > 0, 5, "the builder to load the land");
+            World.RunUntil(() => Builder.Instance != null && Builder.Instance.packSelectionCreatedUis.Count > 0 && Land.landFullyLoaded, 5, "the builder to load the land");
             Input.ReleaseKey(KeyCode.Mouse0);
             Input.ReleaseKey(KeyCode.LeftControl);
             return Builder.Instance;

@@ -52,6 +52,7 @@ namespace Host
             GameBuilder();
             GameBuilderPanels();
             GameComponentsMedia();
+            GameContent();
         }
 
         /// <summary>The main camera, the event system, the ground the player stands on, a fountain's particles and a terrain.</summary>

@@ -23,6 +23,7 @@ namespace Host
             RegisterComponentsLogicA();
             RegisterLogicBPrefabs();
             RegisterComponentsMedia();
+            RegisterContentPrefabs();
         }
     }
 }

@@ -69,7 +69,7 @@ namespace Host
             Compose.Button("Close Chat", main.transform, "X", manager.CloseMainChat);
             Compose.Get<GameObject>(manager, "pressEnterText").Add<DisableOnMobile>();
 
-            var mouthpiece = Compose.Ui("Chat Mouthpiece", GameHud);
+            var mouthpiece = Compose.Ui("Chat Mouthpiece", Compose.Canvas("Chat Bubbles").transform); // world space: shown in the builder too
             var bubble = Compose.Ui("Chat Bubble", mouthpiece.transform, false).Add<ChatBubble>();
             bubble.messageText = Compose.Text("Message", bubble.transform);
             GameRefs.chatMouthpiece = mouthpiece.Add<ChatMouthpiece>(("ChatBubblePrefab", bubble));

@@ -7,7 +7,7 @@ namespace MeadowGames.UINodeConnect4
 {
     /// <summary>
     /// The NPC dialogue-graph editor opened from a conversation row: it builds one node object per
-    /// entry of the row's graph string, lets the nodes be added, linked and removed, and writes the
+    /// entry of the row's graph string, lets nodes be added and linked port to port, and writes the
     /// graph back into the row when saved. The static converters are also used at run time to read
     /// a conversation's graph.
     /// </summary>
@@ -20,9 +20,9 @@ namespace MeadowGames.UINodeConnect4
         /// the land and component save strings the graph is embedded in. Node texts are written as
         /// they are, so a text containing one of these characters breaks the graph.
         /// </summary>
-        public const char NodeSeparator = '|';
-        public const char FieldSeparator = '^';
-        public const char ListSeparator = '~';
+        private const char NodeSeparator = '|';
+        private const char FieldSeparator = '^';
+        private const char ListSeparator = '~';
 
         public SampleConversationPartComponent masterHolder;
         public TMP_Text descriptionText;
@@ -181,60 +181,38 @@ namespace MeadowGames.UINodeConnect4
 
         /// <summary>
         /// For the editor's add buttons: the value is a NodeTypeGraph (1 End, 2 Question, 3 Choice).
-        /// Only one Begin node is allowed.
         /// </summary>
         public void AddNode(int nodeType)
         {
-            NodeTypeGraph type = (NodeTypeGraph)nodeType;
-            if (type == NodeTypeGraph.Begin && localNodes.Find(x => x.nodeTypeGraph == NodeTypeGraph.Begin) != null)
-            {
-                return;
-            }
-            CreateNode(type);
+            CreateNode((NodeTypeGraph)nodeType);
+        }
+
+        private GraphNode linkFrom;
+
+        /// <summary>
+        /// A click on a node's out port: the next click on an in port links the two.
+        /// </summary>
+        public void LinkFrom(GraphNode from)
+        {
+            linkFrom = from;
         }
 
         /// <summary>
         /// Links are one way, from a node to the nodes that may follow it; a repeated link is ignored.
         /// </summary>
-        public void ConnectNodes(GraphNode from, GraphNode to)
+        public void LinkTo(GraphNode to)
         {
-            if (from == null || to == null || from == to || from.connectedNodes.Contains(to))
+            if (linkFrom != null && linkFrom != to && !linkFrom.connectedNodes.Contains(to))
             {
-                return;
+                linkFrom.connectedNodes.Add(to);
             }
-            from.connectedNodes.Add(to);
-        }
-
-        public void DisconnectNodes(GraphNode from, GraphNode to)
-        {
-            if (from == null)
-            {
-                return;
-            }
-            from.connectedNodes.Remove(to);
-        }
-
-        /// <summary>
-        /// Removes a node and every link to it. The Begin node stays.
-        /// </summary>
-        public void RemoveNode(GraphNode node)
-        {
-            if (node == null || node.nodeTypeGraph == NodeTypeGraph.Begin)
-            {
-                return;
-            }
-            localNodes.Remove(node);
-            for (int i = 0; i < localNodes.Count; i++)
-            {
-                localNodes[i].connectedNodes.Remove(node);
-            }
-            Destroy(node.gameObject);
+            linkFrom = null;
         }
 
         /// <summary>
         /// The graph as the editor shows it now, in the string format the conversation stores.
         /// </summary>
-        public string ReturnGraphData()
+        private string ReturnGraphData()
         {
             List<GraphClassConfig> configs = new List<GraphClassConfig>();
             for (int i = 0; i < localNodes.Count; i++)
@@ -273,9 +251,9 @@ namespace MeadowGames.UINodeConnect4
         }
 
         /// <summary>
-        /// Closes without saving and gives the builder its HUD back.
+        /// Gives the builder its HUD back.
         /// </summary>
-        public void CloseGraph()
+        private void CloseGraph()
         {
             if (Builder.Instance != null)
             {

@@ -16,6 +16,9 @@ namespace UnityEngine
     {
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        // The behaviours and objects destroyed leave the lists at the end of the frame (sweep), in one pass.
+        static readonly HashSet<MonoBehaviour> registered = new HashSet<MonoBehaviour>(ReferenceEqualityComparer.Instance);
+        static bool sweep;
         static readonly List<Component> pendingAwake = new List<Component>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(MonoBehaviour target, string method, float time, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
@@ -91,7 +94,7 @@ namespace UnityEngine
         internal static void OnComponentAdded(Component c)
         {
             if (c.gameObject.isAsset) return;
-            if (c is MonoBehaviour mb) behaviours.Add(mb);
+            if (c is MonoBehaviour mb && registered.Add(mb)) behaviours.Add(mb);
             if (suspendDepth > 0) { pendingAwake.Add(c); return; }
             if (c.gameObject.activeInHierarchy) Awaken(c);
         }
@@ -99,7 +102,7 @@ namespace UnityEngine
         internal static void Activate(GameObject root)
         {
             var all = root.transform.SelfAndDescendants().SelectMany(t => t.gameObject.components).ToList();
-            foreach (var c in all) if (c is MonoBehaviour mb && !behaviours.Contains(mb)) behaviours.Add(mb);
+            foreach (var c in all) if (c is MonoBehaviour mb && registered.Add(mb)) behaviours.Add(mb);
             if (suspendDepth > 0) { pendingAwake.AddRange(all); return; }
             foreach (var c in all)
                 if (!c.destroyed && c.gameObject.activeInHierarchy) Awaken(c);
@@ -177,7 +180,7 @@ namespace UnityEngine
                         {
                             foreach (var c in t.gameObject.components) ForgetComponent(c);
                             t.gameObject.destroyed = true;
-                            objects.Remove(t.gameObject);
+                            sweep = true;
                         }
                         break;
                     }
@@ -201,7 +204,7 @@ namespace UnityEngine
             c.destroyed = true;
             if (c is MonoBehaviour mb)
             {
-                behaviours.Remove(mb);
+                sweep |= registered.Remove(mb);
                 StopCoroutines(mb, _ => true);
                 invokes.RemoveAll(i => i.target == mb);
             }
@@ -406,6 +409,12 @@ namespace UnityEngine
             ResumeCoroutines(true);
 
             DestroyDue();
+            if (sweep)
+            {
+                sweep = false;
+                behaviours.RemoveAll(b => !registered.Contains(b));
+                objects.RemoveAll(o => o.destroyed);
+            }
             if (sceneRequest is { } req) { sceneRequest = null; LoadSceneNow(req.name, req.index); }
             Input.EndFrame();
         }
@@ -486,7 +495,7 @@ namespace UnityEngine
         public static void Reset(string persistentDataPath = null)
         {
             UnloadAll(Roots().ToList());
-            objects.Clear(); behaviours.Clear(); pendingAwake.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
+            objects.Clear(); behaviours.Clear(); registered.Clear(); pendingAwake.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear();
             lock (pendingTasks) pendingTasks.Clear();
             scenes.Clear(); prefabBuilders.Clear(); prefabs.Clear();
             suspendDepth = 0; fixedAccumulator = 0; sceneRequest = null; BuildingAsset = false;

@@ -54,7 +54,7 @@ namespace UnityEngine
             GameObject sourceGo = original is GameObject g ? g : original is Component c ? c.gameObject : null;
             if (sourceGo == null)
             {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                var copy = original is Material material ? new Material(material) : (Object)Activator.CreateInstance(original.GetType(), true);
                 ObjectCloner.CopyFields(original, copy, new Dictionary<Object, Object>());
                 copy.name = original.name + "(Clone)";
                 return copy;

@@ -58,7 +58,9 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
+        // Unity's override controllers do not nest: given one, the constructor takes the controller it overrides.
+        public AnimatorOverrideController(RuntimeAnimatorController controller) =>
+            runtimeAnimatorController = controller is AnimatorOverrideController o ? o.runtimeAnimatorController : controller;
 
         AnimationClip Apply(AnimationClip original) =>
             original != null && overrides.TryGetValue(original.name, out var o) && o != null ? o : original;
