@@ -195,6 +195,7 @@ public class Builder : MonoBehaviour
         };
         rTObjectSelection.WillBeDeleted += () => rTObjectSelection.SelectedObjects.ForEach(OnDeleteObject);
         rTObjectSelection.Deleted += CalculateMaterialAndVerticesUsed;
+        rtObjectSelectionGizmos.PostDragEnd += (gizmo, handleId) => OnObjectDragEndedWithGizmoes();
         rTObjectSelection.Duplicated += result =>
         {
             for (int i = 0; i < result.NumDuplicatedRoots; i++)

@@ -217,5 +217,29 @@ namespace Tests
             Assert.True(b.shortCutsPc.activeSelf && !b.settingsObject.activeSelf);
             Assert.Equal(0, Engine.ExceptionCount);
         }
+
+        [Fact]
+        public void MoveGizmoDragCarriesTheSelectionAndTheOpenPanelShowsWhereItEnded()
+        {
+            using var world = new World();
+            Enter(Play(world, Wall));
+            var wall = Land.BuildedObjects.Single();
+            Select(wall);
+            var ui = Properties().createdComponentUiObjects.Select(o => o.GetComponent<DefaultComponentUI>()).Single(u => u != null);
+            Click("HUD/Toolbox/Move");
+            UIInput.Hover(null);
+            var start = wall.transform.position;
+            var camera = HomeBuilder.Instance.rTFocusCamera.TargetCamera;
+            Input.mousePosition = camera.WorldToScreenPoint(start);
+            Input.PressKey(KeyCode.Mouse0);
+            Engine.Step();
+            Input.mousePosition += new Vector3(50, 0, 0);
+            Engine.Step();
+            Input.ReleaseKey(KeyCode.Mouse0);
+            Engine.Step();
+            Assert.True(wall.transform.position.x > start.x + 0.1f);
+            Assert.Equal(wall.transform.localPosition.x.ToString(System.Globalization.CultureInfo.InvariantCulture), ui.xPositionField.text);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
     }
 }

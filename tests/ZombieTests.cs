@@ -153,6 +153,23 @@ namespace Tests
         }
 
         [Fact]
+        public void TheLobbyMonitorsCamerasTakeTurnsWaitWhileSpacePausesAndSwitchOnAClick()
+        {
+            using var world = new World();
+            Session(world);
+            var cameras = UnityEngine.Object.FindObjectsOfType<ShiftsZombieCam>(true).OrderBy(c => c.name).Select(c => c.gameObject).ToArray();
+            World.RunUntil(() => cameras[0].activeSelf, 5.5f, "the first monitor camera's turn");
+            World.RunUntil(() => cameras[1].activeSelf && !cameras[0].activeSelf, 5.5f, "the second monitor camera's turn");
+            Input.TapKey(KeyCode.Space);
+            Engine.RunFor(6);
+            Assert.True(cameras[1].activeSelf && !cameras[0].activeSelf);
+            Input.TapKey(KeyCode.Mouse0);
+            Engine.RunFor(0.1f);
+            Assert.True(cameras[0].activeSelf && !cameras[1].activeSelf);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
         public void TheLobbyGetsTheDaysAmmunitionFromTheWeaponPerkLevels()
         {
             using var world = new World();
@@ -209,6 +226,40 @@ namespace Tests
             var tracer = Assert.Single(UnityEngine.Object.FindObjectsOfType<ProjectileGunZombie>());
             Assert.True(tracer.transform.forward.z > 0.99f);
             World.RunUntil(() => !tracer, 0.5f, "the tracer to reach the zombie");
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void OnAPhoneTheLobbyBringsTheFireButtonThatFiresWhileHeldTheCrosshairAutoFiresAndTheJoystickSwitchesWeapons()
+        {
+            using var world = new World();
+            GameConfig.Get().CurrentPlatform = BuildPlatform.Mobile; // a phone's build
+            var player = Session(world, 0, 0, 0, 0, 0, 0, 0, 0, 1, 1);
+            var ev = ZombieEvent.Instance;
+            var guns = player.GetComponent<PlayerGunManager>();
+            var inputs = player.GetComponent<StarterAssetsInputs>();
+            inputs.move = Vector2.up; // the joystick
+            World.RunUntil(() => ev.enteredLobby, 10, "the lobby");
+            var fire = ev.mobileDisableAutoSwitchControls.fireButton;
+            Assert.True(fire.activeInHierarchy && !ReferenceManager.Instance.skateUiButtonObject.activeSelf);
+            World.RunUntil(() => ev.canFireWeapons, 15, "the arena");
+            inputs.move = Vector2.zero;
+            World.RunUntil(() => guns.currentWeaponNumber == 0, 2, "the revolver");
+            World.RunUntil(() => ev.revolverBulletAmount < 50, 3, "the auto-fire at the zombie in the crosshair");
+            player._cinemachineTargetYaw = 90; // away from the zombies
+            Engine.RunFor(1);
+            int bullets = ev.revolverBulletAmount;
+            var pointer = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+            UnityEngine.EventSystems.ExecuteEvents.Execute(fire, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+            Engine.RunFor(3);
+            UnityEngine.EventSystems.ExecuteEvents.Execute(fire, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+            int left = ev.revolverBulletAmount;
+            Assert.True(left < bullets - 2, left + " bullets left");
+            Engine.RunFor(2);
+            Assert.Equal(left, ev.revolverBulletAmount);
+
+            inputs.Dance = true; // the joystick's weapon button: the uzi
+            World.RunUntil(() => guns.currentWeaponNumber == 1, 2, "the uzi");
             Assert.Equal(0, Engine.ExceptionCount);
         }
 

@@ -1,14 +1,16 @@
-// Scene "1-Game"'s zombie area (ZombieEvent with its canvas and tutorial cameras, the lobby and match triggers, the
-// arena's zombies with their way points) and the guns on the player prefab. The area lies along +z from its origin
-// (ZombieArea): lobby exit z 1.5, ZombieEvent's perk check z 3, lobby door z 4, lobby entry z 5, tutorial starter beside the
-// path (x 5, z 7), match entrance z 10, match door z 11, match start z 13, then the arena: a zombie at z 24 patrolling
-// across x -10..10 and a boss at z 40.
+// Scene "1-Game"'s zombie area (ZombieEvent with its canvas and tutorial cameras, the lobby monitor's two cameras, the
+// lobby and match triggers, the arena's zombies with their way points), a phone's fire button and the guns on the player
+// prefab. The area lies along +z from its origin (ZombieArea): lobby exit z 1.5, ZombieEvent's perk check z 3, lobby door
+// z 4, lobby entry z 5, tutorial starter beside the path (x 5, z 7), match entrance z 10, match door z 11, match start
+// z 13, then the arena: a zombie at z 24 patrolling across x -10..10 and a boss at z 40.
 using System.Collections.Generic;
 using System.Linq;
 using Mirror;
 using TMPro;
 using UnityEngine;
+using UnityEditor.Events;
 using UnityEngine.AI;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -84,6 +86,27 @@ namespace Host
                 ("tutorialCameras", Enumerable.Range(1, 4).Select(i => Compose.Object("Tutorial Camera " + i, area, false)).ToArray()));
             ev.DeathPosition.transform.localPosition = new Vector3(-10, 0, 0);
             foreach (var cam in Compose.Get<GameObject[]>(ev, "tutorialCameras")) cam.Add<Camera>();
+            // The lobby's monitor: two cameras render to it in turn, five seconds each (ShiftsZombieCam).
+            var monitor = new RenderTexture(256, 144, 16) { name = "Zombie Lobby Monitor" };
+            var monitorCameras = new[] { Compose.Object("Monitor Camera 1", area), Compose.Object("Monitor Camera 2", area, false) };
+            for (int i = 0; i < 2; i++)
+            {
+                monitorCameras[i].Add<Camera>().targetTexture = monitor;
+                monitorCameras[i].Add<ShiftsZombieCam>(("otherCamObj", monitorCameras[1 - i]), ("TimeNeed", 5f));
+            }
+
+            // A phone's weapon controls: the fire button on the mobile UI (held, it fires), shown in the lobby in place of the
+            // skate button.
+            var fire = Compose.Button("Fire", r.MobileUiObject.transform, "Fire", active: false).gameObject;
+            var controls = Compose.Ui("Mobile Weapon Controls", GameHud).Add<MobileDisableAutoSwitchControls>(("disableMobileObjects", new GameObject[0]),
+                ("ZombieDisableObjects", new[] { r.skateUiButtonObject }), ("fireButton", fire));
+            var trigger = fire.Add<EventTrigger>();
+            foreach (var (type, held) in new[] { (EventTriggerType.PointerDown, true), (EventTriggerType.PointerUp, false) })
+            {
+                var entry = new EventTrigger.Entry { eventID = type };
+                UnityEventTools.AddBoolPersistentListener(entry.callback, controls.FireZombieGame, held);
+                trigger.triggers.Add(entry);
+            }
 
             ev.blockCollider = ZombieBox("Lobby Door", area, new Vector3(0, 0, 4), new Vector3(6, 3, 0.2f), false);
             ZombieBox("Lobby Entry", area, new Vector3(0, 0, 5), new Vector3(6, 3, 1), true).Add<ZombieLobbyEntery>().ZombieEvent = ev;

@@ -163,7 +163,7 @@ namespace RLD
 
         void Prune() => selected.RemoveAll(g => g == null);
 
-        static List<GameObject> ParentMost(List<GameObject> objects) =>
+        internal static List<GameObject> ParentMost(List<GameObject> objects) =>
             objects.Where(go => !objects.Any(other => other != go && go.transform.IsChildOf(other.transform))).ToList();
     }
 
