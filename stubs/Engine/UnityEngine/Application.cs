@@ -26,11 +26,7 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
         public static string version => "1.0";
-        public static string productName => "Game";
-        public static string companyName => "DefaultCompany";
         public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string temporaryCachePath => Path.GetTempPath();
         public static string persistentDataPath
         {
             get
@@ -65,7 +61,6 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
         public static bool fullScreen { get; set; }
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
         public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
     }
@@ -76,7 +71,6 @@ namespace UnityEngine
     {
         public static CursorLockMode lockState { get; set; }
         public static bool visible { get; set; } = true;
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode mode) { }
     }
     public enum CursorMode { Auto, ForceSoftware }
 }

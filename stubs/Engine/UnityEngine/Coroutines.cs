@@ -64,11 +64,9 @@ namespace UnityEngine
         internal Task task;
         bool doneFlag;
         public event Action<AsyncOperation> completed;
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public virtual bool isDone => doneFlag || (task != null && task.IsCompleted);
         public virtual float progress => isDone ? 1f : 0f;
         internal void MarkDone() { doneFlag = true; completed?.Invoke(this); }
-        internal void RaiseCompleted() => completed?.Invoke(this);
     }
 }

@@ -21,11 +21,6 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<PersistentCall> persistent = new List<PersistentCall>();
         [NonSerialized] protected List<Delegate> listeners = new List<Delegate>();
 
-        public int GetPersistentEventCount() => persistent.Count;
-        public Object GetPersistentTarget(int index) => persistent[index].target;
-        public string GetPersistentMethodName(int index) => persistent[index].method.Name;
-        public void RemoveAllListeners() => listeners.Clear();
-
         internal void AddPersistent(Object target, MethodInfo method, object[] args = null) =>
             persistent.Add(new PersistentCall { target = target, method = method, args = args });
 

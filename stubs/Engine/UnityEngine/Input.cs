@@ -28,12 +28,8 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; } = new Vector3(960, 540, 0);
         public static Vector3 acceleration { get; set; }
         public static Touch[] touches { get; set; } = new Touch[0];
-        public static int touchCount => touches.Length;
-        public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => down.Count > 0;
         public static string inputString { get; set; } = "";
-        public static bool mousePresent => true;
-        public static bool touchSupported => false;
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
@@ -44,18 +40,12 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static bool GetButton(string name) => GetKey(ButtonKey(name));
-        public static bool GetButtonDown(string name) => GetKeyDown(ButtonKey(name));
-        public static bool GetButtonUp(string name) => GetKeyUp(ButtonKey(name));
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
-        public static float GetAxisRaw(string name) => GetAxis(name);
-        public static Touch GetTouch(int index) => touches[index];
         public static string[] GetJoystickNames() => new string[0];
 
         static KeyCode FromName(string name) => name.Length == 1 && char.IsLetter(name[0]) ? KeyCode.A + (char.ToLower(name[0]) - 'a')
             : name.Length == 1 && char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0')
             : name switch { "space" => KeyCode.Space, "return" or "enter" => KeyCode.Return, "escape" => KeyCode.Escape, "tab" => KeyCode.Tab, "left shift" => KeyCode.LeftShift, "left ctrl" => KeyCode.LeftControl, _ => KeyCode.None };
-        static KeyCode ButtonKey(string name) => name switch { "Jump" => KeyCode.Space, "Fire1" => KeyCode.Mouse0, "Fire2" => KeyCode.Mouse1, "Submit" => KeyCode.Return, "Cancel" => KeyCode.Escape, _ => KeyCode.None };
 
         // ---- feeding (host and tests) ----
         public static void PressKey(KeyCode key) { if (held.Add(key)) down.Add(key); }

@@ -18,7 +18,6 @@ namespace UnityEngine
         [NonSerialized] string objectName;
 
         public virtual string name { get => objectName ?? ""; set => objectName = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => instanceId;
         public override string ToString() => $"{name} ({GetType().FullName})";
         public override int GetHashCode() => instanceId;

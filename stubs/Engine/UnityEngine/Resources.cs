@@ -110,7 +110,6 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.MarkDone(); return op; }
-        public static void UnloadAsset(Object asset) { }
 
         internal static void Reset() => cache.Clear();
     }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.SceneManagement (engine not available here): scenes are the builders the host
 // registered with Engine.RegisterScene; a load takes effect at the end of the frame.
 using System;
-using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
@@ -15,14 +14,11 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => Engine.ActiveSceneIndex;
         public bool isLoaded => true;
         public bool IsValid() => true;
-        public GameObject[] GetRootGameObjects() { int h = handle; return Engine.Roots().Where(r => r.sceneHandle == h).ToArray(); }
     }
 
     public static class SceneManager
     {
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => 2;
 
         public static Scene GetActiveScene() => new Scene(Engine.SceneHandle);
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName, -1);

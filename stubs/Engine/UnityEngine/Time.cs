@@ -12,16 +12,11 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static double realtimeSinceStartupAsDouble => unscaledTime;
-        public static double timeAsDouble => time;
         public static float timeSinceLevelLoad { get; private set; }
-        public static float smoothDeltaTime => deltaTime;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static bool inFixedTimeStep => inFixed;
 
         internal static void BeginFrame(float dt)
         {

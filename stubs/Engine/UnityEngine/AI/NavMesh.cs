@@ -40,8 +40,6 @@ namespace UnityEngine.AI
         public float angularSpeed { get; set; } = 120f;
         public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
-        public bool autoBraking { get; set; } = true;
-        public float baseOffset { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
         public bool updatePosition { get; set; } = true;
@@ -55,15 +53,9 @@ namespace UnityEngine.AI
 
         void Awake() { if (!agents.Contains(this)) agents.Add(this); }
 
-        public bool isOnNavMesh => isActiveAndEnabled;
         public bool pathPending => false;
-        public bool hasPath => hasTarget;
         public bool isStopped { get => stopped; set { stopped = value; if (value) currentVelocity = Vector3.zero; } }
         public Vector3 velocity { get => currentVelocity; set => currentVelocity = value; }
-        public Vector3 nextPosition => transform.position;
-        public Vector3 steeringTarget => hasTarget ? target : transform.position;
-        /// <summary>Straight-line distance left to the destination (the path is a straight line); 0 without a path.</summary>
-        public float remainingDistance => hasTarget ? Vector3.Distance(transform.position, target) : 0f;
 
         public Vector3 destination
         {
@@ -80,13 +72,6 @@ namespace UnityEngine.AI
         }
 
         public void ResetPath() { hasTarget = false; currentVelocity = Vector3.zero; }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            ResetPath();
-            return true;
-        }
 
         public void Move(Vector3 offset) { if (updatePosition) transform.position += offset; }
 

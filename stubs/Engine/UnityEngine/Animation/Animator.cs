@@ -50,8 +50,6 @@ namespace UnityEngine
         public float normalizedTime => m_NormalizedTime;
         public float length => m_Length;
         public bool loop => m_Loop;
-        public int shortNameHash => m_Name == null ? 0 : Animator.StringToHash(m_Name);
-        public int fullPathHash => m_Name == null ? 0 : Animator.StringToHash(Animator.LayerName(m_Layer) + "." + m_Name);
 
         /// <summary>True for the state's name or its full path ("Base Layer.Open").</summary>
         public bool IsName(string name) =>
@@ -77,10 +75,8 @@ namespace UnityEngine
 
         [SerializeField] RuntimeAnimatorController m_Controller;
         [SerializeField] Avatar m_Avatar;
-        public bool applyRootMotion { get; set; }
         public float speed { get; set; } = 1f;
         public bool keepAnimatorStateOnDisable { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
 
         [NonSerialized] readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
         [NonSerialized] readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();

@@ -13,8 +13,6 @@ namespace UnityEngine
         public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
-        public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
-        public bool preloadAudioData => true;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, data = new float[lengthSamples * channels] };
@@ -31,8 +29,6 @@ namespace UnityEngine
             return Create(name, estimated, 2, 44100, false);
         }
 
-        public bool LoadAudioData() => true;
-        public bool UnloadAudioData() => true;
         public bool GetData(float[] buffer, int offsetSamples) { Array.Copy(data, Math.Min(offsetSamples, data.Length), buffer, 0, Math.Min(buffer.Length, Math.Max(0, data.Length - offsetSamples))); return true; }
         public bool SetData(float[] buffer, int offsetSamples) { Array.Copy(buffer, 0, data, offsetSamples, Math.Min(buffer.Length, data.Length - offsetSamples)); return true; }
     }

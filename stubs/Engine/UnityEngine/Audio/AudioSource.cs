@@ -35,7 +35,6 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
-        public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
         public int priority { get; set; } = 128;
 
@@ -118,7 +117,6 @@ namespace UnityEngine
         }
 
         public void Pause() { if (playing) paused = true; }
-        public void UnPause() => paused = false;
 
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)

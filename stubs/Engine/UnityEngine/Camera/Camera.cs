@@ -26,7 +26,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get => m_NormalizedViewPortRect; set => m_NormalizedViewPortRect = value; }
@@ -114,8 +113,6 @@ namespace UnityEngine
 
         /// <summary>z of the point is the distance in front of the camera along its forward axis.</summary>
         public Vector3 ViewportToWorldPoint(Vector3 position) => Position + Rotation * ViewportToCamera(position);
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
 
         /// <summary>The ray starts on the near clip plane and goes through the viewport point.</summary>
         public Ray ViewportPointToRay(Vector3 position)

@@ -12,8 +12,6 @@ namespace UnityEngine
         public float range { get; set; } = 10f;
         public Color color { get; set; } = Color.white;
         public float spotAngle { get; set; } = 30f;
-        public LightShadows shadows { get; set; } = LightShadows.None;
-        public float shadowStrength { get; set; } = 1f;
         public LightRenderMode renderMode { get; set; } = LightRenderMode.Auto;
         public float bounceIntensity { get; set; } = 1f;
         public int cullingMask { get; set; } = -1;

@@ -20,7 +20,6 @@ namespace UnityEngine
         public static Color ambientSkyColor { get; set; }
         public static Color ambientEquatorColor { get; set; }
         public static Color ambientGroundColor { get; set; }
-        public static Color ambientLight { get => ambientSkyColor; set => ambientSkyColor = value; }
         public static float ambientIntensity { get; set; }
         public static Material skybox { get; set; }
 
@@ -69,7 +68,6 @@ namespace UnityEngine
 
         public Vector3[] positions => (Vector3[])m_Positions.Clone();
         public int count => m_Positions.Length;
-        public int cellCount => 0;
         /// <summary>A copy: changes only take effect when the array is assigned back.</summary>
         public SphericalHarmonicsL2[] bakedProbes
         {

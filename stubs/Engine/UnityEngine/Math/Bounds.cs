@@ -77,8 +77,6 @@ namespace UnityEngine
                 Mathf.Clamp(point.z, lo.z, hi.z));
         }
 
-        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
-
         public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
         public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
 

@@ -157,39 +157,6 @@ namespace UnityEngine
             }
         }
 
-        [JsonIgnore]
-        public float determinant
-        {
-            get
-            {
-                double[,] a = new double[4, 4];
-                for (int r = 0; r < 4; r++)
-                for (int c = 0; c < 4; c++)
-                    a[r, c] = this[r, c];
-
-                double det = 1.0;
-                for (int col = 0; col < 4; col++)
-                {
-                    int pivot = col;
-                    for (int r = col + 1; r < 4; r++)
-                        if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
-                    if (a[pivot, col] == 0.0) return 0f;
-                    if (pivot != col)
-                    {
-                        for (int c = 0; c < 4; c++) (a[col, c], a[pivot, c]) = (a[pivot, c], a[col, c]);
-                        det = -det;
-                    }
-                    det *= a[col, col];
-                    for (int r = col + 1; r < 4; r++)
-                    {
-                        double f = a[r, col] / a[col, col];
-                        for (int c = col; c < 4; c++) a[r, c] -= f * a[col, c];
-                    }
-                }
-                return (float)det;
-            }
-        }
-
         // Rotation part of a TRS matrix (scale divided out of the columns).
         [JsonIgnore]
         public Quaternion rotation => Quaternion.FromAxes(
@@ -207,39 +174,7 @@ namespace UnityEngine
         public Vector4 GetColumn(int index) =>
             new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
 
-        public Vector4 GetRow(int index) =>
-            new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x;
-            this[1, index] = column.y;
-            this[2, index] = column.z;
-            this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x;
-            this[index, 1] = row.y;
-            this[index, 2] = row.z;
-            this[index, 3] = row.w;
-        }
-
         public Vector3 GetPosition() => new Vector3(m03, m13, m23);
-
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) => this = TRS(pos, q, s);
-
-        // Full projective transform of a point (divides by w).
-        public Vector3 MultiplyPoint(Vector3 point)
-        {
-            float x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            float y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            float z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            w = 1f / w;
-            return new Vector3(x * w, y * w, z * w);
-        }
 
         // Affine transform of a point (ignores the bottom row).
         public Vector3 MultiplyPoint3x4(Vector3 point) => new Vector3(
@@ -287,7 +222,6 @@ namespace UnityEngine
         }
 
         public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
-        public static Matrix4x4 Transpose(Matrix4x4 m) => m.transpose;
 
         public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
         {

@@ -36,15 +36,6 @@ namespace UnityEngine
 
         [JsonIgnore] public Plane flipped => new Plane(-m_Normal, -m_Distance);
 
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) => this = new Plane(inNormal, inPoint);
-        public void Set3Points(Vector3 a, Vector3 b, Vector3 c) => this = new Plane(a, b, c);
-
-        public void Flip()
-        {
-            m_Normal = -m_Normal;
-            m_Distance = -m_Distance;
-        }
-
         public void Translate(Vector3 translation) => m_Distance += Vector3.Dot(m_Normal, translation);
 
         public static Plane Translate(Plane plane, Vector3 translation)
@@ -55,17 +46,6 @@ namespace UnityEngine
 
         // Signed: positive on the side the normal points to.
         public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
-
-        public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
-
-        public bool SameSide(Vector3 inPt0, Vector3 inPt1)
-        {
-            float d0 = GetDistanceToPoint(inPt0);
-            float d1 = GetDistanceToPoint(inPt1);
-            return (d0 > 0f && d1 > 0f) || (d0 <= 0f && d1 <= 0f);
-        }
-
-        public Vector3 ClosestPointOnPlane(Vector3 point) => point - m_Normal * GetDistanceToPoint(point);
 
         // False with enter = 0 for a parallel ray; false with a negative enter when the plane is behind the ray.
         public bool Raycast(Ray ray, out float enter)

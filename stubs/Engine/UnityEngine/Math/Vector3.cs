@@ -90,7 +90,6 @@ namespace UnityEngine
             return mag > kEpsilon ? value / mag : zero;
         }
 
-        public static float Magnitude(Vector3 v) => v.magnitude;
         public static float SqrMagnitude(Vector3 v) => v.sqrMagnitude;
 
         public static float Dot(Vector3 lhs, Vector3 rhs) => lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z;
@@ -140,8 +139,6 @@ namespace UnityEngine
             if (sqrMag < Mathf.Epsilon) return zero;
             return onNormal * (Dot(vector, onNormal) / sqrMag);
         }
-
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) => vector - Project(vector, planeNormal);
 
         // Unsigned angle in degrees, 0..180.
         public static float Angle(Vector3 from, Vector3 to)

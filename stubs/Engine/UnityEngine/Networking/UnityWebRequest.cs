@@ -34,21 +34,14 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public int timeout { get; set; }
-        public bool chunkedTransfer { get; set; }
-        public bool useHttpContinue { get; set; } = true;
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
-        public int redirectLimit { get; set; } = 32;
-        public CertificateHandler certificateHandler { get; set; }
         public long responseCode { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
         public bool isDone { get; private set; }
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
-        public float downloadProgress => isDone ? 1f : 0f;
-        public float uploadProgress => isDone ? 1f : 0f;
-        public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
 
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
@@ -87,7 +80,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Put(string uri, byte[] bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
 
         public static string EscapeURL(string s) => s == null ? null : WebUtility.UrlEncode(s);
-        public static string UnEscapeURL(string s) => s == null ? null : WebUtility.UrlDecode(s);
 
         public void SetRequestHeader(string name, string value) => requestHeaders[name] = value;
         public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out var v) ? v : null;
@@ -142,8 +134,6 @@ namespace UnityEngine.Networking
             finally { isDone = true; }
         }
 
-        public void Abort() { if (!isDone) { result = Result.ConnectionError; error = "Request aborted"; } }
-
         public void Dispose()
         {
             if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
@@ -160,7 +150,6 @@ namespace UnityEngine.Networking
 
     public class CertificateHandler : IDisposable
     {
-        protected virtual bool ValidateCertificate(byte[] certificateData) => true;
         public void Dispose() { }
     }
 }

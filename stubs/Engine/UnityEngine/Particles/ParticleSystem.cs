@@ -35,7 +35,6 @@ namespace UnityEngine
 
             public ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
             public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
-            public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
             public float constantMax { get => m_ConstantMax; set => m_ConstantMax = value; }
 
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
@@ -53,8 +52,6 @@ namespace UnityEngine
 
             public ParticleSystemGradientMode mode { get => m_Mode; set => m_Mode = value; }
             public Color color { get => m_ColorMax; set => m_ColorMax = value; }
-            public Color colorMin { get => m_ColorMin; set => m_ColorMin = value; }
-            public Color colorMax { get => m_ColorMax; set => m_ColorMax = value; }
 
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
@@ -70,7 +67,6 @@ namespace UnityEngine
             public bool playOnAwake { get => ps.m_PlayOnAwake; set => ps.m_PlayOnAwake = value; }
             public MinMaxCurve startDelay { get => ps.m_StartDelay; set => ps.m_StartDelay = value; }
             public MinMaxCurve startLifetime { get => ps.m_StartLifetime; set => ps.m_StartLifetime = value; }
-            public MinMaxCurve startSpeed { get => ps.m_StartSpeed; set => ps.m_StartSpeed = value; }
             public MinMaxCurve startSize { get => ps.m_StartSize; set => ps.m_StartSize = value; }
             public MinMaxGradient startColor { get => ps.m_StartColor; set => ps.m_StartColor = value; }
             public MinMaxCurve gravityModifier { get => ps.m_GravityModifier; set => ps.m_GravityModifier = value; }
@@ -86,7 +82,6 @@ namespace UnityEngine
             internal EmissionModule(ParticleSystem ps) { this.ps = ps; }
 
             public bool enabled { get => ps.m_EmissionEnabled; set => ps.m_EmissionEnabled = value; }
-            public MinMaxCurve rateOverTime { get => ps.m_RateOverTime; set => ps.m_RateOverTime = value; }
         }
 
         static readonly List<ParticleSystem> live = new List<ParticleSystem>();
@@ -102,7 +97,6 @@ namespace UnityEngine
         [SerializeField] bool m_PlayOnAwake = true;
         [SerializeField] MinMaxCurve m_StartDelay = 0f;
         [SerializeField] MinMaxCurve m_StartLifetime = 5f;
-        [SerializeField] MinMaxCurve m_StartSpeed = 5f;
         [SerializeField] MinMaxCurve m_StartSize = 1f;
         [SerializeField] MinMaxGradient m_StartColor = Color.white;
         [SerializeField] MinMaxCurve m_GravityModifier = 0f;
@@ -125,7 +119,6 @@ namespace UnityEngine
         public EmissionModule emission => new EmissionModule(this);
 
         public bool isEmitting => emitting && !paused;
-        public bool isPaused => paused;
         public bool isPlaying => !paused && (emitting || particlesLeft > 0f);
         public bool isStopped => !paused && !emitting && particlesLeft <= 0f;
 

@@ -21,11 +21,8 @@ namespace UnityEngine
         public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
         public RigidbodyConstraints constraints { get => m_Constraints; set => m_Constraints = value; }
-        public bool freezeRotation { get => (m_Constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; set => m_Constraints = value ? m_Constraints | RigidbodyConstraints.FreezeRotation : m_Constraints & ~RigidbodyConstraints.FreezeRotation; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
-        public Vector3 centerOfMass { get; set; }
-        public float maxAngularVelocity { get; set; } = 7f;
         public bool detectCollisions { get; set; } = true;
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
@@ -42,23 +39,6 @@ namespace UnityEngine
             }
         }
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            if (m_IsKinematic) return;
-            angularVelocity += mode == ForceMode.Impulse || mode == ForceMode.VelocityChange ? torque / (mode == ForceMode.Impulse ? m_Mass : 1) : torque / m_Mass * Time.fixedDeltaTime;
-        }
-        public void AddExplosionForce(float force, Vector3 position, float radius, float upwardsModifier = 0, ForceMode mode = ForceMode.Force)
-        {
-            var dir = transform.position - position;
-            if (dir.magnitude > radius) return;
-            AddForce(dir.normalized * force * (1 - dir.magnitude / radius), mode);
-        }
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion r) => transform.rotation = r;
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
-        public bool IsSleeping() => velocity == Vector3.zero && angularVelocity == Vector3.zero;
 
         internal void Integrate(float dt)
         {
@@ -93,11 +73,7 @@ namespace UnityEngine
         public float height { get => m_Height; set => m_Height = value; }
         public float radius { get => m_Radius; set => m_Radius = value; }
         public float slopeLimit { get => m_SlopeLimit; set => m_SlopeLimit = value; }
-        public float stepOffset { get => m_StepOffset; set => m_StepOffset = value; }
-        public float skinWidth { get => m_SkinWidth; set => m_SkinWidth = value; }
-        public float minMoveDistance { get; set; } = 0.001f;
         public bool detectCollisions { get; set; } = true;
-        public bool enableOverlapRecovery { get; set; } = true;
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
@@ -123,12 +99,6 @@ namespace UnityEngine
             transform.position = target;
             velocity = Time.deltaTime > 0 ? (target - start) / Time.deltaTime : Vector3.zero;
             return collisionFlags;
-        }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move((speed + Physics.gravity) * Time.deltaTime);
-            return isGrounded;
         }
 
         /// <summary>The top of the highest solid collider under the feet, within the step height and the fall.</summary>

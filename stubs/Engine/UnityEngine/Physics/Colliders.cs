@@ -9,9 +9,6 @@ namespace UnityEngine
     {
         public float bounciness { get; set; }
         public float dynamicFriction { get; set; } = 0.6f;
-        public float staticFriction { get; set; } = 0.6f;
-        public PhysicMaterialCombine frictionCombine { get; set; }
-        public PhysicMaterialCombine bounceCombine { get; set; }
         public PhysicMaterial() { }
         public PhysicMaterial(string name) { this.name = name; }
     }
@@ -26,7 +23,6 @@ namespace UnityEngine
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public PhysicMaterial material { get => m_Material; set => m_Material = value; }
         public PhysicMaterial sharedMaterial { get => m_Material; set => m_Material = value; }
-        public float contactOffset { get; set; } = 0.01f;
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
         /// <summary>The collider's box in its own space; subclasses give their shape.</summary>
@@ -47,7 +43,6 @@ namespace UnityEngine
         }
 
         public Vector3 ClosestPoint(Vector3 position) => bounds.ClosestPoint(position);
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Physics.RaycastCollider(this, ray, maxDistance, out hitInfo);
     }
 

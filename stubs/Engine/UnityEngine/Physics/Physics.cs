@@ -23,8 +23,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Vector2 textureCoord => Vector2.zero;
-        public int triangleIndex => -1;
     }
 
     public struct LayerMask
@@ -35,18 +33,14 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.mask;
         public static implicit operator LayerMask(int v) => new LayerMask { mask = v };
         public static int NameToLayer(string layerName) => Array.IndexOf(builtIn, layerName) is int i && i >= 0 && layerName != "" ? i : -1;
-        public static string LayerToName(int layer) => layer >= 0 && layer < builtIn.Length ? builtIn[layer] : "";
-        public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | (1 << l));
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
         public const int AllLayers = ~0;
-        public const int IgnoreRaycastLayer = 1 << 2;
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
         public static bool queriesHitTriggers { get; set; } = true;
-        public static bool autoSimulation { get; set; } = true;
 
         static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
@@ -125,9 +119,6 @@ namespace UnityEngine
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) =>
             LiveColliders().Where(c => Hits(c, layerMask, q) && (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) =>
-            LiveColliders().Where(c => Hits(c, layerMask, q) && c.bounds.Intersects(new Bounds(center, halfExtents * 2))).ToArray();
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => OverlapSphere(position, radius, layerMask, q).Length > 0;
 
         // ---- the fixed step ----
         static bool IsBody(Collider c) => c is CharacterController || c.attachedRigidbody != null;

@@ -14,7 +14,6 @@ namespace UnityEngine
             if (!shaders.TryGetValue(name, out var s)) shaders[name] = s = new Shader { name = name };
             return s;
         }
-        public static int PropertyToID(string name) => name.GetHashCode();
         public int renderQueue => 2000;
     }
 
@@ -25,8 +24,6 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
-        public bool enableInstancing { get; set; }
-        public string[] shaderKeywords { get => keywords.ToArray(); set { keywords.Clear(); foreach (var k in value) keywords.Add(k); } }
 
         public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
         public Material(Material source)
@@ -43,7 +40,6 @@ namespace UnityEngine
         public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
         public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
 
-        public bool HasProperty(string name) => props.ContainsKey(name) || name == "_Color" || name == "_MainTex";
         public void SetFloat(string name, float value) => props[name] = value;
         public void SetFloat(int id, float value) => props[id.ToString()] = value;
         public float GetFloat(string name) => Get(name, 0f);
@@ -52,18 +48,12 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => props[name] = value;
         public void SetColor(int id, Color value) => props[id.ToString()] = value;
         public Color GetColor(string name) => Get(name, Color.white);
-        public void SetVector(string name, Vector4 value) => props[name] = value;
-        public Vector4 GetVector(string name) => Get(name, Vector4.zero);
         public void SetTexture(string name, Texture value) => props[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name, null);
         public void SetTextureOffset(string name, Vector2 value) => props[name + "_ST_offset"] = value;
         public Vector2 GetTextureOffset(string name) => Get(name + "_ST_offset", Vector2.zero);
         public void SetTextureScale(string name, Vector2 value) => props[name + "_ST_scale"] = value;
         public Vector2 GetTextureScale(string name) => Get(name + "_ST_scale", Vector2.one);
-        public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
-        public void CopyPropertiesFromMaterial(Material mat) { foreach (var kv in mat.props) props[kv.Key] = kv.Value; }
     }
 
     public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
@@ -78,19 +68,12 @@ namespace UnityEngine
         public Color[] colors { get; set; } = new Color[0];
         public Bounds bounds { get; set; }
         public bool isReadable => true;
-        public int subMeshCount { get; set; } = 1;
-        public IndexFormat indexFormat { get; set; }
 
         public Vector3[] vertices { get => (Vector3[])verts.Clone(); set { verts = value ?? new Vector3[0]; RecalculateBounds(); } }
         public int[] triangles { get => (int[])tris.Clone(); set => tris = value ?? new int[0]; }
-        public int vertexCount => verts.Length;
 
-        public void SetVertices(List<Vector3> v) => vertices = v.ToArray();
         public void SetTriangles(int[] t, int submesh) => triangles = t;
         public void SetTriangles(List<int> t, int submesh) => triangles = t.ToArray();
-        public void SetUVs(int channel, List<Vector2> u) => uv = u.ToArray();
-        public void SetNormals(List<Vector3> n) => normals = n.ToArray();
-        public int[] GetTriangles(int submesh) => triangles;
         public void Clear() { verts = new Vector3[0]; tris = new int[0]; normals = new Vector3[0]; uv = new Vector2[0]; bounds = default; }
         public void RecalculateBounds()
         {
@@ -109,9 +92,6 @@ namespace UnityEngine
             }
             normals = n.Select(v => v.normalized).ToArray();
         }
-        public void RecalculateTangents() { }
-        public void Optimize() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
 
         /// <summary>The unit meshes CreatePrimitive and placeholder models use.</summary>
         internal static Mesh Primitive(PrimitiveType type)
@@ -147,10 +127,6 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
-        public bool receiveShadows { get; set; } = true;
-        public UnityEngine.Rendering.ShadowCastingMode shadowCastingMode { get; set; } = UnityEngine.Rendering.ShadowCastingMode.On;
-        public int lightmapIndex { get; set; } = -1;
-        public Vector4 lightmapScaleOffset { get; set; }
 
         public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
         public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = (Material[])(value ?? new Material[0]).Clone(); }

@@ -8,14 +8,11 @@ namespace UnityEngine
     {
         [SerializeField] Mesh m_Mesh;
         [SerializeField] Transform[] m_Bones = new Transform[0];
-        [SerializeField] Transform m_RootBone;
         [SerializeField] Bounds m_AABB;
         [SerializeField] bool m_HasLocalBounds;
 
         public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
         public Transform[] bones { get => (Transform[])m_Bones.Clone(); set => m_Bones = (Transform[])(value ?? new Transform[0]).Clone(); }
-        public Transform rootBone { get => m_RootBone; set => m_RootBone = value; }
-        public bool updateWhenOffscreen { get; set; }
         public new Bounds localBounds { get => LocalBounds(); set { m_AABB = value; m_HasLocalBounds = true; } }
 
         protected override Bounds LocalBounds() =>
@@ -31,8 +28,6 @@ namespace UnityEngine
 
         public Sprite sprite { get => m_Sprite; set { m_Sprite = value; if (value != null && drawMode == SpriteDrawMode.Simple) m_Size = (Vector2)value.bounds.size; } }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public SpriteDrawMode drawMode { get; set; }
         /// <summary>The sprite's size in simple mode; the size that was set in sliced and tiled modes.</summary>
         public Vector2 size { get => m_Size; set => m_Size = value; }
@@ -48,11 +43,7 @@ namespace UnityEngine
 
         public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
         public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
 
         /// <summary>Growing keeps the points and adds points at the origin; shrinking drops the last ones.</summary>
         public int positionCount
@@ -73,12 +64,6 @@ namespace UnityEngine
         {
             if (positions == null) return;
             Array.Copy(positions, m_Positions, Math.Min(positions.Length, m_Positions.Length));
-        }
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions?.Length ?? 0, m_Positions.Length);
-            if (n > 0) Array.Copy(m_Positions, positions, n);
-            return n;
         }
 
         protected override Bounds LocalBounds()

@@ -38,9 +38,7 @@ namespace UnityEngine.Video
         public bool isLooping { get; set; }
         public VideoRenderMode renderMode { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public VideoAudioOutputMode audioOutputMode { get; set; } = VideoAudioOutputMode.Direct;
 
-        [NonSerialized] readonly Dictionary<ushort, float> directVolumes = new Dictionary<ushort, float>();
         [NonSerialized] bool playing;
         [NonSerialized] bool paused;
         [NonSerialized] double position;
@@ -62,9 +60,6 @@ namespace UnityEngine.Video
             get => rate > 0 ? Math.Min((long)(position * rate), Math.Max(0L, (long)frameCount - 1)) : -1L;
             set { if (rate > 0) time = value / rate; }
         }
-
-        public void SetDirectAudioVolume(ushort trackIndex, float volume) => directVolumes[trackIndex] = Mathf.Clamp01(volume);
-        public float GetDirectAudioVolume(ushort trackIndex) => directVolumes.TryGetValue(trackIndex, out var v) ? v : 1f;
 
         void Awake() => Register();
         void OnEnable()
