@@ -38,33 +38,20 @@ namespace TMPro
         [SerializeField] SubmitEvent m_OnSubmit = new SubmitEvent();
         [SerializeField] SelectionEvent m_OnSelect = new SelectionEvent();
         [SerializeField] SelectionEvent m_OnDeselect = new SelectionEvent();
-        [SerializeField] TextSelectionEvent m_OnTextSelection = new TextSelectionEvent();
-        [SerializeField] TextSelectionEvent m_OnEndTextSelection = new TextSelectionEvent();
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] Color m_CaretColor = new Color(50f / 255f, 50f / 255f, 50f / 255f, 1f);
-        [SerializeField] bool m_CustomCaretColor;
-        [SerializeField] Color m_SelectionColor = new Color(168f / 255f, 206f / 255f, 255f / 255f, 192f / 255f);
         [SerializeField] protected string m_Text = "";
-        [SerializeField] float m_CaretBlinkRate = 0.85f;
-        [SerializeField] int m_CaretWidth = 1;
         [SerializeField] bool m_ReadOnly;
         [SerializeField] bool m_RichText = true;
         [SerializeField] float m_GlobalPointSize = 14f;
         [SerializeField] TMP_FontAsset m_GlobalFontAsset;
         [SerializeField] bool m_OnFocusSelectAll = true;
-        [SerializeField] bool m_ResetOnDeActivation = true;
-        [SerializeField] bool m_RestoreOriginalTextOnEscape = true;
         [SerializeField] bool m_ShouldActivateOnSelect = true;
-        [SerializeField] bool m_HideMobileInput;
-        [SerializeField] bool m_HideSoftKeyboard;
-        [SerializeField] int m_LineLimit;
         [NonSerialized] bool m_HasFocus;
         [NonSerialized] int m_CaretPosition, m_SelectAnchor;
 
         public string text { get => m_Text; set => SetText(value, true); }
         public void SetTextWithoutNotify(string input) => SetText(input, false);
         public bool isFocused => m_HasFocus;
-        public RectTransform textViewport { get => m_TextViewport; set => m_TextViewport = value; }
         public TMP_Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
         public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
         public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set => m_VerticalScrollbar = value; }
@@ -88,39 +75,16 @@ namespace TMPro
                 }
             }
         }
-        public InputType inputType { get => m_InputType; set { m_InputType = value; m_ContentType = ContentType.Custom; } }
-        public LineType lineType { get => m_LineType; set { m_LineType = value; if (value != LineType.SingleLine && m_ContentType != ContentType.Standard && m_ContentType != ContentType.Autocorrected) m_ContentType = ContentType.Custom; } }
         public bool multiLine => m_LineType != LineType.SingleLine;
-        public int lineLimit { get => m_LineLimit; set => m_LineLimit = value; }
-        public CharacterValidation characterValidation { get => m_CharacterValidation; set { m_CharacterValidation = value; m_ContentType = ContentType.Custom; } }
-        public int characterLimit { get => m_CharacterLimit; set => m_CharacterLimit = Math.Max(0, value); }
-        public char asteriskChar { get => m_AsteriskChar; set { m_AsteriskChar = value; UpdateLabel(); } }
-        public bool readOnly { get => m_ReadOnly; set => m_ReadOnly = value; }
         public bool richText { get => m_RichText; set { m_RichText = value; if (m_TextComponent != null) m_TextComponent.richText = value; } }
-        public bool onFocusSelectAll { get => m_OnFocusSelectAll; set => m_OnFocusSelectAll = value; }
-        public bool resetOnDeActivation { get => m_ResetOnDeActivation; set => m_ResetOnDeActivation = value; }
-        public bool restoreOriginalTextOnEscape { get => m_RestoreOriginalTextOnEscape; set => m_RestoreOriginalTextOnEscape = value; }
-        public bool shouldActivateOnSelect { get => m_ShouldActivateOnSelect; set => m_ShouldActivateOnSelect = value; }
-        public bool shouldHideMobileInput { get => m_HideMobileInput; set => m_HideMobileInput = value; }
-        public bool shouldHideSoftKeyboard { get => m_HideSoftKeyboard; set => m_HideSoftKeyboard = value; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
         public SelectionEvent onSelect { get => m_OnSelect; set => m_OnSelect = value; }
         public SelectionEvent onDeselect { get => m_OnDeselect; set => m_OnDeselect = value; }
-        public TextSelectionEvent onTextSelection { get => m_OnTextSelection; set => m_OnTextSelection = value; }
-        public TextSelectionEvent onEndTextSelection { get => m_OnEndTextSelection; set => m_OnEndTextSelection = value; }
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public Color caretColor { get => m_CaretColor; set => m_CaretColor = value; }
-        public bool customCaretColor { get => m_CustomCaretColor; set => m_CustomCaretColor = value; }
-        public Color selectionColor { get => m_SelectionColor; set => m_SelectionColor = value; }
-        public float caretBlinkRate { get => m_CaretBlinkRate; set => m_CaretBlinkRate = value; }
-        public int caretWidth { get => m_CaretWidth; set => m_CaretWidth = value; }
         public int caretPosition { get => m_CaretPosition; set { m_CaretPosition = m_SelectAnchor = Mathf.Clamp(value, 0, m_Text.Length); } }
-        public int stringPosition { get => caretPosition; set => caretPosition = value; }
         public int selectionAnchorPosition { get => m_SelectAnchor; set => m_SelectAnchor = Mathf.Clamp(value, 0, m_Text.Length); }
         public int selectionFocusPosition { get => m_CaretPosition; set => m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); }
-        public int selectionStringAnchorPosition { get => selectionAnchorPosition; set => selectionAnchorPosition = value; }
-        public int selectionStringFocusPosition { get => selectionFocusPosition; set => selectionFocusPosition = value; }
         public float pointSize
         {
             get => m_GlobalPointSize;
@@ -177,8 +141,6 @@ namespace TMPro
         public void ForceLabelUpdate() => UpdateLabel();
         public void MoveTextEnd(bool shift) { m_CaretPosition = m_Text.Length; if (!shift) m_SelectAnchor = m_CaretPosition; }
         public void MoveTextStart(bool shift) { m_CaretPosition = 0; if (!shift) m_SelectAnchor = 0; }
-        public void MoveToEndOfLine(bool shift, bool ctrl) => MoveTextEnd(shift);
-        public void MoveToStartOfLine(bool shift, bool ctrl) => MoveTextStart(shift);
 
         protected override void OnEnable()
         {
@@ -292,23 +254,16 @@ namespace TMPro
         [SerializeField] TMP_Text m_CaptionText;
         [SerializeField] Image m_CaptionImage;
         [SerializeField] Graphic m_Placeholder;
-        [SerializeField] TMP_Text m_ItemText;
-        [SerializeField] Image m_ItemImage;
         [SerializeField] int m_Value;
         [SerializeField] OptionDataList m_Options = new OptionDataList();
         [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
-        [SerializeField] float m_AlphaFadeSpeed = 0.15f;
         [NonSerialized] bool m_Expanded;
 
         public RectTransform template { get => m_Template; set { m_Template = value; RefreshShownValue(); } }
         public TMP_Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
-        public Image captionImage { get => m_CaptionImage; set { m_CaptionImage = value; RefreshShownValue(); } }
         public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; RefreshShownValue(); } }
-        public TMP_Text itemText { get => m_ItemText; set { m_ItemText = value; RefreshShownValue(); } }
-        public Image itemImage { get => m_ItemImage; set { m_ItemImage = value; RefreshShownValue(); } }
         public List<OptionData> options { get => m_Options.options; set { m_Options.options = value; RefreshShownValue(); } }
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public float alphaFadeSpeed { get => m_AlphaFadeSpeed; set => m_AlphaFadeSpeed = value; }
         public bool IsExpanded => m_Expanded;
 
         public int value { get => m_Value; set => SetValue(value, true); }

@@ -39,9 +39,7 @@ namespace TMPro
 
     public class TMP_FontAsset : TMP_Asset
     {
-        public Texture2D atlasTexture { get; set; }
         public Font sourceFontFile { get; set; }
-        public static TMP_FontAsset CreateFontAsset(Font font) => new TMP_FontAsset { name = font != null ? font.name : "", sourceFontFile = font };
     }
 
     public static class TMP_Settings
@@ -62,12 +60,9 @@ namespace TMPro
     {
         public TMP_Text textComponent;
         public int characterCount;
-        public int spriteCount;
         public int spaceCount;
         public int wordCount;
-        public int linkCount;
         public int lineCount;
-        public int pageCount = 1;
         public int materialCount = 1;
         public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[0];
 
@@ -131,47 +126,16 @@ namespace TMPro
         }
         public TMP_FontAsset font { get => m_fontAsset; set { m_fontAsset = value; if (value != null && value.material != null) m_sharedMaterial = value.material; } }
         public virtual Material fontSharedMaterial { get => m_sharedMaterial != null ? m_sharedMaterial : m_fontAsset?.material; set => m_sharedMaterial = value; }
-        public virtual Material fontMaterial { get => fontSharedMaterial; set => fontSharedMaterial = value; }
         public override Material material { get => fontSharedMaterial ?? base.material; set => fontSharedMaterial = value; }
         public float fontSize { get => m_fontSize; set => m_fontSize = value; }
-        public float fontSizeMin { get => m_fontSizeMin; set => m_fontSizeMin = value; }
-        public float fontSizeMax { get => m_fontSizeMax; set => m_fontSizeMax = value; }
-        public bool enableAutoSizing { get => m_enableAutoSizing; set => m_enableAutoSizing = value; }
         public FontStyles fontStyle { get => m_fontStyle; set => m_fontStyle = value; }
-        public bool isUsingBold => (m_fontStyle & FontStyles.Bold) != 0;
         public TextAlignmentOptions alignment { get => m_textAlignment; set => m_textAlignment = value; }
-        public HorizontalAlignmentOptions horizontalAlignment
-        {
-            get => (HorizontalAlignmentOptions)((int)m_textAlignment & 0xFF);
-            set => m_textAlignment = (TextAlignmentOptions)(((int)m_textAlignment & 0xFF00) | (int)value);
-        }
-        public VerticalAlignmentOptions verticalAlignment
-        {
-            get => (VerticalAlignmentOptions)((int)m_textAlignment & 0xFF00);
-            set => m_textAlignment = (TextAlignmentOptions)(((int)m_textAlignment & 0xFF) | (int)value);
-        }
         public bool richText { get => m_isRichText; set { m_isRichText = value; havePropertiesChanged = true; } }
-        public bool enableWordWrapping { get => m_enableWordWrapping; set => m_enableWordWrapping = value; }
-        public TextOverflowModes overflowMode { get => m_overflowMode; set => m_overflowMode = value; }
         public Vector4 margin { get => m_margin; set => m_margin = value; }
-        public float characterSpacing { get => m_characterSpacing; set => m_characterSpacing = value; }
-        public float wordSpacing { get => m_wordSpacing; set => m_wordSpacing = value; }
         public float lineSpacing { get => m_lineSpacing; set => m_lineSpacing = value; }
-        public float paragraphSpacing { get => m_paragraphSpacing; set => m_paragraphSpacing = value; }
-        public int maxVisibleCharacters { get => m_maxVisibleCharacters; set => m_maxVisibleCharacters = value; }
-        public int maxVisibleWords { get => m_maxVisibleWords; set => m_maxVisibleWords = value; }
-        public int maxVisibleLines { get => m_maxVisibleLines; set => m_maxVisibleLines = value; }
-        public Color32 faceColor { get => m_faceColor; set => m_faceColor = value; }
         public Color32 outlineColor { get => m_outlineColor; set => m_outlineColor = value; }
-        public float outlineWidth { get => m_outlineWidth; set => m_outlineWidth = value; }
-        public bool isRightToLeftText { get => m_isRightToLeft; set => m_isRightToLeft = value; }
-        public bool enableKerning { get => m_enableKerning; set => m_enableKerning = value; }
-        public bool autoSizeTextContainer { get => m_autoSizeTextContainer; set => m_autoSizeTextContainer = value; }
         public float alpha { get => color.a; set { var c = color; c.a = value; color = c; } }
         public bool havePropertiesChanged { get; set; }
-        public bool isTextOverflowing => false;
-        public int firstVisibleCharacter { get; set; }
-        public int pageToDisplay { get; set; } = 1;
 
         public TMP_TextInfo textInfo
         {
@@ -191,15 +155,12 @@ namespace TMPro
         // No glyph metrics: an estimate from the font size, half an em per character.
         public float preferredWidth => GetPreferredValues().x;
         public float preferredHeight => GetPreferredValues().y;
-        public float renderedWidth => preferredWidth;
-        public float renderedHeight => preferredHeight;
         public Vector2 GetPreferredValues() => GetPreferredValues(m_text);
         public Vector2 GetPreferredValues(string text)
         {
             var lines = Parse(text ?? "").Split('\n');
             return new Vector2(lines.Max(l => l.Length) * m_fontSize * 0.5f, lines.Length * m_fontSize * 1.2f);
         }
-        public Bounds textBounds => new Bounds(Vector3.zero, new Vector3(preferredWidth, preferredHeight, 0));
 
         protected override void Awake()
         {
@@ -229,15 +190,7 @@ namespace TMPro
                     : args[i].ToString(CultureInfo.InvariantCulture);
             });
 
-        public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
-        {
-            m_parsedFor = null;
-            havePropertiesChanged = false;
-        }
-        public void UpdateMeshPadding() { }
-        public void UpdateVertexData() { }
         public void SetVerticesDirty(bool dummy) { }
-        public void ClearMesh() { }
         public void CrossFadeAlpha(float alpha, float duration) => CrossFadeAlpha(alpha, duration, true);
     }
 

@@ -15,25 +15,14 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         [SerializeField] RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
-        [SerializeField] Camera m_Camera;
-        [SerializeField] float m_PlaneDistance = 100f;
-        [SerializeField] bool m_PixelPerfect;
-        [SerializeField] bool m_OverrideSorting;
         [SerializeField] int m_SortingOrder;
-        [SerializeField] int m_TargetDisplay;
         [SerializeField] float m_ScaleFactor = 1f;
         [SerializeField] float m_ReferencePixelsPerUnit = 100f;
 
         public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
-        public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
-        public float planeDistance { get => m_PlaneDistance; set => m_PlaneDistance = value; }
-        public bool pixelPerfect { get => m_PixelPerfect; set => m_PixelPerfect = value; }
-        public bool overrideSorting { get => m_OverrideSorting; set => m_OverrideSorting = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public int targetDisplay { get => m_TargetDisplay; set => m_TargetDisplay = value; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
-        public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
         public float referencePixelsPerUnit { get => m_ReferencePixelsPerUnit; set => m_ReferencePixelsPerUnit = value; }
         public float scaleFactor { get => m_ScaleFactor; set { if (value > 0) m_ScaleFactor = value; } }
 
@@ -46,20 +35,7 @@ namespace UnityEngine
                 return true;
             }
         }
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (var t = transform.parent; t != null; t = t.parent)
-                    if (t.GetComponent<Canvas>() is Canvas c && c.isActiveAndEnabled) root = c;
-                return root;
-            }
-        }
-        public Vector2 renderingDisplaySize => new Vector2(Screen.width, Screen.height);
         public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
-
-        public static void ForceUpdateCanvases() { }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -73,8 +49,6 @@ namespace UnityEngine
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
         public bool ignoreParentGroups { get => m_IgnoreParentGroups; set => m_IgnoreParentGroups = value; }
-
-        public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) => blocksRaycasts;
 
         // Walks the groups from the object up: a group that is off decides; ignoreParentGroups stops the walk.
         internal static bool Allows(GameObject go, Func<CanvasGroup, bool> flag)
@@ -99,13 +73,10 @@ namespace UnityEngine
         [NonSerialized] Color m_Color = Color.white;
         [NonSerialized] float m_Alpha = 1f;
 
-        public bool cull { get; set; }
-        public bool cullTransparentMesh { get; set; }
         public int materialCount { get; set; }
         public void SetColor(Color color) => m_Color = color;
         public Color GetColor() => m_Color;
         public void SetAlpha(float alpha) => m_Alpha = alpha;
-        public float GetAlpha() => m_Alpha;
         public void Clear() { }
     }
 
@@ -116,8 +87,6 @@ namespace UnityEngine
         public int fontSize { get; set; } = 14;
         public bool dynamic => true;
         public Material material { get; set; }
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontSize = size };
-        public static string[] GetOSInstalledFontNames() => new string[0];
     }
 }
 
@@ -137,20 +106,9 @@ namespace UnityEngine.UI
         [SerializeField] float m_MatchWidthOrHeight;
         [SerializeField] float m_ReferencePixelsPerUnit = 100f;
         [SerializeField] Unit m_PhysicalUnit = Unit.Points;
-        [SerializeField] float m_FallbackScreenDPI = 96f;
-        [SerializeField] float m_DefaultSpriteDPI = 96f;
-        [SerializeField] float m_DynamicPixelsPerUnit = 1f;
 
-        public ScaleMode uiScaleMode { get => m_UiScaleMode; set { m_UiScaleMode = value; Handle(); } }
         public float scaleFactor { get => m_ScaleFactor; set { m_ScaleFactor = Mathf.Max(0.01f, value); Handle(); } }
-        public Vector2 referenceResolution { get => m_ReferenceResolution; set { m_ReferenceResolution = value; Handle(); } }
-        public ScreenMatchMode screenMatchMode { get => m_ScreenMatchMode; set { m_ScreenMatchMode = value; Handle(); } }
-        public float matchWidthOrHeight { get => m_MatchWidthOrHeight; set { m_MatchWidthOrHeight = value; Handle(); } }
         public float referencePixelsPerUnit { get => m_ReferencePixelsPerUnit; set => m_ReferencePixelsPerUnit = value; }
-        public Unit physicalUnit { get => m_PhysicalUnit; set => m_PhysicalUnit = value; }
-        public float fallbackScreenDPI { get => m_FallbackScreenDPI; set => m_FallbackScreenDPI = value; }
-        public float defaultSpriteDPI { get => m_DefaultSpriteDPI; set => m_DefaultSpriteDPI = value; }
-        public float dynamicPixelsPerUnit { get => m_DynamicPixelsPerUnit; set => m_DynamicPixelsPerUnit = value; }
 
         protected override void OnEnable() { base.OnEnable(); Handle(); }
         protected virtual void Update() => Handle();
@@ -195,13 +153,6 @@ namespace UnityEngine.UI
     {
         public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
 
-        [SerializeField] bool m_IgnoreReversedGraphics = true;
-        [SerializeField] BlockingObjects m_BlockingObjects = BlockingObjects.None;
-        [SerializeField] LayerMask m_BlockingMask = -1;
-
-        public bool ignoreReversedGraphics { get => m_IgnoreReversedGraphics; set => m_IgnoreReversedGraphics = value; }
-        public BlockingObjects blockingObjects { get => m_BlockingObjects; set => m_BlockingObjects = value; }
-        public LayerMask blockingMask { get => m_BlockingMask; set => m_BlockingMask = value; }
         public override int sortOrderPriority { get { var c = GetComponent<Canvas>(); return c != null && c.renderMode == RenderMode.ScreenSpaceOverlay ? c.sortingOrder : base.sortOrderPriority; } }
     }
 }

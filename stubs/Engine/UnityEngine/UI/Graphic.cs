@@ -15,24 +15,18 @@ namespace UnityEngine.UI
         [SerializeField] protected Material m_Material;
         [SerializeField] Color m_Color = Color.white;
         [SerializeField] bool m_RaycastTarget = true;
-        [SerializeField] Vector4 m_RaycastPadding;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public Vector4 raycastPadding { get => m_RaycastPadding; set => m_RaycastPadding = value; }
         public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set => m_Material = value; }
-        public virtual Material materialForRendering => material;
         public virtual Texture mainTexture => null;
         public int depth => -1;
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
 
-        public virtual void SetAllDirty() { }
-        public virtual void SetLayoutDirty() { }
         public virtual void SetVerticesDirty() { }
-        public virtual void SetMaterialDirty() { }
         public virtual void SetNativeSize() { }
         public virtual void Rebuild(int executing) { }
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) => canvasRenderer.SetColor(targetColor);
@@ -41,14 +35,7 @@ namespace UnityEngine.UI
         public virtual bool Raycast(Vector2 sp, Camera eventCamera) => isActiveAndEnabled && raycastTarget;
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        [SerializeField] bool m_Maskable = true;
-        public bool maskable { get => m_Maskable; set => m_Maskable = value; }
-        public bool isMaskingGraphic { get; set; }
-        public virtual void RecalculateClipping() { }
-        public virtual void RecalculateMasking() { }
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
@@ -63,29 +50,18 @@ namespace UnityEngine.UI
         [SerializeField] Sprite m_Sprite;
         [NonSerialized] Sprite m_OverrideSprite;
         [SerializeField] Type m_Type = Type.Simple;
-        [SerializeField] bool m_PreserveAspect;
-        [SerializeField] bool m_FillCenter = true;
         [SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
         [SerializeField] float m_FillAmount = 1f;
         [SerializeField] bool m_FillClockwise = true;
         [SerializeField] int m_FillOrigin;
-        [SerializeField] bool m_UseSpriteMesh;
-        [SerializeField] float m_PixelsPerUnitMultiplier = 1f;
-        [SerializeField] float m_AlphaHitTestMinimumThreshold;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Sprite overrideSprite { get => m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; set => m_OverrideSprite = value; }
         public Type type { get => m_Type; set => m_Type = value; }
-        public bool preserveAspect { get => m_PreserveAspect; set => m_PreserveAspect = value; }
-        public bool fillCenter { get => m_FillCenter; set => m_FillCenter = value; }
         public FillMethod fillMethod { get => m_FillMethod; set => m_FillMethod = value; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
         public bool fillClockwise { get => m_FillClockwise; set => m_FillClockwise = value; }
         public int fillOrigin { get => m_FillOrigin; set => m_FillOrigin = value; }
-        public bool useSpriteMesh { get => m_UseSpriteMesh; set => m_UseSpriteMesh = value; }
-        public float pixelsPerUnitMultiplier { get => m_PixelsPerUnitMultiplier; set => m_PixelsPerUnitMultiplier = Mathf.Max(0.01f, value); }
-        public float alphaHitTestMinimumThreshold { get => m_AlphaHitTestMinimumThreshold; set => m_AlphaHitTestMinimumThreshold = value; }
-        public bool hasBorder => false;
         public float pixelsPerUnit => overrideSprite != null ? overrideSprite.pixelsPerUnit / 100f : 1f;
         public override Texture mainTexture => overrideSprite != null ? overrideSprite.texture : null;
         public float preferredWidth => overrideSprite != null ? overrideSprite.rect.width / pixelsPerUnit : 0f;
@@ -105,7 +81,6 @@ namespace UnityEngine.UI
         [SerializeField] Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 
         public Texture texture { get => m_Texture; set => m_Texture = value; }
-        public Rect uvRect { get => m_UVRect; set => m_UVRect = value; }
         public override Texture mainTexture => m_Texture;
 
         public override void SetNativeSize()
@@ -121,21 +96,12 @@ namespace UnityEngine.UI
         [SerializeField] Font m_Font;
         [SerializeField] protected string m_Text = "";
         [SerializeField] int m_FontSize = 14;
-        [SerializeField] bool m_RichText = true;
-        [SerializeField] bool m_BestFit;
-        [SerializeField] int m_MinSize = 10;
-        [SerializeField] int m_MaxSize = 40;
         [SerializeField] float m_LineSpacing = 1f;
 
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
         public Font font { get => m_Font; set => m_Font = value; }
         public int fontSize { get => m_FontSize; set => m_FontSize = value; }
-        public bool supportRichText { get => m_RichText; set => m_RichText = value; }
-        public bool resizeTextForBestFit { get => m_BestFit; set => m_BestFit = value; }
-        public int resizeTextMinSize { get => m_MinSize; set => m_MinSize = value; }
-        public int resizeTextMaxSize { get => m_MaxSize; set => m_MaxSize = value; }
         public float lineSpacing { get => m_LineSpacing; set => m_LineSpacing = value; }
-        public bool alignByGeometry { get; set; }
         public float preferredWidth => m_Text.Length * m_FontSize * 0.5f;
         public float preferredHeight => (m_Text.Split('\n').Length) * m_FontSize * m_LineSpacing;
         public override Texture mainTexture => null;

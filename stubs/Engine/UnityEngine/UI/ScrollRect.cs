@@ -1,6 +1,6 @@
 // Stand-in for Unity UI's ScrollRect and layout components (engine not available here). ScrollRect's
 // normalized positions are computed from the content and viewport rects and move the content when set; velocity
-// decays with inertia. Layout groups, fitters and layout elements hold their settings; nothing is laid out.
+// decays with inertia. Layout groups and layout elements hold their settings; nothing is laid out.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -17,18 +17,12 @@ namespace UnityEngine.UI
         [SerializeField] RectTransform m_Content;
         [SerializeField] bool m_Horizontal = true;
         [SerializeField] bool m_Vertical = true;
-        [SerializeField] MovementType m_MovementType = MovementType.Elastic;
-        [SerializeField] float m_Elasticity = 0.1f;
         [SerializeField] bool m_Inertia = true;
         [SerializeField] float m_DecelerationRate = 0.135f;
         [SerializeField] float m_ScrollSensitivity = 1f;
         [SerializeField] RectTransform m_Viewport;
         [SerializeField] Scrollbar m_HorizontalScrollbar;
         [SerializeField] Scrollbar m_VerticalScrollbar;
-        [SerializeField] ScrollbarVisibility m_HorizontalScrollbarVisibility;
-        [SerializeField] ScrollbarVisibility m_VerticalScrollbarVisibility;
-        [SerializeField] float m_HorizontalScrollbarSpacing;
-        [SerializeField] float m_VerticalScrollbarSpacing;
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         [NonSerialized] Vector2 m_Velocity;
         [NonSerialized] bool m_Dragging;
@@ -37,18 +31,9 @@ namespace UnityEngine.UI
         public RectTransform content { get => m_Content; set => m_Content = value; }
         public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
         public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
-        public float elasticity { get => m_Elasticity; set => m_Elasticity = value; }
         public bool inertia { get => m_Inertia; set => m_Inertia = value; }
-        public float decelerationRate { get => m_DecelerationRate; set => m_DecelerationRate = value; }
-        public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
-        public Scrollbar horizontalScrollbar { get => m_HorizontalScrollbar; set => m_HorizontalScrollbar = value; }
         public Scrollbar verticalScrollbar { get => m_VerticalScrollbar; set => m_VerticalScrollbar = value; }
-        public ScrollbarVisibility horizontalScrollbarVisibility { get => m_HorizontalScrollbarVisibility; set => m_HorizontalScrollbarVisibility = value; }
-        public ScrollbarVisibility verticalScrollbarVisibility { get => m_VerticalScrollbarVisibility; set => m_VerticalScrollbarVisibility = value; }
-        public float horizontalScrollbarSpacing { get => m_HorizontalScrollbarSpacing; set => m_HorizontalScrollbarSpacing = value; }
-        public float verticalScrollbarSpacing { get => m_VerticalScrollbarSpacing; set => m_VerticalScrollbarSpacing = value; }
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
 
@@ -103,7 +88,6 @@ namespace UnityEngine.UI
         public float horizontalNormalizedPosition { get => GetNormalized(0); set => SetNormalized(value, 0); }
         public float verticalNormalizedPosition { get => GetNormalized(1); set => SetNormalized(value, 1); }
 
-        public virtual void StopMovement() => m_Velocity = Vector2.zero;
         public virtual void Rebuild(int executing) { }
 
         public virtual void OnScroll(PointerEventData data)
@@ -185,13 +169,6 @@ namespace UnityEngine.UI
         [SerializeField] protected bool m_ReverseArrangement;
 
         public float spacing { get => m_Spacing; set => m_Spacing = value; }
-        public bool childForceExpandWidth { get => m_ChildForceExpandWidth; set => m_ChildForceExpandWidth = value; }
-        public bool childForceExpandHeight { get => m_ChildForceExpandHeight; set => m_ChildForceExpandHeight = value; }
-        public bool childControlWidth { get => m_ChildControlWidth; set => m_ChildControlWidth = value; }
-        public bool childControlHeight { get => m_ChildControlHeight; set => m_ChildControlHeight = value; }
-        public bool childScaleWidth { get => m_ChildScaleWidth; set => m_ChildScaleWidth = value; }
-        public bool childScaleHeight { get => m_ChildScaleHeight; set => m_ChildScaleHeight = value; }
-        public bool reverseArrangement { get => m_ReverseArrangement; set => m_ReverseArrangement = value; }
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
@@ -203,29 +180,15 @@ namespace UnityEngine.UI
         public enum Axis { Horizontal, Vertical }
         public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
 
-        [SerializeField] Corner m_StartCorner;
-        [SerializeField] Axis m_StartAxis;
-        [SerializeField] Vector2 m_CellSize = new Vector2(100, 100);
         [SerializeField] Vector2 m_Spacing;
-        [SerializeField] Constraint m_Constraint;
-        [SerializeField] int m_ConstraintCount = 2;
 
-        public Corner startCorner { get => m_StartCorner; set => m_StartCorner = value; }
-        public Axis startAxis { get => m_StartAxis; set => m_StartAxis = value; }
-        public Vector2 cellSize { get => m_CellSize; set => m_CellSize = value; }
         public Vector2 spacing { get => m_Spacing; set => m_Spacing = value; }
-        public Constraint constraint { get => m_Constraint; set => m_Constraint = value; }
-        public int constraintCount { get => m_ConstraintCount; set => m_ConstraintCount = Mathf.Max(1, value); }
     }
 
     [RequireComponent(typeof(RectTransform))]
     public class ContentSizeFitter : UIBehaviour
     {
         public enum FitMode { Unconstrained, MinSize, PreferredSize }
-        [SerializeField] FitMode m_HorizontalFit;
-        [SerializeField] FitMode m_VerticalFit;
-        public FitMode horizontalFit { get => m_HorizontalFit; set => m_HorizontalFit = value; }
-        public FitMode verticalFit { get => m_VerticalFit; set => m_VerticalFit = value; }
         public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }
     }
@@ -233,25 +196,13 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class LayoutElement : UIBehaviour
     {
-        [SerializeField] bool m_IgnoreLayout;
-        [SerializeField] float m_MinWidth = -1, m_MinHeight = -1, m_PreferredWidth = -1, m_PreferredHeight = -1, m_FlexibleWidth = -1, m_FlexibleHeight = -1;
-        [SerializeField] int m_LayoutPriority = 1;
+        [SerializeField] float m_PreferredWidth = -1, m_PreferredHeight = -1;
 
-        public virtual bool ignoreLayout { get => m_IgnoreLayout; set => m_IgnoreLayout = value; }
-        public virtual float minWidth { get => m_MinWidth; set => m_MinWidth = value; }
-        public virtual float minHeight { get => m_MinHeight; set => m_MinHeight = value; }
         public virtual float preferredWidth { get => m_PreferredWidth; set => m_PreferredWidth = value; }
         public virtual float preferredHeight { get => m_PreferredHeight; set => m_PreferredHeight = value; }
-        public virtual float flexibleWidth { get => m_FlexibleWidth; set => m_FlexibleWidth = value; }
-        public virtual float flexibleHeight { get => m_FlexibleHeight; set => m_FlexibleHeight = value; }
-        public virtual int layoutPriority { get => m_LayoutPriority; set => m_LayoutPriority = value; }
         public virtual void CalculateLayoutInputHorizontal() { }
         public virtual void CalculateLayoutInputVertical() { }
     }
 
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
-    }
+    public static class LayoutRebuilder { }
 }

@@ -46,10 +46,7 @@ namespace UnityEngine.UI
     [Serializable]
     public struct SpriteState
     {
-        [SerializeField] Sprite m_HighlightedSprite, m_PressedSprite, m_SelectedSprite, m_DisabledSprite;
-        public Sprite highlightedSprite { get => m_HighlightedSprite; set => m_HighlightedSprite = value; }
-        public Sprite pressedSprite { get => m_PressedSprite; set => m_PressedSprite = value; }
-        public Sprite selectedSprite { get => m_SelectedSprite; set => m_SelectedSprite = value; }
+        [SerializeField] Sprite m_DisabledSprite;
         public Sprite disabledSprite { get => m_DisabledSprite; set => m_DisabledSprite = value; }
     }
 
@@ -60,11 +57,9 @@ namespace UnityEngine.UI
         public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
 
         [SerializeField] Mode m_Mode;
-        [SerializeField] bool m_WrapAround;
         [SerializeField] Selectable m_SelectOnUp, m_SelectOnDown, m_SelectOnLeft, m_SelectOnRight;
 
         public Mode mode { get => m_Mode; set => m_Mode = value; }
-        public bool wrapAround { get => m_WrapAround; set => m_WrapAround = value; }
         public Selectable selectOnUp { get => m_SelectOnUp; set => m_SelectOnUp = value; }
         public Selectable selectOnDown { get => m_SelectOnDown; set => m_SelectOnDown = value; }
         public Selectable selectOnLeft { get => m_SelectOnLeft; set => m_SelectOnLeft = value; }
@@ -73,16 +68,7 @@ namespace UnityEngine.UI
     }
 
     [Serializable]
-    public class AnimationTriggers
-    {
-        [SerializeField] string m_NormalTrigger = "Normal", m_HighlightedTrigger = "Highlighted", m_PressedTrigger = "Pressed",
-            m_SelectedTrigger = "Selected", m_DisabledTrigger = "Disabled";
-        public string normalTrigger { get => m_NormalTrigger; set => m_NormalTrigger = value; }
-        public string highlightedTrigger { get => m_HighlightedTrigger; set => m_HighlightedTrigger = value; }
-        public string pressedTrigger { get => m_PressedTrigger; set => m_PressedTrigger = value; }
-        public string selectedTrigger { get => m_SelectedTrigger; set => m_SelectedTrigger = value; }
-        public string disabledTrigger { get => m_DisabledTrigger; set => m_DisabledTrigger = value; }
-    }
+    public class AnimationTriggers { }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
@@ -92,21 +78,15 @@ namespace UnityEngine.UI
         [SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
         [SerializeField] Transition m_Transition = Transition.ColorTint;
         [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-        [SerializeField] SpriteState m_SpriteState;
-        [SerializeField] AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
         [NonSerialized] bool isPointerInside, isPointerDown, hasSelection;
 
         public static Selectable[] allSelectablesArray => Engine.FindObjects(typeof(Selectable), false).Cast<Selectable>().Where(s => s.isActiveAndEnabled).ToArray();
-        public static int allSelectableCount => allSelectablesArray.Length;
 
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
         public Transition transition { get => m_Transition; set => m_Transition = value; }
         public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
-        public SpriteState spriteState { get => m_SpriteState; set => m_SpriteState = value; }
-        public AnimationTriggers animationTriggers { get => m_AnimationTriggers; set => m_AnimationTriggers = value; }
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 
         public bool interactable
@@ -123,15 +103,6 @@ namespace UnityEngine.UI
 
         /// <summary>Interactable itself and not switched off by an enabled CanvasGroup above it.</summary>
         public virtual bool IsInteractable() => m_Interactable && CanvasGroup.Allows(gameObject, g => g.interactable);
-
-        protected SelectionState currentSelectionState =>
-            !IsInteractable() ? SelectionState.Disabled
-            : isPointerDown ? SelectionState.Pressed
-            : hasSelection ? SelectionState.Selected
-            : isPointerInside ? SelectionState.Highlighted
-            : SelectionState.Normal;
-        protected bool IsHighlighted() => IsActive() && IsInteractable() && isPointerInside && !isPointerDown && !hasSelection;
-        protected bool IsPressed() => IsActive() && IsInteractable() && isPointerDown;
 
         protected override void Awake()
         {
@@ -197,9 +168,6 @@ namespace UnityEngine.UI
             if ((m_Navigation.mode & axis) != 0) return FindSelectable(transform.rotation * localDir);
             return null;
         }
-        public virtual Selectable FindSelectableOnLeft() => Find(Navigation.Mode.Horizontal, m_Navigation.selectOnLeft, Vector3.left);
-        public virtual Selectable FindSelectableOnRight() => Find(Navigation.Mode.Horizontal, m_Navigation.selectOnRight, Vector3.right);
-        public virtual Selectable FindSelectableOnUp() => Find(Navigation.Mode.Vertical, m_Navigation.selectOnUp, Vector3.up);
         public virtual Selectable FindSelectableOnDown() => Find(Navigation.Mode.Vertical, m_Navigation.selectOnDown, Vector3.down);
     }
 
@@ -231,7 +199,6 @@ namespace UnityEngine.UI
         public enum ToggleTransition { None, Fade }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] ToggleGroup m_Group;
@@ -341,22 +308,6 @@ namespace UnityEngine.UI
 
         public bool AnyTogglesOn() => m_Toggles.Any(t => t && t.isOn);
         public IEnumerable<Toggle> ActiveToggles() => m_Toggles.Where(t => t && t.isOn).ToList();
-        public Toggle GetFirstActiveToggle() => ActiveToggles().FirstOrDefault();
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            try
-            {
-                foreach (var t in m_Toggles.ToList())
-                {
-                    if (!t) continue;
-                    if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-                }
-            }
-            finally { m_AllowSwitchOff = old; }
-        }
     }
 
     public class Slider : Selectable
@@ -373,12 +324,10 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public RectTransform fillRect { get => m_FillRect; set { m_FillRect = value; UpdateVisuals(); } }
         public RectTransform handleRect { get => m_HandleRect; set { m_HandleRect = value; UpdateVisuals(); } }
         public Direction direction { get => m_Direction; set { m_Direction = value; UpdateVisuals(); } }
         public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); UpdateVisuals(); } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); UpdateVisuals(); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); UpdateVisuals(); } }
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value); }
@@ -453,7 +402,6 @@ namespace UnityEngine.UI
         public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
         public Direction direction { get => m_Direction; set => m_Direction = value; }
         public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
-        public int numberOfSteps { get => m_NumberOfSteps; set { m_NumberOfSteps = value; Set(m_Value); } }
         public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         public float value
