@@ -403,13 +403,6 @@ namespace GameServer
         /// <summary>Test-only: the captcha code most recently shown to any client.</summary>
         public string LastCaptchaCode { get { lock (gate) return lastCaptchaCode; } }
 
-        /// <summary>Test-only: the captcha code shown to the session with this ASP.NET_SessionId cookie, or null.</summary>
-        public string CaptchaFor(string sessionCookie)
-        {
-            lock (gate)
-                return sessions.TryGetValue(sessionCookie, out Dictionary<string, string> s) && s.TryGetValue("captcha", out string c) ? c : null;
-        }
-
         /// <summary>Test-only: if set, sign-in calls must send exactly this "ver".</summary>
         public string RequiredVersion
         {
@@ -435,15 +428,9 @@ namespace GameServer
         public int MailsSent(string email) { lock (gate) return Existing(email).MailsSent; }
         public void VerifyAccount(string email) { lock (gate) Existing(email).Verified = true; }
         public void BlockAccount(string email) { lock (gate) Existing(email).Blocked = true; }
-        public void SetAccountCreated(string email, DateTime whenUtc) { lock (gate) Existing(email).Created = whenUtc; }
         public void LinkWallet(string email, string wallet) { lock (gate) Existing(email).Wallet = wallet; }
         /// <summary>Test-only: a message the next getplayerinfo poll shows.</summary>
         public void Notify(string email, string message) { lock (gate) Existing(email).Notifications.Enqueue(message); }
-
-        /// <summary>Test-only: the reward boost in percent (raises activity rewards; shown by the client).</summary>
-        public void SetRewardBoost(string email, int percent) { lock (gate) Existing(email).RewardBoost = percent; }
-        /// <summary>Test-only: getplayerinfo's nftstatus (1 makes the client skip applying the perk levels).</summary>
-        public void SetNftStatus(string email, int status) { lock (gate) Existing(email).NftStatus = status; }
 
         /// <summary>Test-only: the account's perk (NFT) levels, in SetNftParameters order; missing ones are 0.</summary>
         public void SetPerkLevels(string email, params int[] levels)

@@ -68,7 +68,6 @@ namespace Cinemachine
     public class CinemachineBrain : MonoBehaviour
     {
         public bool m_IgnoreTimeScale;
-        public Transform m_WorldUpOverride;
         public CinemachineBlendDefinition m_DefaultBlend = new CinemachineBlendDefinition(CinemachineBlendDefinition.Style.EaseInOut, 2f);
         public CinemachineBlenderSettings m_CustomBlends;
 
@@ -83,7 +82,6 @@ namespace Cinemachine
         public Camera OutputCamera => GetComponent<Camera>();
         public ICinemachineCamera ActiveVirtualCamera => active != null ? active : null;
         public bool IsBlending => blending;
-        public bool IsLive(ICinemachineCamera vcam) => vcam != null && ReferenceEquals(vcam, ActiveVirtualCamera);
 
         static CinemachineVirtualCameraBase Pick() =>
             CinemachineVirtualCameraBase.enabledCameras

@@ -36,19 +36,6 @@ namespace Cinemachine
             FarClipPlane = farClip;
             Dutch = dutch;
         }
-
-        public static LensSettings FromCamera(Camera fromCamera)
-        {
-            var lens = Default;
-            if (fromCamera != null)
-            {
-                lens.FieldOfView = fromCamera.fieldOfView;
-                lens.OrthographicSize = fromCamera.orthographicSize;
-                lens.NearClipPlane = fromCamera.nearClipPlane;
-                lens.FarClipPlane = fromCamera.farClipPlane;
-            }
-            return lens;
-        }
     }
 
     public abstract class CinemachineVirtualCameraBase : MonoBehaviour, ICinemachineCamera
@@ -78,9 +65,6 @@ namespace Cinemachine
         protected virtual void OnDisable() => enabledCameras.Remove(this);
 
         protected virtual void OnDestroy() => enabledCameras.Remove(this);
-
-        // Makes this camera win over others of the same priority.
-        public void MoveToTopOfPrioritySubqueue() => activationStamp = ++activationCounter;
     }
 
     public class CinemachineVirtualCamera : CinemachineVirtualCameraBase

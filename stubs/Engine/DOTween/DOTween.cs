@@ -12,7 +12,6 @@ namespace DG.Tweening
         public static float timeScale = 1f;
         public static Ease defaultEaseType = Ease.OutQuad;
         public static bool defaultAutoKill = true;
-        public static bool useSafeMode = true;
 
         static DOTween() => Engine.Resetting += () => { timeScale = 1f; defaultEaseType = Ease.OutQuad; defaultAutoKill = true; };
 
@@ -27,23 +26,9 @@ namespace DG.Tweening
             return list.Count;
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            var list = TweenManager.All();
-            foreach (var t in list) t.Kill(complete);
-            return list.Count;
-        }
-
         public static int Complete(object targetOrId, bool withCallbacks = false)
         {
             var list = TweenManager.All().Where(t => Matches(t, targetOrId) && !t.isComplete).ToList();
-            foreach (var t in list) t.Complete();
-            return list.Count;
-        }
-
-        public static int CompleteAll(bool withCallbacks = false)
-        {
-            var list = TweenManager.All().Where(t => !t.isComplete).ToList();
             foreach (var t in list) t.Complete();
             return list.Count;
         }
@@ -61,11 +46,6 @@ namespace DG.Tweening
             foreach (var t in list) t.Play();
             return list.Count;
         }
-
-        public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false) =>
-            TweenManager.All().Any(t => Matches(t, targetOrId) && (!alsoCheckIfIsPlaying || (t.isPlaying && !t.isComplete)));
-
-        public static int TotalPlayingTweens() => TweenManager.All().Count(t => t.isPlaying && !t.isComplete);
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
             new ValueTweener<float>(() => getter(), v => setter(v), endValue, duration, Tweens.LerpFloat, Tweens.DistFloat, (a, b) => a + b);

@@ -10,9 +10,6 @@ namespace DG.Tweening
         internal static float LerpFloat(float a, float b, float w) => a + (b - a) * w;
         internal static float DistFloat(float a, float b) => Math.Abs(b - a);
 
-        internal static Tweener Float(Func<float> get, Action<float> set, float end, float duration, object target) =>
-            new ValueTweener<float>(get, set, end, duration, LerpFloat, DistFloat, (a, b) => a + b) { target = target };
-
         internal static Tweener Vector(Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration, object target) =>
             new ValueTweener<Vector3>(get, set, end, duration, Vector3.LerpUnclamped, (a, b) => (b - a).magnitude, (a, b) => a + b) { target = target };
 
@@ -22,53 +19,15 @@ namespace DG.Tweening
         internal static Tweener Color(Func<Color> get, Action<Color> set, Color end, float duration, object target) =>
             new ValueTweener<Color>(get, set, end, duration, UnityEngine.Color.LerpUnclamped,
                 (a, b) => ((Vector4)b - (Vector4)a).magnitude, (a, b) => a + b) { target = target };
-
-        internal static Tweener Rotate(Func<Quaternion> get, Action<Quaternion> set, Vector3 endEuler, float duration, RotateMode mode, object target)
-        {
-            switch (mode)
-            {
-                case RotateMode.Fast:
-                    return Rotation(get, set, Quaternion.Euler(endEuler), duration, target);
-                case RotateMode.FastBeyond360:
-                    return Vector(() => get().eulerAngles, v => set(Quaternion.Euler(v)), endEuler, duration, target);
-                default:
-                    {
-                        Quaternion start = Quaternion.identity;
-                        bool local = mode == RotateMode.LocalAxisAdd;
-                        return Vector(() => { start = get(); return Vector3.zero; },
-                            v => set(local ? start * Quaternion.Euler(v) : Quaternion.Euler(v) * start), endEuler, duration, target);
-                    }
-            }
-        }
     }
 
     public static class ShortcutExtensions
     {
         // ---- Transform: move ----
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
-            Tweens.Vector(() => target.position, v => target.position = v, endValue, duration, target);
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Tweens.Float(() => target.position.x, v => { var p = target.position; p.x = v; target.position = p; }, endValue, duration, target);
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Tweens.Float(() => target.position.y, v => { var p = target.position; p.y = v; target.position = p; }, endValue, duration, target);
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Tweens.Float(() => target.position.z, v => { var p = target.position; p.z = v; target.position = p; }, endValue, duration, target);
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
             Tweens.Vector(() => target.localPosition, v => target.localPosition = v, endValue, duration, target);
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Tweens.Float(() => target.localPosition.x, v => { var p = target.localPosition; p.x = v; target.localPosition = p; }, endValue, duration, target);
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Tweens.Float(() => target.localPosition.y, v => { var p = target.localPosition; p.y = v; target.localPosition = p; }, endValue, duration, target);
-        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Tweens.Float(() => target.localPosition.z, v => { var p = target.localPosition; p.z = v; target.localPosition = p; }, endValue, duration, target);
 
         // ---- Transform: rotate ----
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
-            Tweens.Rotate(() => target.rotation, q => target.rotation = q, endValue, duration, mode, target);
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
-            Tweens.Rotate(() => target.localRotation, q => target.localRotation = q, endValue, duration, mode, target);
-        public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration) =>
-            Tweens.Rotation(() => target.rotation, q => target.rotation = q, endValue, duration, target);
         public static Tweener DOLocalRotateQuaternion(this Transform target, Quaternion endValue, float duration) =>
             Tweens.Rotation(() => target.localRotation, q => target.localRotation = q, endValue, duration, target);
 
@@ -77,23 +36,10 @@ namespace DG.Tweening
             Tweens.Vector(() => target.localScale, v => target.localScale = v, endValue, duration, target);
         public static Tweener DOScale(this Transform target, float endValue, float duration) =>
             DOScale(target, new Vector3(endValue, endValue, endValue), duration);
-        public static Tweener DOScaleX(this Transform target, float endValue, float duration) =>
-            Tweens.Float(() => target.localScale.x, v => { var s = target.localScale; s.x = v; target.localScale = s; }, endValue, duration, target);
-        public static Tweener DOScaleY(this Transform target, float endValue, float duration) =>
-            Tweens.Float(() => target.localScale.y, v => { var s = target.localScale; s.y = v; target.localScale = s; }, endValue, duration, target);
-        public static Tweener DOScaleZ(this Transform target, float endValue, float duration) =>
-            Tweens.Float(() => target.localScale.z, v => { var s = target.localScale; s.z = v; target.localScale = s; }, endValue, duration, target);
-
-        // ---- Material ----
-        public static Tweener DOColor(this Material target, Color endValue, float duration) =>
-            Tweens.Color(() => target.color, c => target.color = c, endValue, duration, target);
-        public static Tweener DOFade(this Material target, float endValue, float duration) =>
-            Tweens.Float(() => target.color.a, a => { var c = target.color; c.a = a; target.color = c; }, endValue, duration, target);
 
         // ---- kill/complete by target ----
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
         public static int DOKill(this Material target, bool complete = false) => DOTween.Kill(target, complete);
-        public static int DOComplete(this Component target, bool withCallbacks = false) => DOTween.Complete(target, withCallbacks);
     }
 
     public static class TweenSettingsExtensions
@@ -137,7 +83,6 @@ namespace DG.Tweening
     {
         public static T Play<T>(this T t) where T : Tween { t?.Play(); return t; }
         public static T Pause<T>(this T t) where T : Tween { t?.Pause(); return t; }
-        public static void TogglePause(this Tween t) { if (t == null) return; if (t.isPlaying) t.Pause(); else t.Play(); }
         public static void Kill(this Tween t, bool complete = false) => t?.Kill(complete);
         public static void Complete(this Tween t) => t?.Complete();
         public static void Complete(this Tween t, bool withCallbacks) => t?.Complete();
@@ -150,8 +95,6 @@ namespace DG.Tweening
         public static void Rewind(this Tween t, bool includeDelay = true) => t?.Rewind(includeDelay, false);
         public static bool IsActive(this Tween t) => t != null && t.active;
         public static bool IsPlaying(this Tween t) => t != null && t.active && t.isPlaying && !t.isComplete;
-        public static bool IsComplete(this Tween t) => t != null && t.active && t.isComplete;
-        public static bool IsInitialized(this Tween t) => t != null && t.active && t.startupDone;
         public static float Delay(this Tween t) => t != null && t.active ? t.delay : 0f;
         public static float Duration(this Tween t, bool includeLoops = true)
         {
@@ -164,11 +107,5 @@ namespace DG.Tweening
             if (t == null || !t.active) return 0f;
             return includeLoops ? t.fullPosition : t.position;
         }
-        public static float ElapsedPercentage(this Tween t, bool includeLoops = true)
-        {
-            var d = t.Duration(includeLoops);
-            return d > 0f && !float.IsInfinity(d) ? t.Elapsed(includeLoops) / d : 0f;
-        }
-        public static int CompletedLoops(this Tween t) => t != null && t.active ? t.completedLoops : 0;
     }
 }

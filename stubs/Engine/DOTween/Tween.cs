@@ -20,7 +20,6 @@ namespace DG.Tweening
 
         public bool active { get; internal set; } = true;
         public bool isRelative { get; internal set; }
-        public bool isBackwards { get; internal set; }
         public bool isIndependentUpdate { get; internal set; }
         public bool isSpeedBased { get; internal set; }
         public float fullPosition => completedLoops * duration + position;

@@ -6,7 +6,6 @@ namespace Mirror
     public static class Channels
     {
         public const int Reliable = 0;
-        public const int Unreliable = 1;
     }
 
     [AttributeUsage(AttributeTargets.Method)]
@@ -20,7 +19,6 @@ namespace Mirror
     public class ClientRpcAttribute : Attribute
     {
         public int channel = Channels.Reliable;
-        public bool includeOwner = true;
     }
 
     [AttributeUsage(AttributeTargets.Method)]

@@ -10,8 +10,6 @@ namespace Mirror
 
     public abstract class NetworkBehaviour : MonoBehaviour
     {
-        public SyncDirection syncDirection = SyncDirection.ServerToClient;
-        public SyncMode syncMode = SyncMode.Observers;
         [Range(0, 2)] public float syncInterval = 0.1f;
 
         [NonSerialized] NetworkIdentity identityCache;
@@ -39,7 +37,6 @@ namespace Mirror
         public bool isLocalPlayer => netIdentity != null && netIdentity.isLocalPlayer;
         public bool isOwned => netIdentity != null && netIdentity.isOwned;
         [Obsolete("use isOwned")] public bool hasAuthority => isOwned;
-        public bool authority => isOwned;
         public uint netId => netIdentity != null ? netIdentity.netId : 0;
         public NetworkConnectionToClient connectionToClient => netIdentity != null ? netIdentity.connectionToClient : null;
         public NetworkConnection connectionToServer => netIdentity != null ? netIdentity.connectionToServer : null;

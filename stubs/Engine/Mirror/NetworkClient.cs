@@ -12,13 +12,10 @@ namespace Mirror
     public static class NetworkClient
     {
         public static bool active { get; internal set; }
-        public static bool isConnected => connectState == ConnectState.Connected;
-        public static bool isConnecting => connectState == ConnectState.Connecting;
         public static ConnectState connectState { get; internal set; }
         public static bool ready { get; internal set; }
         public static NetworkConnection connection { get; internal set; }
         public static NetworkIdentity localPlayer { get; internal set; }
-        public static bool activeHost => active && NetworkServer.active;
         public static string serverIp { get; internal set; } = "";
         public static Dictionary<uint, NetworkIdentity> spawned => NetworkServer.spawned;
 

@@ -10,14 +10,6 @@ namespace Mirror
     public abstract class NetworkTransformBase : NetworkBehaviour
     {
         public Transform target;
-        public bool syncPosition = true;
-        public bool syncRotation = true;
-        public bool syncScale;
-        public bool onlySyncOnChange = true;
-        public bool interpolatePosition = true;
-        public bool interpolateRotation = true;
-        public bool interpolateScale = true;
-        public CoordinateSpace coordinateSpace = CoordinateSpace.Local;
 
         protected virtual void Awake() { if (target == null) target = transform; }
     }
@@ -26,7 +18,6 @@ namespace Mirror
 
     public class NetworkAnimator : NetworkBehaviour
     {
-        public bool clientAuthority;
         public Animator animator;
 
         public void SetTrigger(string triggerName)

@@ -7,9 +7,7 @@ namespace Mirror
     {
         public readonly int connectionId;
         public bool isAuthenticated;
-        public object authenticationData;
         public bool isReady;
-        public float lastMessageTime;
         public NetworkIdentity identity { get; internal set; }
         public readonly HashSet<NetworkIdentity> owned = new HashSet<NetworkIdentity>();
 

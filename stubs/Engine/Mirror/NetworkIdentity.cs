@@ -8,7 +8,6 @@ namespace Mirror
     [DisallowMultipleComponent]
     public sealed class NetworkIdentity : MonoBehaviour
     {
-        public bool serverOnly;
         // Set for prefab assets (and so their clones) and objects spawned on request: never taken for scene objects.
         [HideInInspector] [SerializeField] internal bool fromPrefab = Engine.BuildingAsset;
 

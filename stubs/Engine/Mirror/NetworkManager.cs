@@ -3,7 +3,6 @@
 // side creates the player prefab for it (OnServerAddPlayer). No transport, no scene switching.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace Mirror
@@ -16,17 +15,11 @@ namespace Mirror
     {
         public bool dontDestroyOnLoad = true;
         public bool runInBackground = true;
-        public int sendRate = 60;
-        public string offlineScene = "";
-        public string onlineScene = "";
         public string networkAddress = "localhost";
         public int maxConnections = 100;
-        public bool disconnectInactiveConnections;
-        public float disconnectInactiveTimeout = 60f;
         public GameObject playerPrefab;
         public bool autoCreatePlayer = true;
         public PlayerSpawnMethod playerSpawnMethod;
-        public List<GameObject> spawnPrefabs = new List<GameObject>();
 
         static NetworkManager singletonRef;
         // Set in Awake; when that was hidden by a subclass, the live manager is found on first use.
@@ -44,8 +37,6 @@ namespace Mirror
 
         [NonSerialized] NetworkManagerMode m_Mode;
         public NetworkManagerMode mode { get => m_Mode; private set => m_Mode = value; }
-        public bool isNetworkActive => NetworkServer.active || NetworkClient.active;
-        public int numPlayers => NetworkServer.connections.Count(kv => kv.Value.identity != null);
 
         static NetworkManager()
         {
@@ -133,24 +124,6 @@ namespace Mirror
             StartClient();
         }
 
-        public void StartHost()
-        {
-            if (NetworkServer.active || NetworkClient.active) { Debug.LogWarning("Server or Client already started."); return; }
-            mode = NetworkManagerMode.Host;
-            SetupServer();
-            Call(OnStartHost);
-            NetworkServer.SpawnObjects();
-            Call(OnStartClient);
-            NetworkClient.ConnectHost();
-        }
-
-        public void StopHost()
-        {
-            Call(OnStopHost);
-            StopClient();
-            StopServer();
-        }
-
         public void StopServer()
         {
             if (!NetworkServer.active) return;
@@ -198,8 +171,6 @@ namespace Mirror
         public virtual void OnServerConnect(NetworkConnectionToClient conn) { }
 
         public virtual void OnServerDisconnect(NetworkConnectionToClient conn) => NetworkServer.DestroyPlayerForConnection(conn);
-
-        public virtual void OnServerReady(NetworkConnectionToClient conn) => NetworkServer.SetClientReady(conn);
 
         // Creates the player prefab (at a start position if there is one) and adds it for the connection.
         public virtual void OnServerAddPlayer(NetworkConnectionToClient conn)

@@ -18,7 +18,6 @@ namespace Mirror
         public static Dictionary<int, NetworkConnectionToClient> connections = new Dictionary<int, NetworkConnectionToClient>();
         public static readonly Dictionary<uint, NetworkIdentity> spawned = new Dictionary<uint, NetworkIdentity>();
         public static NetworkConnectionToClient localConnection => active ? NetworkClient.peer : null;
-        public static bool localClientActive => localConnection != null;
 
         public static Action<NetworkConnectionToClient> OnConnectedEvent;
         public static Action<NetworkConnectionToClient> OnDisconnectedEvent;
@@ -136,15 +135,6 @@ namespace Mirror
             var id = obj.GetComponent<NetworkIdentity>();
             if (id != null && id.netId != 0) Forget(id);
             UnityEngine.Object.Destroy(obj);
-        }
-
-        public static void UnSpawn(GameObject obj)
-        {
-            if (obj == null) return;
-            var id = obj.GetComponent<NetworkIdentity>();
-            if (id == null || id.netId == 0) return;
-            Forget(id);
-            id.ResetState();
         }
 
         static void Forget(NetworkIdentity id)

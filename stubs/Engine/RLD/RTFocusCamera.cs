@@ -28,20 +28,14 @@ namespace RLD
         [SerializeField] Camera _targetCamera;
         public CameraSettings _settings = new CameraSettings();
 
-#pragma warning disable 67 // raised by input handling and projection switches, which this stand-in does not do
+#pragma warning disable 67 // raised by input handling, which this stand-in does not do
         public event CameraCanProcessInputHandler CanProcessInput;
-        public event CameraCanUseScrollWheelHandler CanUseScrollWheel;
-        public event CameraProjectionSwitchBeginHandler PrjSwitchTransitionBegin;
-        public event CameraProjectionSwitchUpdateHandler PrjSwitchTransitionUpdate;
-        public event CameraProjectionSwitchEndHandler PrjSwitchTransitionEnd;
 #pragma warning restore 67
 
         public CameraSettings Settings => _settings;
         // Without a camera set, the main camera.
         public Camera TargetCamera => _targetCamera != null ? _targetCamera : Camera.main;
         public Vector3 FocusPoint { get; private set; }
-
-        public void SetTargetCamera(Camera camera) => _targetCamera = camera;
 
         public void Focus(IEnumerable<GameObject> objects)
         {

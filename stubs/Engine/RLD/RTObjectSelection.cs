@@ -49,8 +49,6 @@ namespace RLD
         public ObjectDeselectReason DeselectReason { get; }
         public List<GameObject> ObjectsWhichWereSelected { get; }
         public List<GameObject> ObjectsWhichWereDeselected { get; }
-        public int NumObjectsSelected => ObjectsWhichWereSelected.Count;
-        public int NumObjectsDeselected => ObjectsWhichWereDeselected.Count;
     }
 
     public class ObjectSelectionDuplicationResult
@@ -77,8 +75,6 @@ namespace RLD
 
         // A copy: changing it does not change the selection.
         public List<GameObject> SelectedObjects { get { Prune(); return new List<GameObject>(selected); } }
-        public int NumSelectedObjects { get { Prune(); return selected.Count; } }
-        public bool IsObjectSelected(GameObject gameObject) => gameObject != null && selected.Contains(gameObject);
 
         public bool SetSelectedObjects(List<GameObject> objects, bool allowUndoRedo) =>
             Change(objects ?? new List<GameObject>(), ObjectSelectReason.SetSelectedCall, ObjectDeselectReason.SetSelectedCall, allowUndoRedo);
@@ -179,9 +175,6 @@ namespace RLD
             this.before = before;
             this.after = after;
         }
-
-        public List<GameObject> SelectionBefore => new List<GameObject>(before);
-        public List<GameObject> SelectionAfter => new List<GameObject>(after);
 
         RTObjectSelection Selection => selection != null ? selection : RTObjectSelection.Get;
 

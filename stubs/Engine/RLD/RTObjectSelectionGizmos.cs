@@ -38,9 +38,6 @@ namespace RLD
         [SerializeField] Vector3 _customWorldPivot;
 
         public ObjectSelectionGizmoId WorkGizmoId => _workGizmoId;
-        public bool IsWorkGizmoEnabled => _isWorkGizmoEnabled;
-        public GizmoSpace TransformSpace => _transformSpace;
-        public GizmoObjectTransformPivot TransformPivot => _transformPivot;
         public Vector3 CustomWorldPivot => _customWorldPivot;
         public int NumTargetGroupUpdates { get; private set; }
 

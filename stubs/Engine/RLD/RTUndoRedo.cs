@@ -18,12 +18,8 @@ namespace RLD
         int numYes;
         int numNo;
 
-        public bool HasYes => numYes > 0;
         public bool HasNo => numNo > 0;
-        public bool HasOnlyYes => numYes > 0 && numNo == 0;
-        public bool HasOnlyNo => numNo > 0 && numYes == 0;
 
-        public void Yes() => numYes++;
         public void No() => numNo++;
         public void Reset() { numYes = 0; numNo = 0; }
     }
@@ -42,7 +38,6 @@ namespace RLD
         public event UndoRedoActionHandler UndoEnd;
         public event UndoRedoActionHandler RedoEnd;
 
-        public int NumActions => actions.Count;
         public bool CanUndo => current >= 0;
         public bool CanRedo => current < actions.Count - 1;
 
@@ -108,8 +103,6 @@ namespace RLD
         {
             this.spawnedObjects = spawnedObjects == null ? new List<GameObject>() : new List<GameObject>(spawnedObjects);
         }
-
-        public List<GameObject> SpawnedObjects => new List<GameObject>(spawnedObjects);
 
         public void Execute() => MonoSingleton<RTUndoRedo>.Get.RecordAction(this);
 

@@ -80,8 +80,6 @@ public class VivoxVoiceManager : MonoBehaviour
     public bool Initilized() => initialized;
 
     public bool LoggedIn => loggedIn;
-    public string AccountName => accountName;
-    public string ChannelName => channelName;
     public float Volume => volume;
 
     public void Login(string displayName = null, string channel = null)

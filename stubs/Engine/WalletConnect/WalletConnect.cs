@@ -82,9 +82,6 @@ namespace WalletConnectSharp.Unity
             session = new WalletConnectUnitySession(account);
         }
 
-        /// <summary>Test-only: closes the session OpenTestSession opened.</summary>
-        public static void CloseTestSession() => session = null;
-
         /// <summary>Test-only: when set by a test, the wallet approves transactions of the session's account.</summary>
         public static bool TestApproveTransactions { get; set; }
 
