@@ -15,7 +15,7 @@ namespace GameServer
         public const int PerkCount = 19;
 
         public int Id;
-        public string Email, FullName, NickName, Gender, Country;
+        public string Email, FullName, NickName;
         public byte[] PasswordSalt, PasswordHash;
         public string AccessKey;
         public DateTime Created;
@@ -210,17 +210,17 @@ namespace GameServer
             if (accountsByEmail.Values.Any(x => string.Equals(x.NickName, nickName, StringComparison.OrdinalIgnoreCase)))
                 return Error("This nickname is taken.");
 
-            Account a = NewAccount(email, pass, fullName, nickName, gender, country);
+            Account a = NewAccount(email, pass, fullName, nickName);
             a.MailsSent++; // the verification mail (nothing is sent)
             return Enter(a);
         }
 
-        Account NewAccount(string email, string password, string fullName, string nickName, string gender, string country)
+        Account NewAccount(string email, string password, string fullName, string nickName)
         {
             Account a = new Account
             {
                 Id = nextAccountId++, Email = email, FullName = fullName, NickName = nickName,
-                Gender = gender, Country = country, AccessKey = RandomHex(16), Created = Now,
+                AccessKey = RandomHex(16), Created = Now,
                 PasswordSalt = RandomNumberGenerator.GetBytes(16),
             };
             a.PasswordHash = HashPassword(password, a.PasswordSalt);
@@ -416,7 +416,7 @@ namespace GameServer
             lock (gate)
             {
                 if (AccountByEmail(email) != null) throw new ArgumentException("email taken: " + email);
-                return NewAccount(email, password, fullName, nickName, "Other", "Germany").AccessKey;
+                return NewAccount(email, password, fullName, nickName).AccessKey;
             }
         }
 

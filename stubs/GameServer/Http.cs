@@ -14,22 +14,18 @@ namespace GameServer
     /// </summary>
     public sealed class Request
     {
-        public string Method;
         /// <summary>Path under the base URL without the leading '/', e.g. "panel/inc/ajax.aspx".</summary>
         public string Path;
         /// <summary>From ?action= or, failing that, the form field "action"; "" if neither.</summary>
         public string Action;
         public readonly Dictionary<string, string> Query = new Dictionary<string, string>(StringComparer.Ordinal);
         public readonly Dictionary<string, string> Form = new Dictionary<string, string>(StringComparer.Ordinal);
-        /// <summary>Every multipart part's raw bytes by field name (text fields also appear in Form).</summary>
-        public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>(StringComparer.Ordinal);
         public readonly Dictionary<string, string> Cookies = new Dictionary<string, string>(StringComparer.Ordinal);
         public readonly Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public byte[] Body = Array.Empty<byte>();
         /// <summary>The key of an "Authorization: Bearer &lt;key&gt;" header, or null.</summary>
         public string BearerKey;
 
-        internal string SessionId;
         internal string NewSessionId;
         Dictionary<string, string> session;
         Server server;
@@ -49,7 +45,7 @@ namespace GameServer
 
         internal static Request From(HttpListenerRequest http, Server server)
         {
-            Request r = new Request { server = server, Method = http.HttpMethod };
+            Request r = new Request { server = server };
             string raw = http.RawUrl ?? "/";
             int q = raw.IndexOf('?');
             r.Path = Uri.UnescapeDataString(q < 0 ? raw : raw.Substring(0, q)).TrimStart('/');
@@ -80,7 +76,7 @@ namespace GameServer
             if (contentType.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
             {
                 Match m = Regex.Match(contentType, "boundary=\"?([^\";]+)\"?", RegexOptions.IgnoreCase);
-                if (m.Success) ParseMultipart(r.Body, m.Groups[1].Value, r.Form, r.Files);
+                if (m.Success) ParseMultipart(r.Body, m.Groups[1].Value, r.Form);
             }
             else if (r.Body.Length > 0 && (contentType.Length == 0 ||
                      contentType.StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase)))
@@ -108,7 +104,7 @@ namespace GameServer
         static readonly Regex PartName = new Regex("(?:^|;)\\s*name=(?:\"([^\"]*)\"|([^;\\s]+))", RegexOptions.IgnoreCase);
         static readonly Regex PartFileName = new Regex("filename\\*?=", RegexOptions.IgnoreCase);
 
-        static void ParseMultipart(byte[] body, string boundary, Dictionary<string, string> form, Dictionary<string, byte[]> files)
+        static void ParseMultipart(byte[] body, string boundary, Dictionary<string, string> form)
         {
             byte[] delimiter = Encoding.ASCII.GetBytes("--" + boundary);
             int pos = IndexOf(body, delimiter, 0);
@@ -134,7 +130,6 @@ namespace GameServer
                 if (name.Success)
                 {
                     string field = name.Groups[1].Success ? name.Groups[1].Value : name.Groups[2].Value;
-                    files[field] = data;
                     if (!PartFileName.IsMatch(disposition))
                         form[field] = Encoding.UTF8.GetString(data);
                 }

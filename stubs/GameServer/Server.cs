@@ -185,7 +185,6 @@ namespace GameServer
             }
             if (!sessions.TryGetValue(id, out Dictionary<string, string> session))
                 sessions[id] = session = new Dictionary<string, string>();
-            request.SessionId = id;
             return session;
         }
 

@@ -80,7 +80,6 @@ namespace Cinemachine
         [NonSerialized] Quaternion fromRotation;
 
         public Camera OutputCamera => GetComponent<Camera>();
-        public ICinemachineCamera ActiveVirtualCamera => active != null ? active : null;
         public bool IsBlending => blending;
 
         static CinemachineVirtualCameraBase Pick() =>

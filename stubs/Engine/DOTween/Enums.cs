@@ -11,7 +11,6 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo, Incremental }
     public enum UpdateType { Normal, Late, Fixed, Manual }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 
     public delegate void TweenCallback();
     public delegate void TweenCallback<in T>(T value);

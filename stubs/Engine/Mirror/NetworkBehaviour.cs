@@ -5,13 +5,8 @@ using UnityEngine;
 
 namespace Mirror
 {
-    public enum SyncMode { Observers, Owner }
-    public enum SyncDirection { ServerToClient, ClientToServer }
-
     public abstract class NetworkBehaviour : MonoBehaviour
     {
-        [Range(0, 2)] public float syncInterval = 0.1f;
-
         [NonSerialized] NetworkIdentity identityCache;
         [NonSerialized] internal object[] syncVarsSeen;
 

@@ -52,16 +52,12 @@ namespace Mirror
             OnConnectedEvent?.Invoke();
         }
 
-        public static void ConnectHost() => Connect("localhost");
-
         // Marks the client ready: the scene's network objects are spawned for it (OnStartClient).
         public static bool Ready()
         {
             if (ready) { Debug.LogError("NetworkClient is already ready. It shouldn't be called twice."); return false; }
             if (connection == null) { Debug.LogError("Ready() called with invalid connection object: conn=null"); return false; }
             ready = true;
-            connection.isReady = true;
-            NetworkServer.SetClientReady(peer);
             NetworkServer.SpawnSceneObjects();
             foreach (var id in spawned.Values.ToList()) NetworkServer.StartCallbacks(id);
             return true;

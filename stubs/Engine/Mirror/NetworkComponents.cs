@@ -5,8 +5,6 @@ using UnityEngine;
 
 namespace Mirror
 {
-    public enum CoordinateSpace { Local, World }
-
     public abstract class NetworkTransformBase : NetworkBehaviour
     {
         public Transform target;

@@ -6,8 +6,6 @@ namespace Mirror
     public abstract class NetworkConnection
     {
         public readonly int connectionId;
-        public bool isAuthenticated;
-        public bool isReady;
         public NetworkIdentity identity { get; internal set; }
         public readonly HashSet<NetworkIdentity> owned = new HashSet<NetworkIdentity>();
 
@@ -21,7 +19,7 @@ namespace Mirror
     // The server's side of a client's connection.
     public class NetworkConnectionToClient : NetworkConnection
     {
-        public NetworkConnectionToClient(int networkConnectionId) : base(networkConnectionId) { isAuthenticated = true; }
+        public NetworkConnectionToClient(int networkConnectionId) : base(networkConnectionId) { }
 
         public override void Disconnect() => NetworkServer.DisconnectConnection(this);
     }
@@ -29,7 +27,7 @@ namespace Mirror
     // The client's side of its connection to the server.
     public class NetworkConnectionToServer : NetworkConnection
     {
-        public NetworkConnectionToServer() : base(0) { isAuthenticated = true; }
+        public NetworkConnectionToServer() : base(0) { }
 
         public override void Disconnect() => NetworkClient.Disconnect();
     }

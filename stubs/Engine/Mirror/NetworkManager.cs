@@ -1,5 +1,5 @@
 // Stand-in for Mirror's NetworkManager (package not available here): start calls set the role of the one process
-// (server, client, host); starting a client connects one local connection and, with autoCreatePlayer, the server
+// (server, client, host); starting a client connects one local connection and the server
 // side creates the player prefab for it (OnServerAddPlayer). No transport, no scene switching.
 using System;
 using System.Collections.Generic;
@@ -14,11 +14,8 @@ namespace Mirror
     public class NetworkManager : MonoBehaviour
     {
         public bool dontDestroyOnLoad = true;
-        public bool runInBackground = true;
         public string networkAddress = "localhost";
-        public int maxConnections = 100;
         public GameObject playerPrefab;
-        public bool autoCreatePlayer = true;
         public PlayerSpawnMethod playerSpawnMethod;
 
         static NetworkManager singletonRef;
@@ -105,7 +102,7 @@ namespace Mirror
         void SetupServer()
         {
             RegisterHandlers();
-            NetworkServer.Listen(maxConnections);
+            NetworkServer.Listen(100);
             Call(OnStartServer);
         }
 
@@ -165,8 +162,6 @@ namespace Mirror
         public virtual void OnStopServer() { }
         public virtual void OnStartClient() { }
         public virtual void OnStopClient() { }
-        public virtual void OnStartHost() { }
-        public virtual void OnStopHost() { }
 
         public virtual void OnServerConnect(NetworkConnectionToClient conn) { }
 
@@ -187,7 +182,7 @@ namespace Mirror
         public virtual void OnClientConnect()
         {
             if (!NetworkClient.ready) NetworkClient.Ready();
-            if (autoCreatePlayer) NetworkClient.AddPlayer();
+            NetworkClient.AddPlayer();
         }
 
         public virtual void OnClientDisconnect()

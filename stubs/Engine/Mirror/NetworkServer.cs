@@ -13,11 +13,8 @@ namespace Mirror
         static uint nextNetId = 1;
 
         public static bool active { get; internal set; }
-        public static bool isLoadingScene;
-        public static int maxConnections = 100;
         public static Dictionary<int, NetworkConnectionToClient> connections = new Dictionary<int, NetworkConnectionToClient>();
         public static readonly Dictionary<uint, NetworkIdentity> spawned = new Dictionary<uint, NetworkIdentity>();
-        public static NetworkConnectionToClient localConnection => active ? NetworkClient.peer : null;
 
         public static Action<NetworkConnectionToClient> OnConnectedEvent;
         public static Action<NetworkConnectionToClient> OnDisconnectedEvent;
@@ -31,7 +28,7 @@ namespace Mirror
 
         static void Reset()
         {
-            active = false; isLoadingScene = false; maxConnections = 100;
+            active = false;
             connections = new Dictionary<int, NetworkConnectionToClient>();
             spawned.Clear();
             nextNetId = 1;
@@ -40,7 +37,6 @@ namespace Mirror
 
         public static void Listen(int maxConns)
         {
-            maxConnections = maxConns;
             active = true;
         }
 
@@ -160,13 +156,10 @@ namespace Mirror
                 NetworkClient.localPlayer = id;
                 if (NetworkClient.connection != null) NetworkClient.connection.identity = id;
             }
-            SetClientReady(conn);
             if (id.netId == 0) Assign(id, conn, false);
             StartCallbacks(id);
             return true;
         }
-
-        public static void SetClientReady(NetworkConnectionToClient conn) { if (conn != null) conn.isReady = true; }
 
         public static void DestroyPlayerForConnection(NetworkConnectionToClient conn)
         {

@@ -1,5 +1,5 @@
 // Stand-in for RLD's RTObjectSelectionGizmos and gizmo types (package not available here): the gizmos keep their work
-// gizmo, enabled state, transform space and pivot; nothing is drawn. The move gizmo's drag is the one drag here: the left
+// gizmo, enabled state and custom world pivot; nothing is drawn. The move gizmo's drag is the one drag here: the left
 // button pressed off the UI within 20 pixels of its centre handle (the selected objects' mean position) and moved carries
 // the selection in the plane facing the camera; the release raises PostDragEnd.
 using System.Collections.Generic;
@@ -33,8 +33,6 @@ namespace RLD
     {
         [SerializeField] ObjectSelectionGizmoId _workGizmoId = ObjectSelectionGizmoId.MoveGizmo;
         [SerializeField] bool _isWorkGizmoEnabled = true;
-        [SerializeField] GizmoSpace _transformSpace = GizmoSpace.Global;
-        [SerializeField] GizmoObjectTransformPivot _transformPivot = GizmoObjectTransformPivot.ObjectGroupCenter;
         [SerializeField] Vector3 _customWorldPivot;
 
         public ObjectSelectionGizmoId WorkGizmoId => _workGizmoId;
@@ -58,8 +56,8 @@ namespace RLD
         public void EnableWorkGizmo() => _isWorkGizmoEnabled = true;
         public void DisableWorkGizmo() => _isWorkGizmoEnabled = false;
 
-        public void SetTransformSpace(GizmoSpace transformSpace) => _transformSpace = transformSpace;
-        public void SetTransformPivot(GizmoObjectTransformPivot transformPivot) => _transformPivot = transformPivot;
+        public void SetTransformSpace(GizmoSpace transformSpace) { }
+        public void SetTransformPivot(GizmoObjectTransformPivot transformPivot) { }
         public void SetCustomWorldPivot(Vector3 pivot) => _customWorldPivot = pivot;
 
         // The targets moved or changed: a drawn gizmo would be refitted; here it is only counted.

@@ -15,13 +15,12 @@ namespace RLD
 
     public class YesNoAnswer
     {
-        int numYes;
         int numNo;
 
         public bool HasNo => numNo > 0;
 
         public void No() => numNo++;
-        public void Reset() { numYes = 0; numNo = 0; }
+        public void Reset() => numNo = 0;
     }
 
     public delegate void UndoRedoActionHandler(IUndoRedoAction action);

@@ -24,7 +24,6 @@ namespace TMPro
         [Serializable] public class SelectionEvent : UnityEvent<string> { }
         [Serializable] public class TextSelectionEvent : UnityEvent<string, int, int> { }
 
-        [SerializeField] protected RectTransform m_TextViewport;
         [SerializeField] protected TMP_Text m_TextComponent;
         [SerializeField] protected Graphic m_Placeholder;
         [SerializeField] protected Scrollbar m_VerticalScrollbar;
@@ -40,14 +39,11 @@ namespace TMPro
         [SerializeField] SelectionEvent m_OnDeselect = new SelectionEvent();
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] protected string m_Text = "";
-        [SerializeField] bool m_ReadOnly;
         [SerializeField] bool m_RichText = true;
         [SerializeField] float m_GlobalPointSize = 14f;
         [SerializeField] TMP_FontAsset m_GlobalFontAsset;
-        [SerializeField] bool m_OnFocusSelectAll = true;
         [SerializeField] bool m_ShouldActivateOnSelect = true;
         [NonSerialized] bool m_HasFocus;
-        [NonSerialized] int m_CaretPosition, m_SelectAnchor;
 
         public string text { get => m_Text; set => SetText(value, true); }
         public void SetTextWithoutNotify(string input) => SetText(input, false);
@@ -82,9 +78,6 @@ namespace TMPro
         public SelectionEvent onSelect { get => m_OnSelect; set => m_OnSelect = value; }
         public SelectionEvent onDeselect { get => m_OnDeselect; set => m_OnDeselect = value; }
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public int caretPosition { get => m_CaretPosition; set { m_CaretPosition = m_SelectAnchor = Mathf.Clamp(value, 0, m_Text.Length); } }
-        public int selectionAnchorPosition { get => m_SelectAnchor; set => m_SelectAnchor = Mathf.Clamp(value, 0, m_Text.Length); }
-        public int selectionFocusPosition { get => m_CaretPosition; set => m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); }
         public float pointSize
         {
             get => m_GlobalPointSize;
@@ -126,7 +119,6 @@ namespace TMPro
             if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit) value = value.Substring(0, m_CharacterLimit);
             if (m_Text == value) return;
             m_Text = value;
-            m_CaretPosition = m_SelectAnchor = m_Text.Length;
             UpdateLabel();
             if (sendCallback) m_OnValueChanged.Invoke(m_Text);
         }
@@ -139,8 +131,6 @@ namespace TMPro
         }
 
         public void ForceLabelUpdate() => UpdateLabel();
-        public void MoveTextEnd(bool shift) { m_CaretPosition = m_Text.Length; if (!shift) m_SelectAnchor = m_CaretPosition; }
-        public void MoveTextStart(bool shift) { m_CaretPosition = 0; if (!shift) m_SelectAnchor = 0; }
 
         protected override void OnEnable()
         {
@@ -162,8 +152,6 @@ namespace TMPro
             if (es != null && es.currentSelectedGameObject != gameObject && !es.alreadySelecting) es.SetSelectedGameObject(gameObject);
             if (m_HasFocus) return;
             m_HasFocus = true;
-            m_SelectAnchor = m_OnFocusSelectAll ? 0 : m_Text.Length;
-            m_CaretPosition = m_Text.Length;
         }
 
         /// <summary>Ends the edit: fires onEndEdit if the field had focus.</summary>
@@ -171,7 +159,6 @@ namespace TMPro
         {
             if (!m_HasFocus) return;
             m_HasFocus = false;
-            m_CaretPosition = m_SelectAnchor = m_Text.Length;
             m_OnEndEdit.Invoke(m_Text);
         }
 
@@ -206,7 +193,7 @@ namespace TMPro
         // ---- fed by UIInput ----
         internal bool TypeText(string input)
         {
-            if (!m_HasFocus || m_ReadOnly) return false;
+            if (!m_HasFocus) return false;
             TextValidation.Type(input, ValidationKind, m_CharacterLimit, m_LineType == LineType.MultiLineNewline, () => m_Text, s => { if (m_HasFocus) SetText(s, true); });
             return true;
         }

@@ -27,20 +27,13 @@ namespace TMPro
         Converted = 65535,
     }
 
-    public enum HorizontalAlignmentOptions { Left = 1, Center = 2, Right = 4, Justified = 8, Flush = 16, Geometry = 32 }
-    public enum VerticalAlignmentOptions { Top = 256, Middle = 512, Bottom = 1024, Baseline = 2048, Geometry = 4096, Capline = 8192 }
-    public enum TextOverflowModes { Overflow = 0, Ellipsis = 1, Masking = 2, Truncate = 3, ScrollRect = 4, Page = 5, Linked = 6 }
-
     public abstract class TMP_Asset : UnityEngine.Object
     {
         public int hashCode;
         public Material material;
     }
 
-    public class TMP_FontAsset : TMP_Asset
-    {
-        public Font sourceFontFile { get; set; }
-    }
+    public class TMP_FontAsset : TMP_Asset { }
 
     public static class TMP_Settings
     {
@@ -93,23 +86,12 @@ namespace TMPro
         [SerializeField] protected TMP_FontAsset m_fontAsset;
         [SerializeField] protected Material m_sharedMaterial;
         [SerializeField] protected float m_fontSize = 36f;
-        [SerializeField] protected float m_fontSizeMin = 18f;
-        [SerializeField] protected float m_fontSizeMax = 72f;
-        [SerializeField] protected bool m_enableAutoSizing;
         [SerializeField] protected FontStyles m_fontStyle = FontStyles.Normal;
         [SerializeField] protected TextAlignmentOptions m_textAlignment = TextAlignmentOptions.TopLeft;
         [SerializeField] protected bool m_isRichText = true;
-        [SerializeField] protected bool m_enableWordWrapping = true;
-        [SerializeField] protected TextOverflowModes m_overflowMode = TextOverflowModes.Overflow;
         [SerializeField] protected Vector4 m_margin;
-        [SerializeField] protected float m_characterSpacing, m_wordSpacing, m_lineSpacing, m_paragraphSpacing;
-        [SerializeField] protected int m_maxVisibleCharacters = 99999, m_maxVisibleWords = 99999, m_maxVisibleLines = 99999;
-        [SerializeField] protected Color32 m_faceColor = new Color32(255, 255, 255, 255);
+        [SerializeField] protected float m_lineSpacing;
         [SerializeField] protected Color32 m_outlineColor = new Color32(0, 0, 0, 255);
-        [SerializeField] protected float m_outlineWidth;
-        [SerializeField] protected bool m_isRightToLeft;
-        [SerializeField] protected bool m_enableKerning = true;
-        [SerializeField] protected bool m_autoSizeTextContainer;
         [NonSerialized] TMP_TextInfo m_textInfo;
         [NonSerialized] string m_parsedFor;
 

@@ -51,8 +51,6 @@ namespace UnityEngine
         internal static void Reset(string path) { if (path != null) persistentPath = path; }
     }
 
-    public struct Resolution { public int width; public int height; public int refreshRate; }
-
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
@@ -72,5 +70,4 @@ namespace UnityEngine
         public static CursorLockMode lockState { get; set; }
         public static bool visible { get; set; } = true;
     }
-    public enum CursorMode { Auto, ForceSoftware }
 }

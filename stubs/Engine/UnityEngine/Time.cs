@@ -4,7 +4,6 @@ namespace UnityEngine
     public static class Time
     {
         static float savedDelta;
-        static bool inFixed;
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
@@ -27,13 +26,13 @@ namespace UnityEngine
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
         }
-        internal static void BeginFixed() { inFixed = true; savedDelta = deltaTime; deltaTime = fixedDeltaTime; fixedTime += fixedDeltaTime; }
-        internal static void EndFixed() { inFixed = false; deltaTime = savedDelta; }
+        internal static void BeginFixed() { savedDelta = deltaTime; deltaTime = fixedDeltaTime; fixedTime += fixedDeltaTime; }
+        internal static void EndFixed() { deltaTime = savedDelta; }
         internal static void OnLevelLoaded() => timeSinceLevelLoad = 0;
         internal static void Reset()
         {
             time = deltaTime = unscaledTime = unscaledDeltaTime = fixedTime = timeSinceLevelLoad = 0;
-            frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; inFixed = false;
+            frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f;
         }
     }
 }

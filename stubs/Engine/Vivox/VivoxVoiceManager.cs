@@ -24,7 +24,6 @@ public class VivoxVoiceManager : MonoBehaviour
     [NonSerialized] bool initialized;
     [NonSerialized] bool loggedIn;
     [NonSerialized] string accountName;
-    [NonSerialized] string channelName;
     [NonSerialized] float volume = 1f;
 
     static VivoxVoiceManager()
@@ -86,7 +85,6 @@ public class VivoxVoiceManager : MonoBehaviour
     {
         if (loggedIn) return;
         accountName = string.IsNullOrEmpty(displayName) ? Guid.NewGuid().ToString("N") : displayName;
-        channelName = string.IsNullOrEmpty(channel) ? "Lobby" : channel;
         loggedIn = true;
         OnUserLoggedInEvent2?.Invoke();
     }

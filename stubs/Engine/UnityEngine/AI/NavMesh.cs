@@ -71,8 +71,6 @@ namespace UnityEngine.AI
             return true;
         }
 
-        public void ResetPath() { hasTarget = false; currentVelocity = Vector3.zero; }
-
         public void Move(Vector3 offset) { if (updatePosition) transform.position += offset; }
 
         static void StepAll()

@@ -9,8 +9,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-
     public enum HumanBodyBones
     {
         Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head,
@@ -42,7 +40,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string m_Name;
-        internal int m_Layer;
         internal float m_NormalizedTime;
         internal float m_Length;
         internal bool m_Loop;
@@ -255,12 +252,11 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             var s = GetLayer(layerIndex);
-            if (s == null) return new AnimatorStateInfo { m_Layer = layerIndex };
+            if (s == null) return new AnimatorStateInfo();
             float length = LengthOf(s.clip);
             return new AnimatorStateInfo
             {
                 m_Name = s.name,
-                m_Layer = layerIndex,
                 m_Length = length,
                 m_NormalizedTime = s.time / length,
                 m_Loop = s.clip != null && s.clip.isLooping,

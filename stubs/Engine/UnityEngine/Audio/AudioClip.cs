@@ -4,8 +4,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
-
     public sealed class AudioClip : Object
     {
         float[] data = new float[0];

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public sealed class Camera : Behaviour
     {
         // Cameras in the order they woke up; Camera.main takes the first enabled one tagged "MainCamera".
@@ -110,9 +108,6 @@ namespace UnityEngine
             CameraToViewport(Quaternion.Inverse(Rotation) * (position - Position));
 
         public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
-
-        /// <summary>z of the point is the distance in front of the camera along its forward axis.</summary>
-        public Vector3 ViewportToWorldPoint(Vector3 position) => Position + Rotation * ViewportToCamera(position);
 
         /// <summary>The ray starts on the near clip plane and goes through the viewport point.</summary>
         public Ray ViewportPointToRay(Vector3 position)

@@ -63,7 +63,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
@@ -101,11 +100,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDestroy() { }
         public virtual bool IsActive() => isActiveAndEnabled;
         protected virtual void OnRectTransformDimensionsChange() { }
-        protected virtual void OnBeforeTransformParentChanged() { }
-        protected virtual void OnTransformParentChanged() { }
-        protected virtual void OnDidApplyAnimationProperties() { }
-        protected virtual void OnCanvasGroupChanged() { }
-        protected virtual void OnCanvasHierarchyChanged() { }
     }
 
     public abstract class BaseRaycaster : UIBehaviour
@@ -130,7 +124,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        [SerializeField] GameObject m_FirstSelected;
         [NonSerialized] GameObject m_CurrentSelected;
         [NonSerialized] bool m_SelectionGuard;
         [NonSerialized] GameObject m_PointerOver;
@@ -177,12 +170,6 @@ namespace UnityEngine.EventSystems
         {
             systems.Remove(this);
             base.OnDisable();
-        }
-
-        protected override void Start()
-        {
-            base.Start();
-            if (m_FirstSelected != null && m_CurrentSelected == null) SetSelectedGameObject(m_FirstSelected);
         }
 
         protected virtual void Update()

@@ -100,19 +100,6 @@ namespace UnityEngine
 
         [JsonIgnore] public bool isIdentity => this == identity;
 
-        [JsonIgnore]
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 t = new Matrix4x4();
-                for (int r = 0; r < 4; r++)
-                for (int c = 0; c < 4; c++)
-                    t[r, c] = this[c, r];
-                return t;
-            }
-        }
-
         // The zero matrix when this matrix cannot be inverted.
         [JsonIgnore]
         public Matrix4x4 inverse

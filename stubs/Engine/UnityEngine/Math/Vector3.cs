@@ -133,13 +133,6 @@ namespace UnityEngine
         public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) =>
             -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
 
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float sqrMag = Dot(onNormal, onNormal);
-            if (sqrMag < Mathf.Epsilon) return zero;
-            return onNormal * (Dot(vector, onNormal) / sqrMag);
-        }
-
         // Unsigned angle in degrees, 0..180.
         public static float Angle(Vector3 from, Vector3 to)
         {

@@ -27,11 +27,10 @@ namespace UnityEngine
         public struct MinMaxCurve
         {
             [SerializeField] ParticleSystemCurveMode m_Mode;
-            [SerializeField] float m_ConstantMin;
             [SerializeField] float m_ConstantMax;
 
-            public MinMaxCurve(float constant) { m_Mode = ParticleSystemCurveMode.Constant; m_ConstantMin = constant; m_ConstantMax = constant; }
-            public MinMaxCurve(float min, float max) { m_Mode = ParticleSystemCurveMode.TwoConstants; m_ConstantMin = min; m_ConstantMax = max; }
+            public MinMaxCurve(float constant) { m_Mode = ParticleSystemCurveMode.Constant; m_ConstantMax = constant; }
+            public MinMaxCurve(float min, float max) { m_Mode = ParticleSystemCurveMode.TwoConstants; m_ConstantMax = max; }
 
             public ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
             public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
@@ -44,11 +43,10 @@ namespace UnityEngine
         public struct MinMaxGradient
         {
             [SerializeField] ParticleSystemGradientMode m_Mode;
-            [SerializeField] Color m_ColorMin;
             [SerializeField] Color m_ColorMax;
 
-            public MinMaxGradient(Color color) { m_Mode = ParticleSystemGradientMode.Color; m_ColorMin = color; m_ColorMax = color; }
-            public MinMaxGradient(Color min, Color max) { m_Mode = ParticleSystemGradientMode.TwoColors; m_ColorMin = min; m_ColorMax = max; }
+            public MinMaxGradient(Color color) { m_Mode = ParticleSystemGradientMode.Color; m_ColorMax = color; }
+            public MinMaxGradient(Color min, Color max) { m_Mode = ParticleSystemGradientMode.TwoColors; m_ColorMax = max; }
 
             public ParticleSystemGradientMode mode { get => m_Mode; set => m_Mode = value; }
             public Color color { get => m_ColorMax; set => m_ColorMax = value; }

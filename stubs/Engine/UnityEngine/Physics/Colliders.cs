@@ -3,8 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum PhysicMaterialCombine { Average, Minimum, Multiply, Maximum }
-
     public class PhysicMaterial : Object
     {
         public float bounciness { get; set; }

@@ -27,12 +27,10 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         int mask;
         public int value { get => mask; set => mask = value; }
         public static implicit operator int(LayerMask m) => m.mask;
         public static implicit operator LayerMask(int v) => new LayerMask { mask = v };
-        public static int NameToLayer(string layerName) => Array.IndexOf(builtIn, layerName) is int i && i >= 0 && layerName != "" ? i : -1;
     }
 
     public static class Physics

@@ -56,9 +56,6 @@ namespace UnityEngine
         public Vector2 GetTextureScale(string name) => Get(name + "_ST_scale", Vector2.one);
     }
 
-    public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
-    public enum IndexFormat { UInt16, UInt32 }
-
     public sealed class Mesh : Object
     {
         Vector3[] verts = new Vector3[0];
@@ -164,9 +161,4 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-}
-
-namespace UnityEngine.Rendering
-{
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
 }

@@ -8,9 +8,6 @@ namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
-    [Flags]
-    public enum AdditionalCanvasShaderChannels { None = 0, TexCoord1 = 1, TexCoord2 = 2, TexCoord3 = 4, Normal = 8, Tangent = 16 }
-
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
@@ -103,7 +100,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_ScaleFactor = 1f;
         [SerializeField] Vector2 m_ReferenceResolution = new Vector2(800, 600);
         [SerializeField] ScreenMatchMode m_ScreenMatchMode = ScreenMatchMode.MatchWidthOrHeight;
-        [SerializeField] float m_MatchWidthOrHeight;
         [SerializeField] float m_ReferencePixelsPerUnit = 100f;
         [SerializeField] Unit m_PhysicalUnit = Unit.Points;
 
@@ -128,7 +124,7 @@ namespace UnityEngine.UI
                     case ScreenMatchMode.Expand: factor = Mathf.Min(sx, sy); break;
                     case ScreenMatchMode.Shrink: factor = Mathf.Max(sx, sy); break;
                     default:
-                        factor = Mathf.Pow(2f, Mathf.Lerp(Mathf.Log(sx, 2f), Mathf.Log(sy, 2f), m_MatchWidthOrHeight));
+                        factor = sx;
                         break;
                 }
             }
@@ -151,8 +147,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
-
         public override int sortOrderPriority { get { var c = GetComponent<Canvas>(); return c != null && c.renderMode == RenderMode.ScreenSpaceOverlay ? c.sortingOrder : base.sortOrderPriority; } }
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IScrollHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IInitializePotentialDragHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
-        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] RectTransform m_Content;
@@ -21,7 +19,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_DecelerationRate = 0.135f;
         [SerializeField] float m_ScrollSensitivity = 1f;
         [SerializeField] RectTransform m_Viewport;
-        [SerializeField] Scrollbar m_HorizontalScrollbar;
         [SerializeField] Scrollbar m_VerticalScrollbar;
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         [NonSerialized] Vector2 m_Velocity;
@@ -142,7 +139,6 @@ namespace UnityEngine.UI
             var now = m_Content.anchoredPosition;
             if (m_PrevPosition.HasValue && m_PrevPosition.Value != now) m_OnValueChanged.Invoke(normalizedPosition);
             m_PrevPosition = now;
-            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.SetValueWithoutNotify(horizontalNormalizedPosition);
             if (m_VerticalScrollbar != null) m_VerticalScrollbar.SetValueWithoutNotify(verticalNormalizedPosition);
         }
     }
@@ -160,13 +156,6 @@ namespace UnityEngine.UI
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         [SerializeField] protected float m_Spacing;
-        [SerializeField] protected bool m_ChildForceExpandWidth = true;
-        [SerializeField] protected bool m_ChildForceExpandHeight = true;
-        [SerializeField] protected bool m_ChildControlWidth = true;
-        [SerializeField] protected bool m_ChildControlHeight = true;
-        [SerializeField] protected bool m_ChildScaleWidth;
-        [SerializeField] protected bool m_ChildScaleHeight;
-        [SerializeField] protected bool m_ReverseArrangement;
 
         public float spacing { get => m_Spacing; set => m_Spacing = value; }
     }
@@ -176,9 +165,7 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
         public enum Axis { Horizontal, Vertical }
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
 
         [SerializeField] Vector2 m_Spacing;
 
@@ -188,7 +175,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
         public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }
     }
@@ -203,6 +189,4 @@ namespace UnityEngine.UI
         public virtual void CalculateLayoutInputHorizontal() { }
         public virtual void CalculateLayoutInputVertical() { }
     }
-
-    public static class LayoutRebuilder { }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Unity UI controls (engine not available here): Selectable, Button, Toggle, ToggleGroup, Slider and
 // Scrollbar. They react to the pointer and select events that ExecuteEvents sends (UIInput feeds them): a Button
 // invokes onClick only when active, enabled and interactable (parent CanvasGroups included); value changes fire
-// onValueChanged, the *WithoutNotify setters do not. Nothing is drawn: transitions only track the state.
+// onValueChanged, the *WithoutNotify setters do not. Nothing is drawn and the transition is only a setting.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,43 +44,28 @@ namespace UnityEngine.UI
     }
 
     [Serializable]
-    public struct SpriteState
-    {
-        [SerializeField] Sprite m_DisabledSprite;
-        public Sprite disabledSprite { get => m_DisabledSprite; set => m_DisabledSprite = value; }
-    }
-
-    [Serializable]
     public struct Navigation
     {
         [Flags]
         public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
 
         [SerializeField] Mode m_Mode;
-        [SerializeField] Selectable m_SelectOnUp, m_SelectOnDown, m_SelectOnLeft, m_SelectOnRight;
+        [SerializeField] Selectable m_SelectOnDown;
 
         public Mode mode { get => m_Mode; set => m_Mode = value; }
-        public Selectable selectOnUp { get => m_SelectOnUp; set => m_SelectOnUp = value; }
         public Selectable selectOnDown { get => m_SelectOnDown; set => m_SelectOnDown = value; }
-        public Selectable selectOnLeft { get => m_SelectOnLeft; set => m_SelectOnLeft = value; }
-        public Selectable selectOnRight { get => m_SelectOnRight; set => m_SelectOnRight = value; }
         public static Navigation defaultNavigation => new Navigation { m_Mode = Mode.Automatic };
     }
-
-    [Serializable]
-    public class AnimationTriggers { }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
-        protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
 
         [SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
         [SerializeField] Transition m_Transition = Transition.ColorTint;
         [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
-        [NonSerialized] bool isPointerInside, isPointerDown, hasSelection;
 
         public static Selectable[] allSelectablesArray => Engine.FindObjects(typeof(Selectable), false).Cast<Selectable>().Where(s => s.isActiveAndEnabled).ToArray();
 
@@ -110,12 +95,6 @@ namespace UnityEngine.UI
             if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>();
         }
 
-        protected override void OnDisable()
-        {
-            isPointerInside = isPointerDown = hasSelection = false;
-            base.OnDisable();
-        }
-
         public virtual void Select()
         {
             var es = EventSystem.current;
@@ -128,17 +107,12 @@ namespace UnityEngine.UI
             if (eventData.button != PointerEventData.InputButton.Left) return;
             var es = EventSystem.current;
             if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && es != null) es.SetSelectedGameObject(gameObject, eventData);
-            isPointerDown = true;
         }
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            isPointerDown = false;
-        }
-        public virtual void OnPointerEnter(PointerEventData eventData) => isPointerInside = true;
-        public virtual void OnPointerExit(PointerEventData eventData) => isPointerInside = false;
-        public virtual void OnSelect(BaseEventData eventData) => hasSelection = true;
-        public virtual void OnDeselect(BaseEventData eventData) => hasSelection = false;
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
+        public virtual void OnSelect(BaseEventData eventData) { }
+        public virtual void OnDeselect(BaseEventData eventData) { }
 
         // ---- navigation: explicit links, or the nearest selectable in the direction ----
         public Selectable FindSelectable(Vector3 dir)
@@ -196,7 +170,6 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition { None, Fade }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
         public Graphic graphic;
@@ -396,7 +369,6 @@ namespace UnityEngine.UI
         [SerializeField] Direction m_Direction = Direction.LeftToRight;
         [SerializeField] float m_Value;
         [SerializeField] float m_Size = 0.2f;
-        [SerializeField] int m_NumberOfSteps;
         [SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
 
         public RectTransform handleRect { get => m_HandleRect; set => m_HandleRect = value; }
@@ -404,16 +376,7 @@ namespace UnityEngine.UI
         public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
         public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
-        public float value
-        {
-            get
-            {
-                float v = m_Value;
-                if (m_NumberOfSteps > 1) v = Mathf.Round(v * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1);
-                return v;
-            }
-            set => Set(value);
-        }
+        public float value { get => m_Value; set => Set(value); }
 
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
