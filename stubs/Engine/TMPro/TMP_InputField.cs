@@ -22,7 +22,6 @@ namespace TMPro
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class SelectionEvent : UnityEvent<string> { }
-        [Serializable] public class TextSelectionEvent : UnityEvent<string, int, int> { }
 
         [SerializeField] protected TMP_Text m_TextComponent;
         [SerializeField] protected Graphic m_Placeholder;

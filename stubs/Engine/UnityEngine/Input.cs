@@ -16,8 +16,7 @@ namespace UnityEngine
         Joystick1Button16 = 366, Joystick1Button17 = 367,
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch { public int fingerId; public Vector2 position; public Vector2 deltaPosition; public TouchPhase phase; }
+    public struct Touch { public Vector2 position; }
 
     public static class Input
     {

@@ -98,7 +98,6 @@ namespace UnityEngine
             new Vector4(0f, 0f, 1f, 0f),
             new Vector4(0f, 0f, 0f, 1f));
 
-        [JsonIgnore] public bool isIdentity => this == identity;
 
         // The zero matrix when this matrix cannot be inverted.
         [JsonIgnore]

@@ -147,9 +147,4 @@ namespace UnityEngine.Networking
         internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
         public override bool isDone => webRequest.isDone;
     }
-
-    public class CertificateHandler : IDisposable
-    {
-        public void Dispose() { }
-    }
 }

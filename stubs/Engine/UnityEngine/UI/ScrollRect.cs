@@ -1,6 +1,6 @@
 // Stand-in for Unity UI's ScrollRect and layout components (engine not available here). ScrollRect's
 // normalized positions are computed from the content and viewport rects and move the content when set; velocity
-// decays with inertia. Layout groups and layout elements hold their settings; nothing is laid out.
+// decays with inertia. Layout groups hold their settings; nothing is laid out.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -160,7 +160,6 @@ namespace UnityEngine.UI
         public float spacing { get => m_Spacing; set => m_Spacing = value; }
     }
 
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
     public class GridLayoutGroup : LayoutGroup
@@ -170,23 +169,5 @@ namespace UnityEngine.UI
         [SerializeField] Vector2 m_Spacing;
 
         public Vector2 spacing { get => m_Spacing; set => m_Spacing = value; }
-    }
-
-    [RequireComponent(typeof(RectTransform))]
-    public class ContentSizeFitter : UIBehaviour
-    {
-        public virtual void SetLayoutHorizontal() { }
-        public virtual void SetLayoutVertical() { }
-    }
-
-    [RequireComponent(typeof(RectTransform))]
-    public class LayoutElement : UIBehaviour
-    {
-        [SerializeField] float m_PreferredWidth = -1, m_PreferredHeight = -1;
-
-        public virtual float preferredWidth { get => m_PreferredWidth; set => m_PreferredWidth = value; }
-        public virtual float preferredHeight { get => m_PreferredHeight; set => m_PreferredHeight = value; }
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
     }
 }
