@@ -1,5 +1,6 @@
 // Part of the DOTween stand-in (package not available here): the ease curves, from the usual easing equations,
-// mapping elapsed fraction t in [0, 1] to the interpolation weight (0 at the start, 1 at the end).
+// mapping elapsed fraction t in [0, 1] to the interpolation weight (0 at the start, 1 at the end). Unset is DOTween's
+// default ease, OutQuad; the Back eases use DOTween's default overshoot.
 using System;
 
 namespace DG.Tweening
@@ -7,19 +8,20 @@ namespace DG.Tweening
     internal static class EaseCurves
     {
         const float PiOver2 = MathF.PI * 0.5f;
+        const float Overshoot = 1.70158f;
 
-        internal static float Evaluate(Ease ease, float t, float overshoot, float period)
+        internal static float Evaluate(Ease ease, float t)
         {
-            if (t <= 0f) return ease == Ease.INTERNAL_Zero ? 1f : 0f;
+            if (t <= 0f) return 0f;
             if (t >= 1f) return 1f;
             switch (ease)
             {
-                case Ease.Unset: return Evaluate(DOTween.defaultEaseType == Ease.Unset ? Ease.OutQuad : DOTween.defaultEaseType, t, overshoot, period);
                 case Ease.Linear: return t;
                 case Ease.InSine: return 1f - MathF.Cos(t * PiOver2);
                 case Ease.OutSine: return MathF.Sin(t * PiOver2);
                 case Ease.InOutSine: return -0.5f * (MathF.Cos(MathF.PI * t) - 1f);
                 case Ease.InQuad: return t * t;
+                case Ease.Unset:
                 case Ease.OutQuad: return 1f - (1f - t) * (1f - t);
                 case Ease.InOutQuad: return InOut(t, 2);
                 case Ease.InCubic: return t * t * t;
@@ -46,11 +48,11 @@ namespace DG.Tweening
                             ? -(MathF.Pow(2f, 20f * t - 10f) * MathF.Sin((20f * t - 11.125f) * c5)) / 2f
                             : MathF.Pow(2f, -20f * t + 10f) * MathF.Sin((20f * t - 11.125f) * c5) / 2f + 1f;
                     }
-                case Ease.InBack: return (overshoot + 1f) * t * t * t - overshoot * t * t;
-                case Ease.OutBack: { var u = t - 1f; return 1f + (overshoot + 1f) * u * u * u + overshoot * u * u; }
+                case Ease.InBack: return (Overshoot + 1f) * t * t * t - Overshoot * t * t;
+                case Ease.OutBack: { var u = t - 1f; return 1f + (Overshoot + 1f) * u * u * u + Overshoot * u * u; }
                 case Ease.InOutBack:
                     {
-                        var c2 = overshoot * 1.525f;
+                        var c2 = Overshoot * 1.525f;
                         return t < 0.5f
                             ? (2f * t) * (2f * t) * ((c2 + 1f) * 2f * t - c2) / 2f
                             : ((2f * t - 2f) * (2f * t - 2f) * ((c2 + 1f) * (2f * t - 2f) + c2) + 2f) / 2f;
@@ -63,7 +65,6 @@ namespace DG.Tweening
                 case Ease.InFlash: return t * t;
                 case Ease.OutFlash: return 1f - (1f - t) * (1f - t);
                 case Ease.InOutFlash: return InOut(t, 2);
-                case Ease.INTERNAL_Zero: return 1f;
                 default: return t;
             }
         }
