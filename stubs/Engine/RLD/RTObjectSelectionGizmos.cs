@@ -56,6 +56,7 @@ namespace RLD
         public void EnableWorkGizmo() => _isWorkGizmoEnabled = true;
         public void DisableWorkGizmo() => _isWorkGizmoEnabled = false;
 
+        // Space and pivot shape rotate and scale drags, which this stand-in does not do.
         public void SetTransformSpace(GizmoSpace transformSpace) { }
         public void SetTransformPivot(GizmoObjectTransformPivot transformPivot) { }
         public void SetCustomWorldPivot(Vector3 pivot) => _customWorldPivot = pivot;
