@@ -7,6 +7,7 @@ using Host;
 using Mirror;
 using StarterAssets;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -249,10 +250,10 @@ namespace Tests
             player._cinemachineTargetYaw = 90; // away from the zombies
             Engine.RunFor(1);
             int bullets = ev.revolverBulletAmount;
-            var pointer = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
-            UnityEngine.EventSystems.ExecuteEvents.Execute(fire, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+            var pointer = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(fire, pointer, ExecuteEvents.pointerDownHandler);
             Engine.RunFor(3);
-            UnityEngine.EventSystems.ExecuteEvents.Execute(fire, pointer, UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(fire, pointer, ExecuteEvents.pointerUpHandler);
             int left = ev.revolverBulletAmount;
             Assert.True(left < bullets - 2, left + " bullets left");
             Engine.RunFor(2);

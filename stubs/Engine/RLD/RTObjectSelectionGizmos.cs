@@ -66,12 +66,18 @@ namespace RLD
 
         void Update()
         {
+            if (dragged != null && !Input.GetMouseButton(0))
+            {
+                dragged = null;
+                PostDragEnd?.Invoke(moveGizmo, 0);
+                return;
+            }
+            if (dragged == null && (!Input.GetMouseButtonDown(0) || !_isWorkGizmoEnabled || _workGizmoId != ObjectSelectionGizmoId.MoveGizmo)) return;
             Camera camera = MonoSingleton<RTFocusCamera>.Get.TargetCamera;
             if (camera == null) return;
             Ray ray = camera.ScreenPointToRay(Input.mousePosition);
             if (dragged == null)
             {
-                if (!Input.GetMouseButtonDown(0) || !_isWorkGizmoEnabled || _workGizmoId != ObjectSelectionGizmoId.MoveGizmo) return;
                 if (EventSystem.current != null && EventSystem.current.IsPointerOverGameObject()) return;
                 List<GameObject> roots = RTObjectSelection.ParentMost(MonoSingleton<RTObjectSelection>.Get.SelectedObjects);
                 if (roots.Count == 0) return;
@@ -82,17 +88,11 @@ namespace RLD
                 dragPlane = new Plane(-camera.transform.forward, centre);
                 dragPoint = dragPlane.Raycast(ray, out float at) ? ray.GetPoint(at) : centre;
             }
-            else if (Input.GetMouseButton(0))
+            else if (dragPlane.Raycast(ray, out float enter))
             {
-                if (!dragPlane.Raycast(ray, out float enter)) return;
                 Vector3 point = ray.GetPoint(enter);
                 foreach (GameObject go in dragged) if (go != null) go.transform.position += point - dragPoint;
                 dragPoint = point;
-            }
-            else
-            {
-                dragged = null;
-                PostDragEnd?.Invoke(moveGizmo, 0);
             }
         }
     }
