@@ -22,7 +22,7 @@ namespace GameServer
         public bool Verified, Blocked;
         public string Wallet = "";
         public string AccessTo = "";
-        public int Xp, Rp, RewardBoost, NftStatus, Balance, Rewards;
+        public int Xp, Rp, Balance, Rewards;
         public string Tags = "";
         public int[] PerkLevels = new int[PerkCount];
         public Queue<string> Notifications = new Queue<string>();
@@ -263,7 +263,7 @@ namespace GameServer
             "accessto", a.AccessTo,
             "nft", a.PerkLevels.Any(l => l > 0) ? string.Join(",", a.PerkLevels) : "",
             "date", a.Created.ToString("yyyy-MM-dd HH:mm:ss"),
-            "nftstatus", a.NftStatus.ToString(),
+            "nftstatus", "0",
             "eventstatus", "0",
             "lands", LandsListOf(a),
             "buildings", "",
@@ -347,14 +347,14 @@ namespace GameServer
                 "rp", a.Rp.ToString(),
                 "notification", notification,
                 "level", level.ToString(),
-                "rewardboost", a.RewardBoost.ToString(),
+                "rewardboost", "0",
                 "cosmetics", string.Join(",", a.PerkLevels),
-                "nftstatus", a.NftStatus.ToString(),
+                "nftstatus", "0",
                 "nextlevelxp", (level * XpPerLevel).ToString()));
         }
 
         /// <summary>activityreward (index, GET, Bearer): the play-time reward, at most once per 30 minutes
-        /// of server time, raised by the account's reward boost. The client does not read the reply.</summary>
+        /// of server time. The client does not read the reply.</summary>
         Response ActivityReward(Request request)
         {
             Account a = AccountOf(request);
@@ -362,12 +362,10 @@ namespace GameServer
             if (a.Blocked) return Error("This account is blocked.");
             if (a.LastActivityReward != null && Now - a.LastActivityReward.Value < ActivityInterval)
                 return Error("The activity reward is not due yet.");
-            int xp = ActivityXp * (100 + a.RewardBoost) / 100;
-            int rp = ActivityRp * (100 + a.RewardBoost) / 100;
-            a.Xp += xp;
-            a.Rp += rp;
+            a.Xp += ActivityXp;
+            a.Rp += ActivityRp;
             a.LastActivityReward = Now;
-            return Response.Json(Json("status", "success", "xp", xp.ToString(), "rp", rp.ToString()));
+            return Response.Json(Json("status", "success", "xp", ActivityXp.ToString(), "rp", ActivityRp.ToString()));
         }
 
         /// <summary>del_account (index, GET, Bearer): removes the account for good.</summary>

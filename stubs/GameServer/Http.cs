@@ -4,13 +4,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Text.RegularExpressions;
 
 namespace GameServer
 {
     /// <summary>
-    /// One parsed request: query, form fields (application/x-www-form-urlencoded or
-    /// multipart/form-data, as Unity's WWWForm sends them), cookies, session, Bearer key.
+    /// One parsed request: query, form fields (application/x-www-form-urlencoded, as Unity's WWWForm
+    /// sends them), cookies, session, Bearer key.
     /// </summary>
     public sealed class Request
     {
@@ -73,13 +72,8 @@ namespace GameServer
                 r.Body = body.ToArray();
             }
             string contentType = http.ContentType ?? "";
-            if (contentType.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
-            {
-                Match m = Regex.Match(contentType, "boundary=\"?([^\";]+)\"?", RegexOptions.IgnoreCase);
-                if (m.Success) ParseMultipart(r.Body, m.Groups[1].Value, r.Form);
-            }
-            else if (r.Body.Length > 0 && (contentType.Length == 0 ||
-                     contentType.StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase)))
+            if (r.Body.Length > 0 && (contentType.Length == 0 ||
+                contentType.StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase)))
             {
                 ParseUrlEncoded(Encoding.UTF8.GetString(r.Body), r.Form);
             }
@@ -98,54 +92,6 @@ namespace GameServer
                 string name = WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq));
                 into[name] = eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1));
             }
-        }
-
-        static readonly byte[] HeaderEnd = { 13, 10, 13, 10 };
-        static readonly Regex PartName = new Regex("(?:^|;)\\s*name=(?:\"([^\"]*)\"|([^;\\s]+))", RegexOptions.IgnoreCase);
-        static readonly Regex PartFileName = new Regex("filename\\*?=", RegexOptions.IgnoreCase);
-
-        static void ParseMultipart(byte[] body, string boundary, Dictionary<string, string> form)
-        {
-            byte[] delimiter = Encoding.ASCII.GetBytes("--" + boundary);
-            int pos = IndexOf(body, delimiter, 0);
-            while (pos >= 0)
-            {
-                pos += delimiter.Length;
-                if (pos + 1 < body.Length && body[pos] == '-' && body[pos + 1] == '-') return; // closing delimiter
-                if (pos + 1 < body.Length && body[pos] == '\r' && body[pos + 1] == '\n') pos += 2;
-                int headersEnd = IndexOf(body, HeaderEnd, pos);
-                if (headersEnd < 0) return;
-                int next = IndexOf(body, delimiter, headersEnd + 4);
-                if (next < 0) return;
-                int dataStart = headersEnd + 4;
-                int dataEnd = next >= 2 && body[next - 2] == '\r' && body[next - 1] == '\n' ? next - 2 : next;
-                byte[] data = new byte[Math.Max(0, dataEnd - dataStart)];
-                Array.Copy(body, dataStart, data, 0, data.Length);
-
-                string disposition = "";
-                foreach (string line in Encoding.UTF8.GetString(body, pos, headersEnd - pos).Split("\r\n"))
-                    if (line.StartsWith("Content-Disposition:", StringComparison.OrdinalIgnoreCase))
-                        disposition = line.Substring("Content-Disposition:".Length);
-                Match name = PartName.Match(disposition);
-                if (name.Success)
-                {
-                    string field = name.Groups[1].Success ? name.Groups[1].Value : name.Groups[2].Value;
-                    if (!PartFileName.IsMatch(disposition))
-                        form[field] = Encoding.UTF8.GetString(data);
-                }
-                pos = next;
-            }
-        }
-
-        static int IndexOf(byte[] haystack, byte[] needle, int start)
-        {
-            for (int i = Math.Max(0, start); i <= haystack.Length - needle.Length; i++)
-            {
-                int j = 0;
-                while (j < needle.Length && haystack[i + j] == needle[j]) j++;
-                if (j == needle.Length) return i;
-            }
-            return -1;
         }
     }
 

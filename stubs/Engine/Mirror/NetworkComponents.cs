@@ -1,4 +1,4 @@
-// Stand-in for Mirror's NetworkTransform, NetworkAnimator and NetworkStartPosition (package not available here):
+// Stand-in for Mirror's NetworkTransform and NetworkAnimator (package not available here):
 // one process shares one transform and animator, so they only keep their settings; a trigger goes to the animator.
 using System;
 using UnityEngine;
@@ -29,12 +29,5 @@ namespace Mirror
             var a = animator != null ? animator : GetComponent<Animator>();
             if (a != null) a.ResetTrigger(triggerName);
         }
-    }
-
-    [DisallowMultipleComponent]
-    public class NetworkStartPosition : MonoBehaviour
-    {
-        public void Awake() => NetworkManager.RegisterStartPosition(transform);
-        public void OnDestroy() => NetworkManager.UnRegisterStartPosition(transform);
     }
 }

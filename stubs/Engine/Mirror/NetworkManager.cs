@@ -2,21 +2,17 @@
 // (server, client, host); starting a client connects one local connection and the server
 // side creates the player prefab for it (OnServerAddPlayer). No transport, no scene switching.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Mirror
 {
     public enum NetworkManagerMode { Offline, ServerOnly, ClientOnly, Host }
-    public enum PlayerSpawnMethod { Random, RoundRobin }
 
     [DisallowMultipleComponent]
     public class NetworkManager : MonoBehaviour
     {
-        public bool dontDestroyOnLoad = true;
         public string networkAddress = "localhost";
         public GameObject playerPrefab;
-        public PlayerSpawnMethod playerSpawnMethod;
 
         static NetworkManager singletonRef;
         // Set in Awake; when that was hidden by a subclass, the live manager is found on first use.
@@ -29,15 +25,13 @@ namespace Mirror
             }
             internal set => singletonRef = value;
         }
-        public static List<Transform> startPositions = new List<Transform>();
-        public static int startPositionIndex;
 
         [NonSerialized] NetworkManagerMode m_Mode;
         public NetworkManagerMode mode { get => m_Mode; private set => m_Mode = value; }
 
         static NetworkManager()
         {
-            Engine.Resetting += () => { singleton = null; startPositions.Clear(); startPositionIndex = 0; };
+            Engine.Resetting += () => singleton = null;
             MirrorSyncVars.Touch();
         }
 
@@ -61,19 +55,15 @@ namespace Mirror
         bool InitializeSingleton()
         {
             if (singletonRef != null && singletonRef == this) return true;
-            if (dontDestroyOnLoad)
+            if (singletonRef != null)
             {
-                if (singletonRef != null)
-                {
-                    Debug.LogWarning("Multiple NetworkManagers detected in the scene. Only one NetworkManager can exist at a time. The duplicate NetworkManager will be destroyed.");
-                    Destroy(gameObject);
-                    return false;
-                }
-                singleton = this;
-                transform.SetParent(null);
-                DontDestroyOnLoad(gameObject);
+                Debug.LogWarning("Multiple NetworkManagers detected in the scene. Only one NetworkManager can exist at a time. The duplicate NetworkManager will be destroyed.");
+                Destroy(gameObject);
+                return false;
             }
-            else singleton = this;
+            singleton = this;
+            transform.SetParent(null);
+            DontDestroyOnLoad(gameObject);
             return true;
         }
 
@@ -143,20 +133,6 @@ namespace Mirror
             catch (Exception e) { Debug.LogException(e); }
         }
 
-        // ---------------- player creation ----------------
-        public static void RegisterStartPosition(Transform start) { if (!startPositions.Contains(start)) startPositions.Add(start); }
-        public static void UnRegisterStartPosition(Transform start) => startPositions.Remove(start);
-
-        public Transform GetStartPosition()
-        {
-            startPositions.RemoveAll(t => t == null);
-            if (startPositions.Count == 0) return null;
-            if (playerSpawnMethod == PlayerSpawnMethod.Random) return startPositions[UnityEngine.Random.Range(0, startPositions.Count)];
-            var t = startPositions[startPositionIndex % startPositions.Count];
-            startPositionIndex = (startPositionIndex + 1) % startPositions.Count;
-            return t;
-        }
-
         // ---------------- callbacks the game overrides ----------------
         public virtual void OnStartServer() { }
         public virtual void OnStopServer() { }
@@ -167,14 +143,11 @@ namespace Mirror
 
         public virtual void OnServerDisconnect(NetworkConnectionToClient conn) => NetworkServer.DestroyPlayerForConnection(conn);
 
-        // Creates the player prefab (at a start position if there is one) and adds it for the connection.
+        // Creates the player prefab and adds it for the connection.
         public virtual void OnServerAddPlayer(NetworkConnectionToClient conn)
         {
             if (playerPrefab == null) { Debug.LogError("The PlayerPrefab is empty on the NetworkManager. Please setup a PlayerPrefab object."); return; }
-            var start = GetStartPosition();
-            var player = start != null
-                ? Instantiate(playerPrefab, start.position, start.rotation)
-                : Instantiate(playerPrefab);
+            var player = Instantiate(playerPrefab);
             player.name = $"{playerPrefab.name} [connId={conn.connectionId}]";
             NetworkServer.AddPlayerForConnection(conn, player);
         }

@@ -100,12 +100,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnRectTransformDimensionsChange() { }
     }
 
-    public abstract class BaseRaycaster : UIBehaviour
-    {
-        public virtual int sortOrderPriority => int.MinValue;
-        public override string ToString() => "Name: " + gameObject + "\nsort order priority: " + sortOrderPriority;
-    }
-
     public class EventSystem : UIBehaviour
     {
         static readonly List<EventSystem> systems = new List<EventSystem>();

@@ -22,7 +22,6 @@ namespace UnityEngine
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
         public RigidbodyConstraints constraints { get => m_Constraints; set => m_Constraints = value; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public RigidbodyInterpolation interpolation { get; set; }
         public bool detectCollisions { get; set; } = true;
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
