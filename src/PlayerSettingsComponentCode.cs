@@ -191,7 +191,7 @@ public class PlayerSettingsComponentCode : MonoBehaviour, IComponentCode
         // This is written once for each player, so the land flag only changes when at least one
         // other player exists.
         landCode.enablePlayersColliders = isActive;
-        Collider[] meshes = obj.GetComponentsInChildren<Collider>();
+        Collider[] meshes = obj.GetComponentsInChildren<Collider>(true);
         foreach (Collider mesh in meshes)
         {
             mesh.enabled = isActive;

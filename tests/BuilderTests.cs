@@ -92,6 +92,42 @@ namespace Tests
         }
     
         [Fact]
+        public void SavesOfANeverSavedLandKeepItsOneProfile()
+        {
+            using var world = new World();
+            Enter(Play(world));
+            Pick("Basic", 1, 0, 0);
+            for (int i = 0; i < 2; i++)
+            {
+                Click("HUD/Save");
+                World.RunUntil(() => SavePopup == "Land Successfully Saved !", 3, "the save");
+                World.RunUntil(() => SaveButtonFree && SavePopup == null, 4, "the save to end");
+            }
+            Leave();
+            Assert.Equal(new[] { "1 empty True" }, world.Server.Profiles("d36").Select(p => p.Profile));
+            Assert.Contains("0;1;0;0;", world.Server.Builds("d36").Published);
+        }
+
+        [Fact]
+        public void TheOtherLandsSettingShowsOrHidesTheOtherLandsWhileBuilding()
+        {
+            using var world = new World();
+            world.Server.PublishBuild("a2", "0;0;0;0;;;;(95,1,10);(0,0,0);(2,2,2);-1;w1;-1;0;Wall;True;-1;*");
+            Enter(Play(world));
+            var other = MeshCreator.Instance.ReturnLandByLandId("a2").landObject.GetComponent<LandCode>();
+            Assert.False(other.landObjectsParent.activeSelf); // hidden while the setting is unset
+
+            Click("HUD/Toolbox/Settings Tool");
+            Click("Settings Panel/Other Lands");
+            Assert.True(other.landObjectsParent.activeSelf);
+            Click("Settings Panel/Other Lands");
+            Assert.False(other.landObjectsParent.activeSelf);
+            Assert.Equal(0, PlayerPrefs.GetInt("OtherLandsVisibility"));
+            Leave();
+            Assert.True(other.landObjectsParent.activeSelf); // every land shows again once the builder closes
+        }
+
+        [Fact]
         public void CatalogueListsThePacksAndPlacesTheChosenModelOnTheLand()
         {
             using var world = new World();

@@ -123,7 +123,7 @@ namespace Tests
             WalkOn(player);
             Raise("greet");
             var bubble = Object.FindObjectOfType<ChatBubble>();
-            Assert.Equal("Hi", bubble.messageText.text);
+            Assert.StartsWith(bubble.messageText.text, "Hi th"); // typing, at 20 letters a second
             Assert.Equal(LandD36.BuildedObjects.Single().transform.position + new Vector3(0, 2, 0), bubble.GetComponentInParent<ChatMouthpiece>().transform.position);
             Engine.RunFor(0.4f);
             Assert.Equal(("Hi there", Color.green), (bubble.messageText.text, bubble.messageText.color));
@@ -201,7 +201,8 @@ namespace Tests
             var wallMesh = wall.GetComponent<MeshFilter>().sharedMesh;
             var ui = Npc("https://example.com/avatar.glb");
             Assert.StartsWith("Link must be from www.readyplayer.me", ui.avatarLinkDescriptions.text);
-            Type(ui.avatarLinkField, Avatar);
+            Assert.True(UIInput.Click(ui.GetComponentInChildren<SampleReadyPlayerMeNpcMeshLink>().gameObject)); // the first sample avatar's link
+            Assert.Equal(Avatar, ui.avatarLinkField.text);
             Assert.Equal("Downloading Model ...", ui.avatarLinkDescriptions.text);
             World.RunUntil(() => ui.avatarLinkDescriptions.text == "Avatar Loaded ...", 2, "the avatar");
             AddComponent<NpcDialogueSystemComponentCodeUI>(ComponentType.Npc_DialogueSystem);

@@ -206,7 +206,9 @@ namespace Tests
             var copy = Land.BuildedObjects.Last().GetComponent<PrizeComponentCode>();
             Assert.Equal(("win", "Maze"), (copy.eventToGizePrize.id, copy.gameName));
             Leave();
+            WalkOff(player);
             WalkOn(player);
+            World.RunUntil(() => world.Server.LandGameStarts(World.Email).Length == 1, 2, "the game's start");
             int xp = world.Server.Xp(World.Email);
             Raise("win");
             World.RunUntil(() => world.Server.Balance(World.Email) == 50, 2, "the prize");

@@ -216,8 +216,8 @@ namespace Tests
             Raise("hide");
             Raise("fps");
             Assert.True(!other.activeSelf && Fps());
+            Raise("solid"); // while the other player is hidden
             Raise("show");
-            Raise("solid");
             Raise("tps");
             Assert.True(Solid() && other.activeSelf && !Fps());
             Raise("fps");

@@ -16,6 +16,7 @@ namespace Tests
 
             Assert.Equal("Server Name : ", ReferenceManager.Instance.ServerName.text.Substring(0, 14));
             Assert.Equal("Version : 1.0", ReferenceManager.Instance.versionName.text);
+            Assert.Equal(("0", "0"), (GameObject.Find("GBEX").GetComponent<TMPro.TMP_Text>().text, GameObject.Find("MTVT").GetComponent<TMPro.TMP_Text>().text)); // a new account's balances
             Assert.Equal("Connecting To Server....", Loadinger.Instance.loadingText.text);
             Assert.True(player.isLocalPlayer);
             Assert.Equal("Walker Smith", gamemanager.Instance.player_nickname);

@@ -110,7 +110,7 @@ namespace Tests
             Walk(() => !hub.citySound.enabled, KeyCode.W);
             Assert.False(cameras[0].activeSelf || Permissions.IsFreezed);
 
-            // The boards show the saved scores (the first poll after 15 s); a click on a board zooms on it.
+            // The boards show the saved scores (the first poll after 15 s); a click on a board zooms on it, the next one out.
             var boards = hub.PublicBoardGameCenters;
             World.RunUntil(() => boards[0].publicTextsBoardGameCenterData[0].playerNameText.text == "Rider", 20, "the scoreboards");
             Assert.Equal("42", boards[0].publicTextsBoardGameCenterData[0].playerScoreText.text);
@@ -120,6 +120,10 @@ namespace Tests
             Assert.Equal("Zoom", gamemanager.Instance.placeholderTitle.text);
             Click();
             World.RunUntil(() => boards[0].zoomedOnMe && boards[0].cvCam.activeSelf, 1, "the zoom");
+            Engine.RunFor(1f);
+            Click();
+            Engine.RunFor(0.5f);
+            Assert.False(boards[0].zoomedOnMe || boards[0].cvCam.activeSelf);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
@@ -135,6 +139,9 @@ namespace Tests
             Engine.RunFor(0.1f);
             Assert.Equal(new[] { remote }, GameCenterCode.Instance.inAreaPlayers);
             Assert.True(GameCenterCode.Instance.citySound.enabled);
+            remote.transform.position = GameObject.Find("Exit Game Center").transform.position;
+            Engine.RunFor(0.1f);
+            Assert.Empty(GameCenterCode.Instance.inAreaPlayers);
         }
 
         [Fact]

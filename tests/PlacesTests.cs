@@ -106,6 +106,19 @@ namespace Tests
         }
 
         [Fact]
+        public void WithoutTheSkatePerkTheParkIsClosedAndItsBlockerStopsThePlayer()
+        {
+            using var world = new World();
+            var player = Play(world);
+            Walk(KeyCode.W, () => ReferenceManager.Instance.skateLobbyCantEnter.activeSelf, 40);
+            Input.PressKey(KeyCode.W);
+            Engine.RunFor(3);
+            Assert.True(player.transform.position.z < Scenes.SkateParkAt.z - 25); // the blocker's side
+            Assert.Equal(CollisionFlags.Sides, player.GetComponent<CharacterController>().collisionFlags & CollisionFlags.Sides);
+            Input.ReleaseKey(KeyCode.W);
+        }
+
+        [Fact]
         public void SkateTopTenListsTheSavedWinsToAMonitoringAccount()
         {
             using var world = new World();

@@ -239,17 +239,17 @@ namespace Tests
             Engine.RunFor(0.1f);
             Assert.Equal(8, refs.showTextSampleLands.Count(s => s.activeSelf));
             Assert.Equal("a12", refs.showTextSampleLands[2].GetComponentInChildren<TMP_Text>().text);
-            Assert.Equal(GameObject.Find("A17").transform.position, refs.mapSelectedShowObjects[7].transform.position);
+            Assert.Equal(GameObject.Find("a17").transform.position, refs.mapSelectedShowObjects[7].transform.position);
             Click("Suggestion 2");
             Engine.RunFor(0.1f);
             Assert.Equal("a12", refs.searchMapFiled.text);
             Assert.Single(refs.mapSelectedShowObjects, m => m.activeSelf);
-            Assert.Equal(GameObject.Find("A12").transform.position, refs.mapSelectedShowObjects[0].transform.position);
+            Assert.Equal(GameObject.Find("a12").transform.position, refs.mapSelectedShowObjects[0].transform.position);
             World.RunUntil(() => refs.selectedMapPointSprite.sprite && refs.selectedMapPointSprite.sprite.texture.width == 16, 3, "the land's image");
             Click("Teleport");
             Engine.Step();
             Assert.False(permissions.mapIsOpen);
-            Teleported(player, GameObject.Find("A12").transform.position);
+            Teleported(player, GameObject.Find("a12").transform.position);
 
             // A place's id: its own image, then the path to it.
             Click("Open Map");
@@ -260,6 +260,15 @@ namespace Tests
             Engine.Step();
             Assert.False(permissions.mapIsOpen);
             Assert.Equal(GameObject.Find("Nature Park").transform, gamemanager.Instance.navmesh.destination);
+
+            // A land's id as the suggestions give it: the path to that land.
+            Click("Open Map");
+            UIInput.Type(refs.searchMapFiled, "a13");
+            Engine.RunFor(0.1f);
+            Click("Show Path");
+            Engine.Step();
+            Assert.Same(refs.pathLand, gamemanager.Instance.navmesh.destination);
+            Assert.True(Vector3.Distance(GameObject.Find("a13").transform.position, refs.pathLand.position) < 8);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 

@@ -60,21 +60,6 @@ namespace Tests
         }
 
         [Fact]
-        public void BalanceCounterShowsThePlayersGbexAndMtvt()
-        {
-            using var world = new World();
-            var data = PlayerData.Get();
-            data.gbex = "12";
-            data.mtvt = "7";
-            Manager(("playerdata", data));
-            var counter = Compose.Object("Balances").Add<Gbex_Mtvt_counter>(("gbexText", Compose.Text("Gbex", null)), ("mtvtText", Compose.Text("Mtvt", null)));
-
-            Engine.Step();
-            Assert.Equal("12", counter.gbexText.text);
-            Assert.Equal("7", counter.mtvtText.text);
-        }
-
-        [Fact]
         public void FunctionByTimeDisablesOrDestroysItsObjectAfterItsTime()
         {
             using var world = new World();
@@ -166,7 +151,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ButtonsSwapTheSpriteOpenTheUrlAndCopyTheAvatarLink()
+        public void ButtonsSwapTheSpriteAndOpenTheUrl()
         {
             using var world = new World();
             string logged = null;
@@ -174,7 +159,6 @@ namespace Tests
             var icon = Compose.Image("Sound", null);
             var swapper = icon.gameObject.Add<SpriteSwapper>(("enabledSprite", Resources.Load<Sprite>("On")), ("disabledSprite", Resources.Load<Sprite>("Off")));
             var url = Compose.Object("Site").Add<URLOpener>(("URL", "https://example.com/shop"));
-            var link = Compose.Object("Npc").Add<SampleReadyPlayerMeNpcMeshLink>(("myLink", "https://models.example/npc.glb"), ("field", Compose.Input("Link", null)));
 
             UIInput.Click(Compose.Button("Swap", null, "", swapper.SwapSprite));
             Assert.Equal("Off", icon.sprite.name);
@@ -182,8 +166,6 @@ namespace Tests
             Assert.Equal("On", icon.sprite.name);
             UIInput.Click(Compose.Button("Open", null, "", url.OpenURL));
             Assert.Contains("https://example.com/shop", logged);
-            UIInput.Click(Compose.Button("Use", null, "", link.Assign));
-            Assert.Equal("https://models.example/npc.glb", link.field.text);
         }
 
         [Fact]

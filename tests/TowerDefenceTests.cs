@@ -19,10 +19,18 @@ namespace Tests
             return world;
         }
 
+        /// <summary>A left click on the object's point of the screen.</summary>
+        static void ClickOn(Component target)
+        {
+            Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position);
+            Input.TapKey(KeyCode.Mouse0);
+            Engine.Step();
+        }
+
         /// <summary>Clicks the placement, then the card in the build panel, and waits out the build time.</summary>
         static Tower BuildTower()
         {
-            Engine.Call(Object.FindObjectOfType<TowerPlacement>(), "OnMouseDown");
+            ClickOn(Object.FindObjectOfType<TowerPlacement>());
             Assert.True(UIInput.Click(GameObject.Find("Card")));
             World.RunUntil(() => Object.FindObjectOfType<Tower>(), 5, "the tower");
             return Object.FindObjectOfType<Tower>();
@@ -60,7 +68,7 @@ namespace Tests
         {
             using var world = Round();
             Tower tower = BuildTower();
-            Engine.Call(tower, "OnMouseDown");
+            ClickOn(tower);
 
             Assert.True(UIInput.Click(GameObject.Find("Upgrade")));
             Engine.Step();

@@ -102,8 +102,10 @@ namespace Tests
             var ev = ZombieEvent.Instance;
             Input.PressKey(KeyCode.W);
             World.RunUntil(() => ReferenceManager.Instance.zombieLobbyCantEnter.activeSelf, 5, "the refusal");
+            Engine.RunFor(2f);
             Input.ReleaseKey(KeyCode.W);
             Assert.True(ev.blockCollider.activeSelf);
+            Assert.False(ev.enteredLobby); // the closed door stopped the walk
 
             // Today's round was saved already (as the dedicated server saves it); with a perk the lobby opens, but its
             // poll shows why the match stays shut.

@@ -135,6 +135,9 @@ namespace Host
             var autoSave = Compose.Button("Auto Save", b.settingsObject.transform, "Auto Save");
             var option = autoSave.gameObject.Add<AutoSaveOptionCode>(("onImage", Compose.Ui("On", autoSave.transform)), ("offImage", Compose.Ui("Off", autoSave.transform)));
             Compose.Wire(autoSave.onClick, option.ToggleIsOn);
+            var visibility = Compose.Button("Other Lands", b.settingsObject.transform, "Other Lands");
+            var other = visibility.gameObject.Add<OtherLandsVisibility>(("onImage", Compose.Ui("On", visibility.transform)), ("offImage", Compose.Ui("Off", visibility.transform)));
+            Compose.Wire(visibility.onClick, other.ToggleIsOn);
             UnityEventTools.AddBoolPersistentListener(Compose.Button("Close", b.settingsObject.transform, "Close").onClick, b.settingsObject.SetActive, false);
         }
 

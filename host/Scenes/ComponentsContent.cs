@@ -172,7 +172,17 @@ namespace Host
                 foreach (var name in GameRefs.GameConfig.templateBuilderConfigs.SelectMany(c => c.templateDetails).Select(d => d.templateName))
                     ui.templateTextUiObjects.Add(TemplateForm(ui, part, name));
             });
-            panels.Add<NpcMeshComponentCodeUI>(ComponentType.Npc_Mesh, "Npc", (ui, part) => ui.avatarLinkDescriptions = Compose.Text("Link Description", part));
+            panels.Add<NpcMeshComponentCodeUI>(ComponentType.Npc_Mesh, "Npc", (ui, part) =>
+            {
+                ui.avatarLinkDescriptions = Compose.Text("Link Description", part);
+                ui.avatarLinkField = ComponentPanels.Input(part, nameof(ui.avatarLinkField), ui.OnComponentValueChange);
+                // Sample avatars: a row's button puts its link in the link field.
+                foreach (var (name, id) in new[] { ("Sample Avatar 1", "64f1a2b3c4d5e6f708192a3b"), ("Sample Avatar 2", "650b1c2d3e4f5a6b7c8d9e0f") })
+                {
+                    var row = Compose.Button(name, part, name);
+                    Compose.Wire(row.onClick, row.gameObject.Add<SampleReadyPlayerMeNpcMeshLink>(("myLink", "https://models.readyplayer.me/" + id + ".glb"), ("field", ui.avatarLinkField)).Assign);
+                }
+            });
             panels.Add<NpcRigAnimationComponentCodeUI>(ComponentType.Npc_RigAnimation, "Npc", (ui, part) =>
             {
                 var row = ui.sampleRigAnimationPartComponent = Compose.Ui("Animation", part, active: false).Add<SampleRigAnimationPartComponent>();

@@ -44,7 +44,7 @@ namespace Host
             for (int i = 0; i < 6; i++) orbs[i].transform.localPosition = new Vector3(i * 2 - 5, 6, 16);
             Compose.Object("Orbs", hub).Add<OrbsLightGameHub>(("gameObjects", orbs), ("randomNumber", new Vector2(1, 6)));
 
-            var exit = Detector("Exit Game Center", hub, 3, false);
+            var exit = Detector("Exit Game Center", hub, 3, true);
             var enter = Detector("Enter Game Center", hub, 5, true);
             enter.Add<EnterGameCenter>(("ExitGameCenterDetector", exit));
             exit.Add<ExitGameCenter>(("EnterGameCenterDetector", enter));
@@ -89,7 +89,7 @@ namespace Host
                 {
                     playerNameText = Compose.Text("Name " + i, board.transform, "--"), playerScoreText = Compose.Text("Score " + i, board.transform, "--"),
                 });
-            return board.Add<PublicBoardGameCenter>(("cvCam", HubCamera("Board Camera", board.transform, new Vector3(0, 0, -3))),
+            return board.Add<PublicBoardGameCenter>(("cvCam", HubCamera("Board Camera", board.transform, new Vector3(0, 0, -1))),
                 ("publicTextsBoardGameCenterData", rows));
         }
 

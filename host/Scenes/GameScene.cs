@@ -77,7 +77,7 @@ namespace Host
             GameRefs.ballonCity.enabled = false;
         }
 
-        /// <summary>The main canvas: top-left details (XP, RP, level, reward boost, progress bar), message board,
+        /// <summary>The main canvas: top-left details (XP, RP, level, reward boost, progress bar, GBEX and MTVT), message board,
         /// minimap, loading and tutorial overlays and the how-to-play video.</summary>
         static void GameHudObjects(CameraManager cameraManager)
         {
@@ -98,6 +98,7 @@ namespace Host
             r.XpProgress = Compose.Text("XP Progress", top);
             r.RewardBoost = Compose.Text("Reward Boost", top);
             r.XPprogressbar = Compose.Image("XP Progress Bar", top).gameObject;
+            details.gameObject.Add<Gbex_Mtvt_counter>(("gbexText", Compose.Text("GBEX", top)), ("mtvtText", Compose.Text("MTVT", top)));
             r.chosenEffectCoin_location = Compose.Ui("Effect Location", top);
             r.chosenEffectCoin = Engine.BuildAsset(() => Effect("Coin Effect"));
             r.chosenEffectXP = Engine.BuildAsset(() => Effect("XP Effect"));

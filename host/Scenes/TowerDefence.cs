@@ -67,6 +67,7 @@ namespace Host
             var placement = Compose.Object("Placement", Compose.Object("Placements", root));
             placement.transform.position = new Vector3(0, 1, 0);
             placement.Add<TowerPlacement>(("buildingAnimation", Compose.Object("Building", placement, false)));
+            placement.Add<BoxCollider>();
 
             StaticWave Wave(string name, bool active) => Compose.Object(name, root, active).Add<StaticWave>(
                 ("count", 3), ("spawnRate", 1f), ("wayPoints", path.GetComponent<WayPoint>()), ("spawners", new[] { spawner }),
@@ -91,6 +92,7 @@ namespace Host
                     Compose.Set(bullets, "_prefab", bullet);
                     towers[level].Add<Tower>(("Card", card), ("level", level), ("bulletPool", bullets),
                         ("firePoints", new[] { Compose.Object("FirePoint", towers[level]).transform }));
+                    towers[level].Add<BoxCollider>();
                 }
                 card.towers = towers;
 

@@ -360,10 +360,6 @@ namespace Host
             r.pathLand = Compose.Object("Path Target").transform;
             Compose.Object("Marker", r.pathLand, active: false);
 
-            var visibility = Compose.Button("Other Lands", GameHud, "Other Lands");
-            var other = visibility.gameObject.Add<OtherLandsVisibility>(("onImage", Compose.Ui("On", visibility.transform)), ("offImage", Compose.Ui("Off", visibility.transform)));
-            Compose.Wire(visibility.onClick, other.ToggleIsOn);
-
             r.uICanvasControllerInput = r.MobileUiObject.Add<UICanvasControllerInput>();
             for (int i = 0; i < 8; i++)
             {

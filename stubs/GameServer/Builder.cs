@@ -56,7 +56,8 @@ namespace GameServer
             {
                 return Error("The land data cannot be read.");
             }
-            LandProfile p = land.Profiles.Find(x => x.Id == request.Field("id"));
+            // id "0" named "empty" is the save of a land whose profiles the client has not seen: it goes to the active one.
+            LandProfile p = request.Field("id") == "0" && request.Field("profile") == "empty" ? land.Active : land.Profiles.Find(x => x.Id == request.Field("id"));
             if (p == null)
             {
                 land.Profiles.ForEach(x => x.Active = false);

@@ -280,7 +280,7 @@ namespace UnityEngine
                 if (!more)
                 {
                     co.Stack.RemoveAt(co.Stack.Count - 1);
-                    if (co.Stack.Count == 0) { co.Done = true; return; }
+                    if (co.Stack.Count == 0) { co.Done = true; ResumeWaiters(co); return; }
                     continue;
                 }
                 var y = top.Current;
@@ -293,6 +293,16 @@ namespace UnityEngine
                 co.YieldFrame = Time.frameCount;
                 if (y is WaitForSeconds w) co.WaitUntilTime = Time.time + w.Seconds;
                 return;
+            }
+        }
+
+        /// <summary>As in Unity, a coroutine that waits for another one goes on as soon as that one ends.</summary>
+        static void ResumeWaiters(Coroutine done)
+        {
+            foreach (var co in coroutines.Where(c => c.Waiting == done && !c.Done && !c.Owner.destroyed).ToList())
+            {
+                co.Waiting = null;
+                Advance(co);
             }
         }
 

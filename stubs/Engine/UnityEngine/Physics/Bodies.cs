@@ -1,5 +1,6 @@
 // Stand-in for Unity's Rigidbody and CharacterController (engine not available here), plain: a Rigidbody moves by
-// its velocity and gravity; a CharacterController moves its transform and stands on the colliders under it.
+// its velocity and gravity; a CharacterController moves its transform, stands on the colliders under it and stops at
+// the solid ones in its way.
 using System.Linq;
 
 namespace UnityEngine
@@ -85,6 +86,12 @@ namespace UnityEngine
             var target = start + motion;
             isGrounded = false;
             collisionFlags = CollisionFlags.None;
+            if (Blocked(motion))
+            {
+                target.x = start.x;
+                target.z = start.z;
+                collisionFlags = CollisionFlags.Sides;
+            }
             if (motion.y <= 0 && GroundUnder(target, -motion.y, out float groundY))
             {
                 float footOffset = m_Center.y * transform.lossyScale.y - m_Height * transform.lossyScale.y / 2f;
@@ -92,12 +99,23 @@ namespace UnityEngine
                 {
                     target.y = groundY - footOffset;
                     isGrounded = true;
-                    collisionFlags = CollisionFlags.Below;
+                    collisionFlags |= CollisionFlags.Below;
                 }
             }
             transform.position = target;
             velocity = Time.deltaTime > 0 ? (target - start) / Time.deltaTime : Vector3.zero;
             return collisionFlags;
+        }
+
+        bool Solid(Collider c) => c != this && !c.isTrigger && !c.transform.IsChildOf(transform) && !Physics.GetIgnoreLayerCollision(gameObject.layer, c.gameObject.layer);
+
+        /// <summary>Whether the horizontal motion takes the body, above its step height, into a solid collider it was not in.</summary>
+        bool Blocked(Vector3 motion)
+        {
+            var body = bounds;
+            body.SetMinMax(body.min + new Vector3(0, m_StepOffset, 0), body.max);
+            var moved = new Bounds(body.center + new Vector3(motion.x, 0, motion.z), body.size);
+            return (motion.x != 0 || motion.z != 0) && Physics.LiveColliders().Any(c => Solid(c) && c.bounds.Intersects(moved) && !c.bounds.Intersects(body));
         }
 
         /// <summary>The top of the highest solid collider under the feet, within the step height and the fall.</summary>
@@ -108,7 +126,7 @@ namespace UnityEngine
             float feet = pos.y + footOffset;
             foreach (var c in Physics.LiveColliders())
             {
-                if (c == this || c.isTrigger || c.transform.IsChildOf(transform) || Physics.GetIgnoreLayerCollision(gameObject.layer, c.gameObject.layer)) continue;
+                if (!Solid(c)) continue;
                 var b = c.bounds;
                 if (pos.x < b.min.x - m_Radius || pos.x > b.max.x + m_Radius || pos.z < b.min.z - m_Radius || pos.z > b.max.z + m_Radius) continue;
                 float top = b.max.y;

@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (engine not available here), plain: raycasts and overlaps test collider world
 // bounds; each fixed step finds trigger overlaps (a trigger and a Rigidbody or CharacterController) and sends
-// OnTriggerEnter/Stay/Exit; a Rigidbody integrates its velocity and gravity.
+// OnTriggerEnter/Stay/Exit; a Rigidbody integrates its velocity and gravity. Before each Update the collider under the
+// mouse (a ray from Camera.main) gets OnMouseOver, OnMouseDown on a left press, OnMouseUpAsButton on the release.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,11 +42,13 @@ namespace UnityEngine
 
         static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static GameObject mouseDownOn;
 
         static Physics()
         {
             Engine.FixedStep += Simulate;
-            Engine.Resetting += () => { ignoredLayers.Clear(); touching.Clear(); gravity = new Vector3(0, -9.81f, 0); queriesHitTriggers = true; };
+            Engine.BeforeUpdate += SendMouseEvents;
+            Engine.Resetting += () => { ignoredLayers.Clear(); touching.Clear(); mouseDownOn = null; gravity = new Vector3(0, -9.81f, 0); queriesHitTriggers = true; };
         }
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
@@ -116,6 +119,26 @@ namespace UnityEngine
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) =>
             LiveColliders().Where(c => Hits(c, layerMask, q) && (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
+
+        // ---- mouse messages ----
+        static void SendMouseEvents()
+        {
+            var cam = Camera.main;
+            if (cam == null) return;
+            var over = Raycast(cam.ScreenPointToRay(Input.mousePosition), out var hit) ? hit.collider.gameObject : null;
+            if (Input.GetMouseButtonDown(0)) { mouseDownOn = over; Message(over, "OnMouseDown"); }
+            if (Input.GetMouseButtonUp(0))
+            {
+                if (over != null && over == mouseDownOn) Message(over, "OnMouseUpAsButton");
+                mouseDownOn = null;
+            }
+            Message(over, "OnMouseOver");
+        }
+
+        static void Message(GameObject go, string message)
+        {
+            if (go) foreach (var mb in go.GetComponents<MonoBehaviour>()) if (mb) Engine.Call(mb, message);
+        }
 
         // ---- the fixed step ----
         static bool IsBody(Collider c) => c is CharacterController || c.attachedRigidbody != null;
