@@ -112,10 +112,11 @@ namespace UnityEngine
         /// <summary>Whether the horizontal motion takes the body, above its step height, into a solid collider it was not in.</summary>
         bool Blocked(Vector3 motion)
         {
+            if (motion.x == 0 && motion.z == 0) return false;
             var body = bounds;
             body.SetMinMax(body.min + new Vector3(0, m_StepOffset, 0), body.max);
             var moved = new Bounds(body.center + new Vector3(motion.x, 0, motion.z), body.size);
-            return (motion.x != 0 || motion.z != 0) && Physics.LiveColliders().Any(c => Solid(c) && c.bounds.Intersects(moved) && !c.bounds.Intersects(body));
+            return Physics.LiveColliders().Any(c => Solid(c) && c.bounds is var b && b.Intersects(moved) && !b.Intersects(body));
         }
 
         /// <summary>The top of the highest solid collider under the feet, within the step height and the fall.</summary>
