@@ -113,8 +113,10 @@ public class AppleManager : MonoBehaviour
             appleAuthManager.QuickLogin(quickLoginArgs, credential =>
             {
                 print("5");
-                // Quick login sends the token saved by the last full login, not one from this
-                // credential.
+                // Quick login sends the identity token from this credential when it carries one.
+                var quickCredential = credential as IAppleIDCredential;
+                if (quickCredential != null && quickCredential.IdentityToken != null)
+                    PlayerPrefs.SetString("AppleIdToken", Encoding.UTF8.GetString(quickCredential.IdentityToken));
                 StartCoroutine(LoginManager_New.Instance.CheckAppleAcount(PlayerPrefs.GetString("AppleIdToken")));
             },
             error =>
