@@ -14,7 +14,7 @@ public class ArrowInputFiledIncreaser : MonoBehaviour
     public float sensitivity = 1f;
     public float amountToAdd = 1;
     private bool clicked;
-    private bool firstClick;
+    private bool firstClick = true;
     public bool sendInt;
 
     void Update()
@@ -34,6 +34,7 @@ public class ArrowInputFiledIncreaser : MonoBehaviour
                 if (firstClick)
                 {
                     firstClick = false;
+                    lastMousePos = Input.mousePosition;
                     return;
                 }
 
