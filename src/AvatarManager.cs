@@ -64,13 +64,14 @@ public class AvatarManager : MonoBehaviour
             return;
         
         
-        // The first pick always looks for the local entry; if none is queued, Find returns null
-        // and LoadAvatar dereferences it.
+        // The first pick always looks for the local entry; if none is queued yet, the pick waits.
         if (!myAvatarLoaded)
         {
+            AvatarLoadQueue avatarR = avatarInQueues.Find(x => x.isMe);
+            if (avatarR == null)
+                return;
             myAvatarLoaded = true;
             
-            AvatarLoadQueue avatarR = avatarInQueues.Find(x => x.isMe);
             LoadAvatar(avatarR.avatarUrl);
             avatarInQueues.Remove(avatarR);
             LoadingAvatars.Add(avatarR);
@@ -183,6 +184,10 @@ public class AvatarManager : MonoBehaviour
             if (avatarR.playerMovements != null)
             {
                 avatarR.playerMovements.OnMyAvatarLoaded(e.Avatar, e.Metadata);
+            }
+            else
+            {
+                Destroy(e.Avatar);
             }
             LoadingAvatars.Remove(avatarR);
             avatarLoadTimer = avatarLoadCooldown;
