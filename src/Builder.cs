@@ -1255,7 +1255,9 @@ public class Builder : MonoBehaviour
             propertiesCode.mainNamingObject.SetActive(false);
             // An NPC whose avatar has loaded gets no material panel; the method returns before the
             // tab outlines are updated.
-            NpcMeshComponentCode npcMeshComponentCode = currentEditingObject.GetComponent<NpcMeshComponentCode>();
+            NpcMeshComponentCode npcMeshComponentCode = currentEditingObject != null
+                ? currentEditingObject.GetComponent<NpcMeshComponentCode>()
+                : null;
             if (npcMeshComponentCode != null && npcMeshComponentCode.avatarLoaded)
             {
                 return;
