@@ -45,6 +45,9 @@ public class BuilderCreatedModel : MonoBehaviour
     {
         if (matPackNum == null || matTypeNum == null || matNum == null)
         {
+            materialPackNumbers = new List<int>();
+            materialCategoryNumbers = new List<int>();
+            materialNumbers = new List<int>();
             Material[] allMaterials = GetComponent<MeshRenderer>().sharedMaterials;
             for (int i = 0; i < allMaterials.Length; i++)
             {
