@@ -109,6 +109,11 @@ public class CameraShotComponentCode : MonoBehaviour, IComponentCode
         {
             //in the middle of something
 
+            if (landCode.shotCamera2 != null)
+            {
+                Destroy(landCode.shotCamera2);
+            }
+
             landCode.shotCamera1.GetComponent<CinemachineVirtualCamera>().Priority = 15;
             landCode.shotCamera2 = landCode.shotCamera1;
             landCode.shotCamera1 = tempCam;
@@ -166,6 +171,7 @@ public class CameraShotComponentCode : MonoBehaviour, IComponentCode
         
         tempCam.SetActive(true);
 
+        StopAllCoroutines();
         StartCoroutine(AfterShotFinihsed());
     }
 
