@@ -295,6 +295,10 @@ public class CameraShotComponentCodeUI : MonoBehaviour, IComponentCodeUI
         }
         else
         {
+            if (settingShotValues)
+            {
+                ToggleSetShotValues();
+            }
             cameraShotUI.SetActive(false);
             var resetRot = Camera.main.transform.eulerAngles;
             resetRot.z = 0;
