@@ -83,9 +83,11 @@ public class ChainEventComponentCodeUI : MonoBehaviour, IComponentCodeUI
                 ChainEventConfig cec = new ChainEventConfig();
                 cec.eventComponent = HomeBuilder.InputFieldToEvent(createdAddObjets[i].transform.GetChild(1).GetComponent<TMP_InputField>());
                 // Row layout is fixed: child 1 holds the event field, and child 3's child 1 holds
-                // the delay. An empty or non-numeric delay throws here, and rows after it are not
-                // added until the next valid change.
-                cec.timeDelay = float.Parse(createdAddObjets[i].transform.GetChild(3).GetChild(1).GetComponent<TMP_InputField>().text, CultureInfo.InvariantCulture);
+                // the delay. An empty or non-numeric delay keeps the row with the default delay.
+                if (float.TryParse(createdAddObjets[i].transform.GetChild(3).GetChild(1).GetComponent<TMP_InputField>().text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float delay))
+                {
+                    cec.timeDelay = delay;
+                }
                 sec.chainEventConfigs.Add(cec);
             }
         }
