@@ -53,9 +53,9 @@ public class Chars3D : MonoBehaviour
 	{
 		DestroyImmediate(_letter);
 		// The renderer list is fetched again on each pass because destroying shifts it.
-		for (int i = 0; i < GetComponentsInChildren<MeshRenderer>().Length; i++)
+		while (GetComponentsInChildren<MeshRenderer>().Length > 0)
 		{
-			DestroyImmediate(GetComponentsInChildren<MeshRenderer>()[i].gameObject);
+			DestroyImmediate(GetComponentsInChildren<MeshRenderer>()[0].gameObject);
 		}
 	}
 }
