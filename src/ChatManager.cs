@@ -331,6 +331,12 @@ public class ChatManager : MonoBehaviour
         // The picture URL is the base URL, then the player id, then ".png".
         var www = UnityWebRequestTexture.GetTexture(_profilePictureDownloadUrl + newChatProfilePicture.PlayerId + ".png");
         yield return www.SendWebRequest();
+        // On failure the entry is dropped so a later message from that player requests it again.
+        if (www.result != UnityWebRequest.Result.Success)
+        {
+            ChatProfilePictures.Remove(newChatProfilePicture);
+            yield break;
+        }
         //this is your texture
         var texture = DownloadHandlerTexture.GetContent(www);
         var sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100.0f);
@@ -352,7 +358,7 @@ public class ChatManager : MonoBehaviour
                 _chatObjects.RemoveAt(i);
                i--; continue;
             }
-            var spriteById = ChatProfilePictures.Find(x => x.PlayerId == _chatObjects[i].MyPlayerId).ProfileSprite;
+            var spriteById = ChatProfilePictures.Find(x => x.PlayerId == _chatObjects[i].MyPlayerId)?.ProfileSprite;
             if (spriteById != null)
             {
                 _chatObjects[i].ProfileImage.sprite = spriteById;
