@@ -179,9 +179,14 @@ public class CollisionComponentCode : MonoBehaviour, IComponentCode
 
 	public void OnDestroy()
 	{
-		// Turns back on only the first Collider that GetComponent returns, so removing this
-		// component does not leave that collider disabled.
-		GetComponent<Collider>().enabled = true;
+		// Turns back on the first Collider that GetComponent returns and the colliders that
+		// SetOn switches, so removing this component does not leave them disabled.
+		Collider rootCollider = GetComponent<Collider>();
+		if (rootCollider != null)
+		{
+			rootCollider.enabled = true;
+		}
+		SetOn();
 	}
 
 	public List<EventComponent> MyEvents()
