@@ -174,6 +174,11 @@ public class ForceonComponentCode : MonoBehaviour, IComponentCode
                 parentObject = landCode.FindObjectInLandByObjectId(targetId);
             }
 
+            if (parentObject == null)
+            {
+                return;
+            }
+
             var forceDirection = (parentObject.transform.position - transform.position)
                                  .normalized * amount;
             rb.AddForce(forceDirection, ForceMode.Force);
@@ -233,9 +238,12 @@ public class ForceonComponentCode : MonoBehaviour, IComponentCode
                         parentObject = landCode.FindObjectInLandByObjectId(targetId);
                     }
 
-                    var forceDirection = (parentObject.transform.position - transform.position)
-                                         .normalized * amount;
-                    rb.AddForce(forceDirection, ForceMode.Impulse);
+                    if (parentObject != null)
+                    {
+                        var forceDirection = (parentObject.transform.position - transform.position)
+                                             .normalized * amount;
+                        rb.AddForce(forceDirection, ForceMode.Impulse);
+                    }
                 }
             }
         }
