@@ -211,8 +211,16 @@ public class GlbImporterComponentCode : MonoBehaviour, IComponentCode
             {
                 
                 Debug.LogError(uwr.error);
-                modelLinkDescriptions.color = Color.red;
-                modelLinkDescriptions.text = "Download Failed ...";
+                if (File.Exists(path))
+                {
+                    File.Delete(path);
+                }
+                this.GetComponent<MeshRenderer>().enabled = true;
+                if (modelLinkDescriptions != null)
+                {
+                    modelLinkDescriptions.color = Color.red;
+                    modelLinkDescriptions.text = "Download Failed ...";
+                }
             }
             else
             {
