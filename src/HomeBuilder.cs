@@ -240,12 +240,10 @@ public class HomeBuilder : MonoBehaviour
                 case UnityWebRequest.Result.ConnectionError:
                     yield break;
                 case UnityWebRequest.Result.DataProcessingError:
-                    // Processing, protocol and in-progress results retry at once with no delay or
-                    // limit.
-                    StartCoroutine(AddLoadDataForModelsToOtherLands(landLoadQeueConfig));
+                    // Processing and protocol errors are dropped the same way. An in-progress
+                    // result retries at once.
                     yield break;
                 case UnityWebRequest.Result.ProtocolError:
-                    StartCoroutine(AddLoadDataForModelsToOtherLands(landLoadQeueConfig));
                     yield break;
                 case UnityWebRequest.Result.InProgress:
                     StartCoroutine(AddLoadDataForModelsToOtherLands(landLoadQeueConfig));
@@ -751,6 +749,11 @@ public class HomeBuilder : MonoBehaviour
         if (!dontSave)
         {
             // The save runs before the photo upload, and both before leaving the builder.
+            while (saving)
+            {
+                yield return null;
+            }
+
             yield return StartCoroutine(SaveBuildDataAndSendToServer(currentBuildingLand, publish));
         }
 
@@ -1246,6 +1249,13 @@ public class HomeBuilder : MonoBehaviour
     public void GetOurLandBuildData(LandCode landCode, bool enteringHomeBuilder = true, string profileId = "",
         bool isActive = false, string profileName = "")
     {
+        // Requests less than a second after this land's last load started are dropped. That stamp
+        // is set when GetBuildDataFromServerAndLoadModels starts.
+        if (Time.time - landCode.lastTimeCreateLandOrderRecived < 1f)
+        {
+            return;
+        }
+
         // A running load is stopped first. The flags it would have cleared are reset here, so the
         // new coroutine does not exit early on currentLoadingLand.
         if (ourLandLoadCo != null)
@@ -1253,13 +1263,6 @@ public class HomeBuilder : MonoBehaviour
             StopCoroutine(ourLandLoadCo);
             currentLoadingLand = null;
             landCode.landFullyLoaded = false;
-        }
-
-        // Requests less than a second after this land's last load started are dropped. That stamp
-        // is set when GetBuildDataFromServerAndLoadModels starts.
-        if (Time.time - landCode.lastTimeCreateLandOrderRecived < 1f)
-        {
-            return;
         }
 
         ourLandLoadCo = StartCoroutine(GetBuildDataFromServerAndLoadModels(landCode, enteringHomeBuilder, profileId,
@@ -1605,6 +1608,8 @@ public class HomeBuilder : MonoBehaviour
         }
         else
         {
+            currentLoadingLand = null;
+            ourLandLoadCo = null;
             StartCoroutine(ExitActiveBuilder());
             yield break;
         }
