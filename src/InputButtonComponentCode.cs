@@ -104,7 +104,13 @@ public class InputButtonComponentCode : MonoBehaviour, IComponentCode
     private void Update()
     {
         if (!isOn)
+        {
+            if (isMobile && ReferenceManager.Instance.mainPlayerEnteredLand == landCode)
+            {
+                ReferenceManager.Instance.uICanvasControllerInput.landButtonInputObjects[keySelection].SetActive(false);
+            }
             return;
+        }
         // Selections 0 to 7 map to F, G, H, J, W, A, S, D. Any other value reacts to no key here.
         if (keySelection == 0)
         {
