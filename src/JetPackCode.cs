@@ -47,6 +47,7 @@ public class JetPackCode : MonoBehaviour
         }
         // The height slider maps 0..200 world units to 0..1. Above jetPackConfig.height the player
         // is pinned to it with vertical speed zeroed.
+        if (playerMove != ReferenceManager.Instance.playerMovments) return;
         playerPosY = ReferenceManager.Instance.playerMovments.transform.position.y;
         ReferenceManager.Instance.heightSlider.value = playerPosY / 200f;
         if (playerPosY > jetPackConfig.height)
