@@ -186,10 +186,14 @@ public class LandCode : MonoBehaviour
         {
             for (int i = 0; i < BuildedObjects.Count; i++)
             {
+                if (BuildedObjects[i] == null)
+                {
+                    continue;
+                }
                 for (int j = 0; j < BuildedObjects[i].attachedComponents.Count; j++)
                 {
-                    // This null check sits inside the inner loop, so a destroyed object still
-                    // throws when its attachedComponents is read in the loop condition.
+                    // This null check sits inside the inner loop; a destroyed object is already
+                    // skipped before its attachedComponents is read in the loop condition.
                     if (BuildedObjects[i] == null)
                     {
                         continue;
@@ -246,6 +250,10 @@ public class LandCode : MonoBehaviour
             {
                 eventDirty = false;
                 cleanCo = StartCoroutine(CleanTheLandIE(fastExit));
+                if (fastExit)
+                {
+                    cleanCo = null;
+                }
             }
 
             if (!InGamePermissionManager.Instance.IsBuildingOnLand)
@@ -262,6 +270,8 @@ public class LandCode : MonoBehaviour
             if (cleanCo != null)
             {
                 StopCoroutine(cleanCo);
+                cleanCo = null;
+                eventDirty = true;
             }
         }
     }
@@ -277,6 +287,8 @@ public class LandCode : MonoBehaviour
             yield return new WaitForSeconds(5);
         }
 
+        cleanCo = null;
+
         // While the Builder is open only the entered-land reference is cleared; nothing is
         // reloaded.
         if (Builder.Instance != null)
@@ -291,7 +303,7 @@ public class LandCode : MonoBehaviour
 
         HomeBuilder.Instance.GetOurLandBuildData(this, false);
 
-        if (ReferenceManager.Instance.mainPlayerEnteredLand != null)
+        if (ReferenceManager.Instance.mainPlayerEnteredLand == this)
         {
             if (ReferenceManager.Instance.mainPlayerEnteredLand == this)
             {
@@ -559,7 +571,10 @@ public class LandCode : MonoBehaviour
     {
         for (int i = 0; i < BuildedObjects.Count; i++)
         {
-            BuildedObjects[i].SetInitialVectorValues();
+            if (BuildedObjects[i] != null)
+            {
+                BuildedObjects[i].SetInitialVectorValues();
+            }
         }
 
         // Waits one frame after SetInitialVectorValues before any values are read.
@@ -676,7 +691,7 @@ public class LandCode : MonoBehaviour
                 {
                     if (haveParent && parentObjectOfMain == BuildedObjects[i].transform)
                     {
-                        parentObjectOfMain.transform.parent = null;
+                        ReferenceManager.Instance.playerMovments.transform.parent = null;
                     }
                 }
 
