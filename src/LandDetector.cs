@@ -34,8 +34,8 @@ public class LandDetector : MonoBehaviour
         if(_playerMovments != ReferenceManager.Instance.playerMovments) return;
         if (other.transform.GetComponentInParent<StarterAssets.PlayerMovments>()) return;
         LandCode currentLandCode = other.transform.parent.GetComponent<LandCode>();
-        // A land the player is standing in, one already fully loaded, or one still in the queue is
-        // kept.
+        // A land the player is standing in, one already fully loaded, or one no longer in the queue is
+        // left alone.
         if (currentLandCode == null || currentLandCode.mainPlayerEnteredLand)
         {
             return;
@@ -51,7 +51,7 @@ public class LandDetector : MonoBehaviour
             return;
         }
 
-        if (HomeBuilder.Instance.LandIsInQeue(currentLandCode))
+        if (!HomeBuilder.Instance.LandIsInQeue(currentLandCode))
         {
             return;
         }
