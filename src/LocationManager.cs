@@ -61,9 +61,8 @@ public class LocationManager : MonoBehaviour
     private string lastCheckedString = "";
 
     /// <summary>
-    /// Runs only while the map is open. An empty field hides every marker and returns early without
-    /// resetting lastCheckedString, so typing the same text again after clearing is not handled as
-    /// new.
+    /// Runs only while the map is open. An empty field hides every marker, clears lastCheckedString
+    /// and returns early, so typing the same text again after clearing is handled as new.
     /// </summary>
     public void FixedUpdate()
     {
@@ -82,6 +81,7 @@ public class LocationManager : MonoBehaviour
             ReferenceManager.Instance.selectedFunctionsObject.SetActive(false);
             DisableAllSampleTextLands();
 
+            lastCheckedString = "";
             return;
         }
 
