@@ -261,12 +261,14 @@ public class LoginManager : MonoBehaviour
         yield return www.SendWebRequest();
         if (www.result != UnityWebRequest.Result.Success)
         {
+            www.Dispose();
             yield return null;
             StartCoroutine(DownloadServersList());
         }
         else
         {
             string[] Servers = www.downloadHandler.text.Split('|');
+            www.Dispose();
             serverDetailsDropDown.ClearOptions();
             loadingServerTextObject.SetActive(false);
             List<string> serverNames = new();
@@ -351,6 +353,13 @@ public class LoginManager : MonoBehaviour
                     }
                     PlayerPrefs.SetInt("LogedInWithMetaMask", 0);
                     break;
+            }
+
+            if (webRequest.result != UnityWebRequest.Result.Success)
+            {
+                loginButton.GetComponent<CanvasGroup>().interactable = true;
+                loginButton.GetComponent<CanvasGroup>().blocksRaycasts = true;
+                wait.text = "Login";
             }
         }
     }
