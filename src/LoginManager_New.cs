@@ -466,7 +466,7 @@ public class LoginManager_New : MonoBehaviour
                         Login_Register_UIhandler.Inctance.resendEmailVerification.SetActive(true);
                     }
                 }
-                if (Login_Register_UIhandler.Inctance.rememberPassword)
+                if (playerDetail.status != "error" && Login_Register_UIhandler.Inctance.rememberPassword)
                 {
 
                 PlayerPrefs.SetString("DefaultPassword", Login_Register_UIhandler.Inctance.password.text);
