@@ -591,8 +591,8 @@ public class Login_Register_UIhandler : MonoBehaviour
             if (input == LoginManager_New.Instance.register.password1.text && input != "")
             {
                 Password2Checked = true;
-                // A matching confirmation also marks the first password as valid.
-                if(Password1Checked==false)
+                // A matching confirmation of at least 8 characters also marks the first password as valid.
+                if(Password1Checked==false && input.Length >= 8)
                 {
                     Password1Checked = true;
                 }
