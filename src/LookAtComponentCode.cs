@@ -134,8 +134,8 @@ public class LookAtComponentCode : MonoBehaviour, IComponentCode
         float maxAngularSpeed = 150f; 
         // The second term caps turning at about 150 degrees per second: with angle 90 and
         // deltaTime 0.02 it gives 3/90 = 0.033, while speed 10 gives 0.2, so the smaller 0.033 is
-        // used. When angle is 0 the division yields infinity and Min falls back to the speed term.
-        float rotationSpeed = Mathf.Min(speed * Time.deltaTime, maxAngularSpeed * Time.deltaTime / angle);
+        // used. When angle is 0 the division is skipped and the speed term is used.
+        float rotationSpeed = angle > 0f ? Mathf.Min(speed * Time.deltaTime, maxAngularSpeed * Time.deltaTime / angle) : speed * Time.deltaTime;
         // Slerp clamps its factor to 0..1, so a large speed times deltaTime snaps straight onto
         // the target.
         transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, rotationSpeed);
