@@ -259,6 +259,7 @@ public class MiniGame : MonoBehaviour
 			playButton.interactable = maxAvailablePlayCount > 0;
 			coinToBabaValue = Int32.Parse(tempSplit[2]);
 			coinToBabaTextTmp.gameObject.SetActive(true);
+			coinToBabaTextTmp.text = "Each " + tempSplit[2] + " Coins to 1 Baba$";
 			highscoreTextTmp.gameObject.SetActive(true);
 			highscoreTextTmp.text = "High Score: " + tempSplit[3];
 		}
