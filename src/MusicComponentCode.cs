@@ -25,6 +25,7 @@ public class MusicComponentCode : MonoBehaviour, IComponentCode
     public bool autoPlay = false;
 
     public AudioSource soundPlayer;
+    private AudioClip clonedClip;
 
     public string customName { get; set; }
     public string orderName { get; set; }
@@ -147,6 +148,11 @@ public class MusicComponentCode : MonoBehaviour, IComponentCode
 
         soundPlayer.Stop();
         soundPlayer.clip = soundClip;
+        if (clonedClip != null)
+        {
+            Destroy(clonedClip);
+        }
+        clonedClip = soundClip;
         soundPlayer.loop = isLoop;
         UpdateVolume();
         soundPlayer.Play();
@@ -176,6 +182,10 @@ public class MusicComponentCode : MonoBehaviour, IComponentCode
         if (soundPlayer)
         {
             Destroy(soundPlayer);
+        }
+        if (clonedClip != null)
+        {
+            Destroy(clonedClip);
         }
     }
 
