@@ -349,6 +349,11 @@ public class NpcRigAnimationComponentCode : MonoBehaviour, IComponentCode
     public static void AttachAndGenerateAnimatorController(AnimationClip clip, Animator animator,bool isLoop)
     {
         var overrideAnimatorController = animator.runtimeAnimatorController;
+        var previousOverride = overrideAnimatorController as AnimatorOverrideController;
+        if (previousOverride != null)
+        {
+            overrideAnimatorController = previousOverride.runtimeAnimatorController;
+        }
 
         // Needs ReferenceManager's base controller when the Animator has none, or the override has
         // nothing to wrap.
@@ -361,6 +366,10 @@ public class NpcRigAnimationComponentCode : MonoBehaviour, IComponentCode
         var overridController = new AnimatorOverrideController(overrideAnimatorController);
         overridController["Idle 2"] = clip;
         animator.runtimeAnimatorController = overridController;
+        if (previousOverride != null)
+        {
+            Destroy(previousOverride);
+        }
         animator.Play("Idle", 0, 0);
     }
 
