@@ -23,7 +23,8 @@ public class PlatformDetector : MonoBehaviour
     private void OnTriggerExit(Collider other)
     {
         if(other.gameObject.layer != 19) return;
-        // Any layer-19 exit clears the object, even when another one is still touching.
+        // Only the exit of the recorded object clears it.
+        if(other.gameObject != currentCollisionObject) return;
         currentCollisionObject = null;
     }
 }
