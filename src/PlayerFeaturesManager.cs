@@ -314,7 +314,11 @@ public class PlayerFeaturesManager : MonoBehaviour
         // reset; no sound plays.
         if (_New == -1 && playerMovments.currentJetPack == null)
         {
-            JetPackOffForMySelf();
+            if (playerMovments == ReferenceManager.Instance.playerMovments)
+            {
+                JetPackOffForMySelf();
+            }
+
             yield break;
         }
 
