@@ -399,9 +399,11 @@ public class PlayerGunManager : NetworkBehaviour
         }
     }
 
-    [Command(requiresAuthority = false)]
+    [Command]
     public void CmdChangeMyWeaponNumberOnServer(int _weaponNumber)
     {
+        if (_weaponNumber < -1 || _weaponNumber >= Guns.Length)
+            return;
         if (_weaponNumber == 0)
             revolverUsedInGame = true;
         if (_weaponNumber == 1)
