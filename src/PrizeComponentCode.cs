@@ -38,7 +38,9 @@ public class PrizeComponentCode : MonoBehaviour, IComponentCode
             {
                 BCM.attachedComponents.Remove(this);
             }
+            landCode = null;
             DestroyImmediate(this);
+            return;
         }
 
         // State and reward amounts come from the land, not from saved data, so every prize on a
@@ -92,10 +94,12 @@ public class PrizeComponentCode : MonoBehaviour, IComponentCode
                 switch (webRequest.result)
                 {
                     case UnityEngine.Networking.UnityWebRequest.Result.ConnectionError:
+                        Debug.LogWarning("Prize reward request failed: " + webRequest.error);
                         break;
                     case UnityEngine.Networking.UnityWebRequest.Result.DataProcessingError:
                         break;
                     case UnityEngine.Networking.UnityWebRequest.Result.ProtocolError:
+                        Debug.LogWarning("Prize reward request failed: " + webRequest.error);
                         break;
                     case UnityEngine.Networking.UnityWebRequest.Result.Success:
                         string returnbody = webRequest.downloadHandler.text;
