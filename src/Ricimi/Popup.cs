@@ -135,9 +135,9 @@ namespace Ricimi
 						}
 						titleText.text = splitedResultData[0];
 						// Dropping the last 18 digits divides by 10^18 and rounds down, so
-						// "2500000000000000000000" shows "2500". A price of exactly 18 digits
-						// shows an empty amount, and a shorter one throws.
-						priceText.text = itemPrice.Substring(0, itemPrice.Length - 18) + " $MTVT";
+						// "2500000000000000000000" shows "2500". A price of 18 digits or fewer
+						// shows an empty amount.
+						priceText.text = itemPrice.Substring(0, Math.Max(0, itemPrice.Length - 18)) + " $MTVT";
 						remainingText.text = itemTokenLeftAmount;
 						break;
 				}
