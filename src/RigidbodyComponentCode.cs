@@ -73,9 +73,10 @@ public class RigidbodyComponentCode : MonoBehaviour, IComponentCode
 			{
 				component.attachedComponents.Remove(this);
 			}
-			// Start keeps running after DestroyImmediate, so the SetOn check below still runs in
+			// Start returns right after DestroyImmediate, so the SetOn check below does not run in
 			// that case.
 			UnityEngine.Object.DestroyImmediate(this);
+			return;
 		}
 		// Physics only starts outside building mode, so a builder editing the land sees objects
 		// stay in place.
@@ -92,16 +93,6 @@ public class RigidbodyComponentCode : MonoBehaviour, IComponentCode
 		eventToEnable = HomeBuilder.DuplicateEventFromSource(rigidbodyComponentCode.eventToEnable);
 		eventToDisable = HomeBuilder.DuplicateEventFromSource(rigidbodyComponentCode.eventToDisable);
 		eventToToggle = HomeBuilder.DuplicateEventFromSource(rigidbodyComponentCode.eventToToggle);
-		// The on state is applied before the physics values are copied, so SetOn here uses this
-		// component's own values rather than the source's.
-		if (isOn)
-		{
-			SetOn();
-		}
-		else
-		{
-			SetOff();
-		}
 		mass = rigidbodyComponentCode.mass;
 		drag = rigidbodyComponentCode.drag;
 		angularDrag = rigidbodyComponentCode.angularDrag;
@@ -114,6 +105,16 @@ public class RigidbodyComponentCode : MonoBehaviour, IComponentCode
 		freezXrotation = rigidbodyComponentCode.freezXrotation;
 		freezYrotation = rigidbodyComponentCode.freezYrotation;
 		freezZrotation = rigidbodyComponentCode.freezZrotation;
+		// The on state is applied after the physics values are copied, so SetOn here uses the
+		// source's values.
+		if (isOn)
+		{
+			SetOn();
+		}
+		else
+		{
+			SetOff();
+		}
 	}
 
 	private void FixedUpdate()
