@@ -45,6 +45,8 @@ public class RotateAroundComponentCode : MonoBehaviour, IComponentCode
 
 	private float prevYAngle;
 
+	private Vector3 spinEuler;
+
 	public string customName { get; set; }
 
 	public string orderName { get; set; }
@@ -134,7 +136,11 @@ public class RotateAroundComponentCode : MonoBehaviour, IComponentCode
 		{
 			// The Euler angles are shifted by axis direction times speed times frame time; at
 			// speed 100 and 0.02 s that is 2 degrees a frame along a unit axis.
-			Vector3 vector = base.transform.eulerAngles + axis.normalized * rotateSpeed * Time.deltaTime;
+			if (base.transform.rotation != Quaternion.Euler(spinEuler))
+			{
+				spinEuler = base.transform.eulerAngles;
+			}
+			Vector3 vector = spinEuler + axis.normalized * rotateSpeed * Time.deltaTime;
 			vector.x = NormalizeAngle(vector.x);
 			vector.y = NormalizeAngle(vector.y);
 			vector.z = NormalizeAngle(vector.z);
@@ -155,6 +161,7 @@ public class RotateAroundComponentCode : MonoBehaviour, IComponentCode
 			{
 				vector.z = Mathf.Clamp(vector.z, zAxislimitMin, zAxislimitMax);
 			}
+			spinEuler = vector;
 			base.transform.eulerAngles = vector;
 		}
 		else if (targetType == 1)
