@@ -47,7 +47,7 @@ public class SoundManager : MonoBehaviour
             return;
         }
         // -1 means use the player's current volume.
-        float final_volume = volume == -1 ? soundPlayer.volume : volume;
+        float final_volume = volume == -1 ? 1f : volume;
         soundPlayer.PlayOneShot(audioClip, final_volume);
     }
     /// <summary>
