@@ -62,6 +62,7 @@ public class SpinnerGameCenter : NetworkBehaviour
     private float spinningTimer = 0;
     public Transform spinWheelTransform;
     private float lerpFactor = 0;
+    private bool _requestPending = false;
 
     private class WeightedValue
     {
@@ -151,11 +152,12 @@ public class SpinnerGameCenter : NetworkBehaviour
 
     public void SendPrizeWheelSpinToServer()
     {
-        if (_spinning)
+        if (_spinning || _requestPending)
         {
             return;
         }
 
+        _requestPending = true;
         StartCoroutine(SendOrderNumberRequestToServer());
     }
 
@@ -169,6 +171,7 @@ public class SpinnerGameCenter : NetworkBehaviour
             webRequest.SetRequestHeader("Authorization", "Bearer " + PlayerData.Get().accesskey);
 
             yield return webRequest.SendWebRequest();
+            _requestPending = false;
             switch (webRequest.result)
             {
                 case UnityWebRequest.Result.ConnectionError:
@@ -201,7 +204,7 @@ public class SpinnerGameCenter : NetworkBehaviour
             }
 
             int prizeNumber = -2;
-            int.TryParse(RequestData, out prizeNumber);
+            if (!int.TryParse(RequestData, out prizeNumber)) prizeNumber = -2;
 
             if (!RequestData.Contains("problem") && prizeNumber != -2 && prizeNumber != -1)
             {
