@@ -17,6 +17,7 @@ public class StaticWave : MonoBehaviour
 
     [SerializeField] private float spawnRate = .1f;
     private int memberCount;
+    private bool spawning;
 
     [SerializeField] private WayPoint wayPoints;
     [SerializeField] private EntitySpawner[] spawners;
@@ -55,6 +56,7 @@ public class StaticWave : MonoBehaviour
             startAudio.Play();
         }
         memberCount = 0;
+        spawning = true;
 
         onStart.Invoke();
 
@@ -79,7 +81,8 @@ public class StaticWave : MonoBehaviour
             memberCount++;
         }
 
-        if (!waitForDeathMembers)
+        spawning = false;
+        if (!waitForDeathMembers || memberCount <= 0)
         {
             NextWave();
         }
@@ -87,7 +90,7 @@ public class StaticWave : MonoBehaviour
     public void KillMember()
     {
         memberCount--;
-        if (memberCount > 0 || !waitForDeathMembers)
+        if (memberCount > 0 || !waitForDeathMembers || spawning)
         {
             return;
         }
