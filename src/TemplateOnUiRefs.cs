@@ -107,7 +107,7 @@ public class TemplateOnUiRefs : MonoBehaviour
         string data = "";
         for (int i = 0; i < textInputs.Count; i++)
         {
-            data += textInputs[i].text + "<";
+            data += textInputs[i].text.Replace("<", "").Replace(">", "") + "<";
         }
         data += ">";
         for (int i = 0; i < floatInputs.Count; i++)
@@ -139,7 +139,7 @@ public class TemplateOnUiRefs : MonoBehaviour
         data += ">";
         for (int i = 0; i < eventFields.Count; i++)
         {
-            data += eventFields[i].text + "<";
+            data += eventFields[i].text.Replace("<", "").Replace(">", "") + "<";
         }
         data += ">";
         return data;
