@@ -108,6 +108,7 @@ public class TemplateTextComponentUI : MonoBehaviour, IComponentCodeUI, IColorPi
                 categorySelection.value = selectedComponent.category;
                 itemSelection.AddOptions(GetOptionsDataForDpByCategory(selectedComponent.category));
                 itemSelection.value = selectedComponent.selection;
+                selectedComponent.selection = itemSelection.value;
 
 
                 var templateName =
