@@ -72,6 +72,7 @@ public class Text3DComponentCode : MonoBehaviour, IComponentCode
             }
 
             DestroyImmediate(this);
+            return;
         }
 
 
