@@ -212,6 +212,8 @@ public class TimerComponentCode : MonoBehaviour, IComponentCode
         {
             // A play event while running starts a coroutine that exits right away because
             // startedRunning is true.
+            if (startTimerIE != null)
+                StopCoroutine(startTimerIE);
             startTimerIE = StartCoroutine(StartTimer());
         }
     }
