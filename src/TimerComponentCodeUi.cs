@@ -84,6 +84,7 @@ public class TimerComponentCodeUi : MonoBehaviour, IComponentCodeUI
     /// </summary>
     public void OnComponentConfigPartOpen()
     {
+        configOpenChecked = false;
         var theOtherRelatedCodeComponent = relatedCodeComponent as TimerComponentCode;
 
         if (HomeBuilder.EventIsValied(theOtherRelatedCodeComponent.eventToEnable))
