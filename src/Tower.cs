@@ -109,8 +109,8 @@ public class Tower : MonoBehaviour
 
     private void DamageTarget(Transform target, int damage)
     {
-        // Skips damage if the target was destroyed or this tower is inactive.
-        if (!target || !gameObject.activeSelf)
+        // Skips damage if the target was destroyed or this tower is destroyed or inactive.
+        if (!target || !this || !gameObject.activeSelf)
         {
             return;
         }
