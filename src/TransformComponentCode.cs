@@ -70,6 +70,7 @@ public class TransformComponentCode : MonoBehaviour, IComponentCode
                 // the model does not keep a reference to it.
                 if (bcm.attachedComponents.Contains(this)) bcm.attachedComponents.Remove(this);
                 DestroyImmediate(this);
+                return;
             }
 
             _builderCreatedModel = GetComponent<BuilderCreatedModel>();
@@ -183,6 +184,7 @@ public class TransformComponentCode : MonoBehaviour, IComponentCode
                 tween.Complete();
             }
 
+        if (currentPlayingInGameCo != null) StopCoroutine(currentPlayingInGameCo);
         animating = true;
         // The coroutine handle is kept so StopAnimation can cancel it; it is cleared only when a
         // non-looping mode reaches its end.
@@ -506,28 +508,28 @@ public class TransformComponentCode : MonoBehaviour, IComponentCode
                 Vector3 resultScale = Vector3.zero;
 
                 // In absolute mode the key values are passed through the parent's local-to-world
-                // matrix and the results are written as local values.
+                // matrix and the results are written as world values.
                 Matrix4x4 mx = transform.parent.localToWorldMatrix;
                 resultPosition = mx.MultiplyPoint3x4(keyTransformConfigs[keyNumber].targetPos);
-                resultRotation = mx.MultiplyVector(keyTransformConfigs[keyNumber].targetRot);
+                resultRotation = (transform.parent.rotation * Quaternion.Euler(keyTransformConfigs[keyNumber].targetRot)).eulerAngles;
                 resultScale = Vector3.Scale(transform.parent.lossyScale,
                     keyTransformConfigs[keyNumber].targetScale);
-                transform.localPosition = resultPosition;
-                transform.localEulerAngles = resultRotation;
-                transform.localScale = resultScale;
+                transform.position = resultPosition;
+                transform.eulerAngles = resultRotation;
+                transform.localScale = keyTransformConfigs[keyNumber].targetScale;
             }
         }
         else
         {
-            //if we are on the first key and we are previewing in reverse mode, to continue the animation we need to place the object in the latest key position
+            //if we are on the first key and we are previewing in reverse mode, to continue the animation we need to place the object at the end of the first key
             if (keyNumber == 0)
             {
                 transform.localPosition =
-                    _builderCreatedModel.initialPosition + keyTransformConfigs[keyTransformConfigs.Count - 1].targetPos;
+                    _builderCreatedModel.initialPosition + keyTransformConfigs[0].targetPos;
                 transform.localEulerAngles =
-                    _builderCreatedModel.initialRotation + keyTransformConfigs[keyTransformConfigs.Count - 1].targetRot;
+                    _builderCreatedModel.initialRotation + keyTransformConfigs[0].targetRot;
                 transform.localScale =
-                    _builderCreatedModel.initialScale + keyTransformConfigs[keyTransformConfigs.Count - 1].targetScale;
+                    _builderCreatedModel.initialScale + keyTransformConfigs[0].targetScale;
             }
             else if (keyTransformConfigs[keyNumber].ChangeValueType == 0)
             {
@@ -555,12 +557,12 @@ public class TransformComponentCode : MonoBehaviour, IComponentCode
 
                 Matrix4x4 mx = transform.parent.localToWorldMatrix;
                 resultPosition = mx.MultiplyPoint3x4(keyTransformConfigs[keyNumber].targetPos);
-                resultRotation = mx.MultiplyVector(keyTransformConfigs[keyNumber].targetRot);
+                resultRotation = (transform.parent.rotation * Quaternion.Euler(keyTransformConfigs[keyNumber].targetRot)).eulerAngles;
                 resultScale = Vector3.Scale(transform.parent.lossyScale,
                     keyTransformConfigs[keyNumber].targetScale);
-                transform.localPosition = resultPosition;
-                transform.localEulerAngles = resultRotation;
-                transform.localScale = resultScale;
+                transform.position = resultPosition;
+                transform.eulerAngles = resultRotation;
+                transform.localScale = keyTransformConfigs[keyNumber].targetScale;
             }
         }
     }
