@@ -154,6 +154,7 @@ public class TransformComponentCodeUI : MonoBehaviour, IComponentCodeUI
       // coroutine. The closing lines at the end of this method are reached only by modes 0 and 2.
       while (true)
       {
+        if (acc.keyTransformConfigs.Count == 0) yield return null;
         for (int i = 0; i < acc.keyTransformConfigs.Count; i++)
         {
           yield return null;
@@ -235,6 +236,7 @@ public class TransformComponentCodeUI : MonoBehaviour, IComponentCodeUI
       // outside.
       while (true)
       {
+        if (acc.keyTransformConfigs.Count == 0) yield return null;
         for (int i = 0; i < acc.keyTransformConfigs.Count; i++)
         {
           yield return null;
