@@ -192,6 +192,10 @@ public class TutorialManager : MonoBehaviour
                     }
                 }
             }
+            else if (!isTutorialEnd)
+            {
+                SkipTutorial();
+            }
         }
     }
 
