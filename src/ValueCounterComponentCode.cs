@@ -348,9 +348,12 @@ public class ValueCounterComponentCode : MonoBehaviour, IComponentCode
         {
             return;
         }
-        // Exact float equality; a step that jumps over the target, e.g. 0 plus 3 three times
-        // toward 10, never matches.
-        if (currentValue == targetValue)
+        // Reaching or passing the target from the starting side counts as a match, e.g. 0 plus 3
+        // four times toward 10 matches at 12.
+        bool matched = Mathf.Approximately(currentValue, targetValue);
+        if (initialValue < targetValue) matched |= currentValue >= targetValue;
+        else if (initialValue > targetValue) matched |= currentValue <= targetValue;
+        if (matched)
         {
             landCode.AddNewEventToList(onValueMatchedEvent);
             EndValueCounter();
