@@ -40,7 +40,7 @@ public abstract class VariableState
     /// </summary>
     public static T Update<T>(string key, T value) where T : VariableState
     {
-        if (Get<T>(key) == null)
+        if (!VariablesKeyBase.ContainsKey(key))
         {
             VariablesKeyBase.Add(key, value);
         }
