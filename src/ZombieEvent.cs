@@ -786,9 +786,9 @@ public class ZombieEvent : MonoBehaviour
             {
             case UnityWebRequest.Result.ConnectionError:
             case UnityWebRequest.Result.DataProcessingError:
-                yield break;
+                break;
             case UnityWebRequest.Result.ProtocolError:
-                yield break;
+                break;
             case UnityWebRequest.Result.Success:
                 result = webRequest.downloadHandler.text;
                     
