@@ -525,7 +525,6 @@ public class gamemanager : MonoBehaviour
                 CustomManager.Instance.ToggleScreenUi();
             }
 
-            CustomManager.Instance.ToggleScreenUi();
             CameraManager.Instance.SetMainCanvas(false);
             // The local player is moved far away so it stays out of the monitor camera's view.
             ReferenceManager.Instance.playerMovments.transform.position =
@@ -550,7 +549,6 @@ public class gamemanager : MonoBehaviour
                 CustomManager.Instance.ToggleScreenUi();
             }
 
-            CustomManager.Instance.ToggleScreenUi();
             CameraManager.Instance.SetMainCanvas(false);
             ReferenceManager.Instance.playerMovments.GetComponent<CharacterController>().enabled = false;
             ReferenceManager.Instance.playerMovments.transform.position =
