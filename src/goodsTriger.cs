@@ -86,7 +86,7 @@ public class goodsTriger : MonoBehaviour
 			
 		}
 			
-		if(lastRequestData != RequestData){
+		if(RequestData != "" && lastRequestData != RequestData){
 			lastRequestData = RequestData;
 			for (int i=0; i<myBillboard.Length; i++) {
 				string ser = RequestData.Split('^')[i];
