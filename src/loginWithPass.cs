@@ -74,8 +74,12 @@ public class loginWithPass : MonoBehaviour
             {
                 case UnityWebRequest.Result.ConnectionError:
                 case UnityWebRequest.Result.DataProcessingError:
-                    break;
                 case UnityWebRequest.Result.ProtocolError:
+                    errorText.text = webRequest.error;
+                    errorLable.SetActive(true);
+                    gameObject.GetComponent<CanvasGroup>().interactable=true;
+                    gameObject.GetComponent<CanvasGroup>().blocksRaycasts = true;
+                    wait.text="Login";
                     break;
                 case UnityWebRequest.Result.Success:
                     RequestData=webRequest.downloadHandler.text;
