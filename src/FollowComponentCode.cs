@@ -53,8 +53,8 @@ public class FollowComponentCode : MonoBehaviour, IComponentCode
                 _model.attachedComponents.Remove(this);
             }
             DestroyImmediate(this);
+            return;
         }
-        // Still runs after DestroyImmediate in the branch above.
         SetTargets();
     }
 
