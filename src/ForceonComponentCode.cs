@@ -74,6 +74,7 @@ public class ForceonComponentCode : MonoBehaviour, IComponentCode
             }
 
             DestroyImmediate(this);
+            yield break;
         }
 
 
