@@ -52,9 +52,8 @@ public class GlbImporterComponentCode : MonoBehaviour, IComponentCode
                 attachableTo.attachedComponents.Remove(this);
             }
             DestroyImmediate(this);
+            return;
         }
-        // The renderer, material and local position are read even when the branch above has
-        // destroyed this component.
         originalMesh = this.GetComponent<MeshRenderer>();
         originalMat = this.GetComponent<MeshRenderer>().material;
         mainPos = this.gameObject.transform.localPosition;
