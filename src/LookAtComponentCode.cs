@@ -49,9 +49,8 @@ public class LookAtComponentCode : MonoBehaviour, IComponentCode
             {
                 tempCreated.attachedComponents.Remove(this);
             }
-            // DestroyImmediate removes the component at once, but SetTargets below still runs on
-            // this frame.
             DestroyImmediate(this);
+            return;
         }
         SetTargets();
     }
