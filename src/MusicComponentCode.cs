@@ -51,6 +51,7 @@ public class MusicComponentCode : MonoBehaviour, IComponentCode
                 builderCreatedModel.attachedComponents.Remove(this);
             }
             DestroyImmediate(this);
+            return;
         }
         AttachSoundPlayer();
     }
