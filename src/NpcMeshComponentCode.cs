@@ -52,6 +52,7 @@ public class NpcMeshComponentCode : MonoBehaviour, IComponentCode
             if (bcm.attachedComponents.Contains(this))
                 bcm.attachedComponents.Remove(this);
             DestroyImmediate(this);
+            return;
         }
         // Keeps the placeholder mesh and material so deleting the component can restore them.
         originalMesh = GetComponent<MeshFilter>().mesh;
