@@ -34,8 +34,7 @@ public class NpcRigAnimationComponentCode : MonoBehaviour, IComponentCode
             landCode = LandCode.GetLandForComponents(this.gameObject);
         }
 
-        // A model over the land's component limit loses this component at once;
-        // UpdateDefaultAnimation still runs on the destroyed instance afterwards.
+        // A model over the land's component limit loses this component at once.
         if (landCode.HasReachedAllBiggerLimitComponentOnLand(this.ComponentType, GetComponent<BuilderCreatedModel>()))
         {
             var buildMod = GetComponent<BuilderCreatedModel>();
@@ -44,6 +43,7 @@ public class NpcRigAnimationComponentCode : MonoBehaviour, IComponentCode
                 buildMod.attachedComponents.Remove(this);
             }
             DestroyImmediate(this);
+            return;
         }
 
         // On the first call animator is usually null, so this only caches the Animator and
