@@ -57,8 +57,8 @@ public class PlanarTextComponentCode : MonoBehaviour, IComponentCode
             {
                 builderModel.attachedComponents.Remove(this);
             }
-            // After DestroyImmediate the method still continues to GenerateText.
             DestroyImmediate(this);
+            return;
         }
         GenerateText();
     }
