@@ -41,6 +41,7 @@ public class PlayerAnimationComponentCode : MonoBehaviour, IComponentCode
                 buil.attachedComponents.Remove(this);
             }
             DestroyImmediate(this);
+            return;
         }
         // Always targets the local player's animator.
         animator = ReferenceManager.Instance.playerMovments.GetComponent<Animator>();
