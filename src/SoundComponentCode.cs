@@ -42,6 +42,7 @@ public class SoundComponentCode : MonoBehaviour, IComponentCode
                 bcmodel.attachedComponents.Remove(this);
             }
             DestroyImmediate(this);
+            return;
         }
         AttachSoundPlayer();
     }
