@@ -64,9 +64,8 @@ public class VfxComponentCode : MonoBehaviour, IComponentCode
             {
                 b.attachedComponents.Remove(this);
             }
-            // DestroyImmediate removes the component at once, but Start still continues below and
-            // starts AfterStart on the destroyed instance.
             DestroyImmediate(this);
+            return;
         }
 
         try
