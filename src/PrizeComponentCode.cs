@@ -136,13 +136,13 @@ public class PrizeComponentCode : MonoBehaviour, IComponentCode
         allString += HomeBuilder.ReturnStringTypeOfComponentInformationData(this, gameObject) + "{";
         allString += HomeBuilder.EventToString(eventToGizePrize) + "{";
 
-        allString += gameName + "{";
+        allString += gameName?.Replace("{", "\uFF5B") + "{";
         return allString;
     }
     public void LoadValuesFromStringData(string[] data)
     {
         eventToGizePrize = HomeBuilder.StringToEvent(data[1]);
-        gameName = data[2];
+        gameName = data[2].Replace("\uFF5B", "{");
     }
 
     public void SetInitialValuesForObject()
