@@ -175,6 +175,10 @@ public class LandCode : MonoBehaviour
         {
             for (int i = 0; i < BuildedObjects.Count; i++)
             {
+                if (BuildedObjects[i] == null)
+                {
+                    continue;
+                }
                 for (int j = 0; j < BuildedObjects[i].attachedComponents.Count; j++)
                 {
                     BuildedObjects[i].attachedComponents[j].OnPlayerEnterTheLand();
@@ -516,6 +520,10 @@ public class LandCode : MonoBehaviour
     {
         for (int i = 0; i < BuildedObjects.Count; i++)
         {
+            if (BuildedObjects[i] == null)
+            {
+                continue;
+            }
             ParentComponentCode code = BuildedObjects[i].GetComponent<ParentComponentCode>();
             if (code == null)
             {
@@ -535,6 +543,10 @@ public class LandCode : MonoBehaviour
     {
         for (int i = 0; i < BuildedObjects.Count; i++)
         {
+            if (BuildedObjects[i] == null)
+            {
+                continue;
+            }
             ParentComponentCode code = BuildedObjects[i].GetComponent<ParentComponentCode>();
             if (code == null)
             {
