@@ -245,16 +245,16 @@ public class ParentComponentCode : MonoBehaviour, IComponentCode
         eventSetParent = HomeBuilder.DuplicateEventFromSource(parentComponentCode.eventSetParent);
         eventRemoveParent = HomeBuilder.DuplicateEventFromSource(parentComponentCode.eventRemoveParent);
         eventToggleParent = HomeBuilder.DuplicateEventFromSource(parentComponentCode.eventToggleParent);
-        // SetParent runs before parentType and the player fields are copied, so it uses this
-        // component's values as they were before the copy.
-        if (autoParent)
-        {
-            SetParent();
-        }
         parentType = parentComponentCode.parentType;
         playerParentType = parentComponentCode.playerParentType;
         playerParentOffset = parentComponentCode.playerParentOffset;
         playerParentEular = parentComponentCode.playerParentEular;
+        // SetParent runs after parentType and the player fields are copied, so it uses the
+        // source's values.
+        if (autoParent)
+        {
+            SetParent();
+        }
 
 
     }
