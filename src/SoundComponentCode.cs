@@ -18,6 +18,7 @@ public class SoundComponentCode : MonoBehaviour, IComponentCode
     public bool isLoop;
     public int volume = 100;
     public AudioSource soundPlayer;
+    private AudioClip clonedClip;
 
     /// <summary>
     /// If no LandCode is assigned, the parents are searched upwards. Over the land's limit, the
@@ -128,6 +129,11 @@ public class SoundComponentCode : MonoBehaviour, IComponentCode
         AudioClip ac = Instantiate(Resources.Load("HomeBuilder/Sounds/" + GameConfig.Get().soundsBuilder[categoryNum].categoryName + "/" + (selectionNum + 1).ToString()) as AudioClip);
         soundPlayer.Stop();
         soundPlayer.clip = ac;
+        if (clonedClip != null)
+        {
+            Destroy(clonedClip);
+        }
+        clonedClip = ac;
         soundPlayer.loop = isLoop;
         UpdateVolume();
         soundPlayer.Play();
@@ -151,6 +157,10 @@ public class SoundComponentCode : MonoBehaviour, IComponentCode
     public void OnDestroy()
     {
         Destroy(soundPlayer);
+        if (clonedClip != null)
+        {
+            Destroy(clonedClip);
+        }
     }
     public List<EventComponent> MyEvents()
     {
