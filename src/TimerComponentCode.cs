@@ -148,6 +148,8 @@ public class TimerComponentCode : MonoBehaviour, IComponentCode
     {
         if (autoPlay)
         {
+            if (startTimerIE != null)
+                StopCoroutine(startTimerIE);
             startTimerIE = StartCoroutine(StartTimer());
         }
     }
