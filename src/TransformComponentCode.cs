@@ -220,6 +220,8 @@ public class TransformComponentCode : MonoBehaviour, IComponentCode
                 // This loop never exits by itself; only StopAnimation, OnDisable or destroying the
                 // object ends it.
                 while (true)
+                {
+                    if (keyTransformConfigs.Count == 0) yield return null;
                     for (var i = 0; i < keyTransformConfigs.Count; i++)
                     {
                         yield return null;
@@ -227,6 +229,7 @@ public class TransformComponentCode : MonoBehaviour, IComponentCode
                         // Unlike mode 0, this call does not pass inGame and leaves reverse off.
                         yield return StartCoroutine(PreviewPartKeyAnimation(i, reset));
                     }
+                }
             }
             case 2:
             {
@@ -252,6 +255,7 @@ public class TransformComponentCode : MonoBehaviour, IComponentCode
             {
                 while (true)
                 {
+                    if (keyTransformConfigs.Count == 0) yield return null;
                     for (var i = 0; i < keyTransformConfigs.Count; i++)
                     {
                         yield return null;
