@@ -904,6 +904,10 @@ public class ZombieEvent : MonoBehaviour
         }
         var www = UnityWebRequestTexture.GetTexture (_profilePictureDownloadUrl + gamemanager.Instance.player_id + ".png");
         yield return www.SendWebRequest();
+        if (www.result != UnityWebRequest.Result.Success)
+        {
+            yield break;
+        }
 
         Texture2D myTexture = DownloadHandlerTexture.GetContent (www);
         Sprite newSprite = Sprite.Create (myTexture, new Rect (0f, 0f, myTexture.width, myTexture.height), new Vector2 (0.5f, 0.5f), 100);
