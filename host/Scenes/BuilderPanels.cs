@@ -5,7 +5,7 @@
 // profiles in the settings panel; beside it the colour picker (ReferenceManager.colorPickerTemplateUI). Prefabs: the five
 // suggestion lists Resources "Misc/<Event|Nft|Tag|Layer|Object> Suggestor" and the Wall model with its material slot.
 //
-// Component panels, how a ComponentType gets its editing panel (for the areas adding component types):
+// Component panels, how a ComponentType gets its editing panel (for the files adding component types):
 // - BuilderData.componentsConfig (src/Resources/BuilderData.json) has an entry per type: its name in the add menu,
 //   isEnable, limitToAttach (per object) and overallLimit (per land), -1 for none; PropertiesCode refuses an add past a
 //   limit with Builder.componentExceedPupUp.
@@ -187,7 +187,7 @@ namespace Host
             list.Add<SettingsLandProfile>(("sampleLandProfiles", rows));
         }
 
-        /// <summary>The panels of the components every builder needs and of those J38's cases use (see the header).</summary>
+        /// <summary>The panels of the components every builder needs and of those the properties panel's cases use (see the header).</summary>
         static void ComponentPanelsCore(ComponentPanels panels)
         {
             panels.Add<DefaultComponentUI>(ComponentType.Default, null, (ui, part) =>

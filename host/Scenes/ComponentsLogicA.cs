@@ -1,4 +1,4 @@
-// Scene "1-Game", the builder's panels of the logic components (issue 12, group A): ability limiter, camera effect,
+// Scene "1-Game", the builder's panels of the logic components, part I: ability limiter, camera effect,
 // chain event, click input, collision, conditional event, destroy, display text, event merger, randomizer and
 // splitter, visibility (Activation is registered in BuilderPanels.cs); the HUD's description panel DisplayText
 // shows; and the catalogue's Stone Wall, a wall of man height with a collider (what Collision switches and a click hits). The panels' event lists are rows made from an inactive sample row (child 0 its label, child 1 its event

@@ -1,4 +1,4 @@
-// Scene "1-Game", the land builder's logic components II (issue 12): the panels of HUD Controller, Input Button,
+// Scene "1-Game", the land builder's logic components II: the panels of HUD Controller, Input Button,
 // Letter Input, Nft Limiter, Nft Requirement, Reset, Spawner, Tag Changer, Timer, Trigger and Value Counter (Game Starter
 // and Prize are in BuilderPanels.cs), and the HUD parts these components show while played: the letter input HUD, the
 // timer's text, the engineer's game-start popup, the value counter's HUD text and its slider prefab

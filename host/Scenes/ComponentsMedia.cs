@@ -1,4 +1,4 @@
-// Scene "1-Game", the land builder's player, light, camera and sound components (issue 13; Light's panel is in
+// Scene "1-Game", the land builder's player, light, camera and sound components (Light's panel is in
 // BuilderPanels.cs): the panels of Player Animation, Player Settings, Beam Light, Camera Shot, Sound, Music, VFX and Time Of
 // Day; the local player's animator controller (a state per clip the Player Animation panel lists); the main camera's
 // custom blends into and out of a shot camera ("ShotCam", whose time and style CameraShotComponentCode sets); and the

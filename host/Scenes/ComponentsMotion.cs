@@ -1,4 +1,4 @@
-// Scene "1-Game", the land builder's motion and physics component panels (issue 13): Follow, Force, Grab, LookAt,
+// Scene "1-Game", the land builder's motion and physics component panels: Follow, Force, Grab, LookAt,
 // Parent, RigidBody, RotateAround, SetPosition, Teleport and Transform, registered through ComponentPanels (see
 // BuilderPanels.cs's header). Each build composes the type's dropdown options and the parts its panel shows or hides
 // (a row group, an object search, the Force panel's Rigidbody warning, the Teleport panel's record button, the Transform

@@ -1,4 +1,4 @@
-// Scene "1-Game": the session's features (J12–J18), composed from the game's classes with what each job reads —
+// Scene "1-Game": the session's features, composed from the game's classes with what each job reads —
 // chat with the voice object, the game menu popup ("Setting Menu": places, settings, account deletion,
 // disconnect) and its opener, the map search over places and lands, the cheat codes, music and sounds — and
 // the scene-wired helpers they use.
