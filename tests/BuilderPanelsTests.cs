@@ -20,6 +20,9 @@ namespace Tests
             world.Server.SetLandClass("d36", 1); // a land of two materials
             var player = Play(world);
             var b = Enter(player);
+            Click("HUD/Tabs/Properties Tab");
+            Click("HUD/Properties/Properties Panel/Materials Tab"); // nothing selected yet
+            Assert.True(b.outlineOptionesProperties[0].activeSelf && !b.materialPanel.activeSelf);
             Pick("Basic", 0, 0, 0);
             var wall = Land.BuildedObjects.Single();
             Assert.Equal("1/2", b.materialUsedText.text);

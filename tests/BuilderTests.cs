@@ -32,6 +32,8 @@ namespace Tests
             Assert.False(player.gameObject.activeSelf || InteractionsManager.Instance.gameObject.activeSelf || gamemanager.Instance.gameObject.activeSelf);
 
             Pick("Basic", 1, 0, 0);
+            Click("HUD/Save");
+            World.RunUntil(() => SaveButtonFree, 3, "the save's panel to close"); // the save holds on 2 s more
             Click("HUD/Exit/Save And Exit");
             Click("Save Warning/Cancel");
             Assert.True(b.hudPanel.activeSelf);

@@ -132,6 +132,16 @@ namespace Tests
             Enter(player);
             var saved = Land.BuildedObjects.Single().GetComponent<BubbleDialougeComponentCode>();
             Assert.Equal(("Hi there", "greet", "done", 20f, 1f, 2f, "0|1|0|1"), (saved.textToShow, saved.eventToShow.id, saved.onFinishedEvent.id, saved.typeSpeed, saved.endDelay, saved.pos.y, saved.textColorString));
+            // a '{' in the text comes back whole, the fields after it too
+            Select(Land.BuildedObjects.Single());
+            Properties();
+            ui = Panels<BubbleDialougeComponentCodeUI>(ComponentType.BubbleDialogue).Single();
+            Open(ui);
+            Type(ui.textToShow, "Hi { there");
+            Leave();
+            Enter(player);
+            saved = Land.BuildedObjects.Single().GetComponent<BubbleDialougeComponentCode>();
+            Assert.Equal(("Hi { there", 20f, 2f), (saved.textToShow, saved.typeSpeed, saved.pos.y));
             Assert.Equal(0, Engine.ExceptionCount);
         }
 

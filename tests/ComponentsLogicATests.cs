@@ -154,6 +154,10 @@ namespace Tests
             ui = Reopen<ChainEventComponentCodeUI>(player, ComponentType.ChainEvent);
             Assert.Equal(("go", "halt", 2), (ui.singleEventField.text, ui.stopEventField.text, ui.runType.value));
             Assert.Equal(new[] { "a1", "b0.5" }, RowsOf(ui).Select(r => r.GetChild(1).GetComponent<TMP_InputField>().text + r.GetChild(3).GetChild(1).GetComponent<TMP_InputField>().text));
+            Type(RowsOf(ui)[0].GetChild(3).GetChild(1).GetComponent<TMP_InputField>(), ""); // an emptied delay keeps its row at 1 s, and the rows after it
+            Leave();
+            ui = Reopen<ChainEventComponentCodeUI>(player, ComponentType.ChainEvent);
+            Assert.Equal(new[] { "a1", "b0.5" }, RowsOf(ui).Select(r => r.GetChild(1).GetComponent<TMP_InputField>().text + r.GetChild(3).GetChild(1).GetComponent<TMP_InputField>().text));
             Assert.Equal(0, Engine.ExceptionCount);
         }
 

@@ -102,6 +102,17 @@ namespace Tests
             Enter(player);
             var code = Land.BuildedObjects[0].GetComponent<LetterInputComponentCode>();
             Assert.Equal(("ask", "Apple", "A red fruit?", "right", "wrong"), (code.eventToStart.id, code.correctWord, code.description, code.onCorrectEvent.id, code.onWrongEvent.id));
+            // a '{' in the answer or the description comes back whole, the events after it too
+            Select(Land.BuildedObjects[0]);
+            Properties();
+            ui = Panels<LetterInputComponentCodeUI>(ComponentType.LetterInput).Single();
+            Open(ui);
+            Type(ui.correctLetterField, "{Apple");
+            Type(ui.descriptionField, "A {red fruit?");
+            Leave();
+            Enter(player);
+            code = Land.BuildedObjects[0].GetComponent<LetterInputComponentCode>();
+            Assert.Equal(("{Apple", "A {red fruit?", "right", "ask"), (code.correctWord, code.description, code.onCorrectEvent.id, code.eventToStart.id));
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
@@ -408,6 +419,26 @@ namespace Tests
             var codes = Land.BuildedObjects[0].GetComponents<ValueCounterComponentCode>();
             Assert.Equal(new[] { "3 0 2 coin trap full", "4 1 0 coin  " }, codes.Select(c => c.targetValue + " " + c.targetNumber + " " + c.textType + " " +
                 string.Join(",", c.eventsToAdd.Select(e => e.id)) + " " + string.Join(",", c.eventsToReduce.Select(e => e.id)) + " " + c.onValueMatchedEvent?.id));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void ValueCounterTellsTheTargetWhenAStepPassesIt()
+        {
+            using var world = new World();
+            var (player, _) = Wall(world);
+            var ui = AddComponent<ValueCounterComponentCodeUI>(ComponentType.ValueCounter);
+            Type(ui.targetValueField, "10");
+            Type(ui.addSubstractAmountField, "3");
+            UIInput.Click(ui.configPartObject.transform.Find("Add Event").gameObject);
+            Type(ui.createdAddObjets.Single().GetComponentInChildren<TMP_InputField>(), "coin");
+            Type(ui.onValuesMatchedSendField, "full");
+            Leave();
+            var heard = Listen();
+            WalkOn(player);
+            Engine.RunFor(0.1f);
+            for (int i = 0; i < 4; i++) Raise("coin"); // 3, 6, 9, then 12 passes 10
+            Assert.Equal("full", heard.Last());
             Assert.Equal(0, Engine.ExceptionCount);
         }
     }

@@ -142,5 +142,25 @@ namespace Tests
             Assert.False(player.avatarLoaded);
             Assert.Equal(0, Engine.ExceptionCount);
         }
+
+        [Fact]
+        public void AnotherPlayersAvatarQueuedFirstWaitsForTheLocalOne()
+        {
+            using var world = new World();
+            // Another player is in the world as it opens, so its avatar is queued before the local player's.
+            PlayerMovments other = null;
+            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> join = (scene, mode) =>
+            {
+                other = Object.Instantiate(ReferenceManager.Instance.NetworkManager.playerPrefab).GetComponent<PlayerMovments>();
+                other.avatarUrl = "https://models.readyplayer.me/64f1a2b3c4d5e6f708192a3b.glb";
+            };
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += join;
+            PlayerMovments player;
+            try { player = world.StartSession(); }
+            finally { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= join; }
+            World.RunUntil(() => player.avatarLoaded, 5, "the avatar");
+            Assert.False(other.avatarLoaded); // the local avatar loads first
+            World.RunUntil(() => other.avatarLoaded, 5, "the other player's avatar");
+        }
     }
 }

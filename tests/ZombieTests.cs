@@ -191,6 +191,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TheLobbyAsksAgainAfterAFailedDayCheck()
+        {
+            using var world = new World();
+            Session(world, 0, 0, 0, 0, 0, 0, 0, 0, 1);
+            var ev = ZombieEvent.Instance;
+            string server = GameConfig.Get().endPointBaseURL;
+            GameConfig.Get().endPointBaseURL = "http://127.0.0.1:1/"; // the server out of reach for the first check
+            Walk(KeyCode.W, () => ev.enteredLobby, "the lobby");
+            Assert.False(ev.canEnterZombieGame);
+            GameConfig.Get().endPointBaseURL = server;
+            World.RunUntil(() => ev.canEnterZombieGame, 6, "the next check");
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
         public void EnteringTheMatchArmsThePerkWeaponsOnKeysAndAShotHitsTheZombie()
         {
             using var world = new World();
