@@ -8,7 +8,7 @@ using static Tests.BuilderKit;
 
 namespace Tests
 {
-    /// <summary>J35, J37–J39: the builder's material, hierarchy, properties and profile panels on land d36.</summary>
+    /// <summary>The builder's material, hierarchy, properties and profile panels on land d36.</summary>
     public class BuilderPanelsTests
     {
         static string Record(string model, int x, string name) => model + ";;;;(" + x + ",1,15);(0,0,0);(1,1,1);-1;" + name + ";-1;0;" + name + ";True;-1;*";

@@ -9,7 +9,7 @@ using static Tests.BuilderKit;
 
 namespace Tests
 {
-    /// <summary>J32–J34, J36: the land builder on the account's own land d36.</summary>
+    /// <summary>The land builder on the account's own land d36.</summary>
     public class BuilderTests
     {
         /// <summary>A wall with an input button component (key 3), as LandCode saves it.</summary>

@@ -8,7 +8,7 @@ using static Tests.BuilderKit;
 
 namespace Tests
 {
-    /// <summary>Issue 12, group A: logic components built through their panels on a wall of land d36, played on the
+    /// <summary>Logic components, part I, built through their panels on a wall of land d36, played on the
     /// land and reloaded.</summary>
     public class ComponentsLogicATests
     {

@@ -8,7 +8,7 @@ using static Tests.BuilderKit;
 
 namespace Tests
 {
-    /// <summary>Issue 12's builder components II, each built through its panel on land d36, played there and reloaded.</summary>
+    /// <summary>The builder's logic components II, each built through its panel on land d36, played there and reloaded.</summary>
     public class ComponentsLogicBTests
     {
         /// <summary>Signs in, enters the builder and selects a placed wall; returns the player and the wall.</summary>

@@ -9,7 +9,7 @@ using static Tests.BuilderKit;
 
 namespace Tests
 {
-    /// <summary>Issue 13's player, light, camera and sound components, each built through its panel on land d36, copied,
+    /// <summary>The builder's player, light, camera and sound components, each built through its panel on land d36, copied,
     /// saved, reloaded and played on the land.</summary>
     public class ComponentsMediaTests
     {

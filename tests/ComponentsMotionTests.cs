@@ -8,7 +8,7 @@ using static Tests.BuilderKit;
 
 namespace Tests
 {
-    /// <summary>Issue 13's motion and physics components on land d36, each built through its panel, played on the land
+    /// <summary>The builder's motion and physics components on land d36, each built through its panel, played on the land
     /// and reloaded.</summary>
     public class ComponentsMotionTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J9–J11: scene "1-Game" after sign-in, the dedicated server's start, and the player-info polling.</summary>
+    /// <summary>Scene "1-Game" after sign-in, the dedicated server's start, and the player-info polling.</summary>
     public class GameSessionTests
     {
         [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J1–J8: start and account, each run from the host's scene "0-Login" against the stand-in server.</summary>
+    /// <summary>Start and account, each run from the host's scene "0-Login" against the stand-in server.</summary>
     public class LoginTests
     {
         const string Email = "player@example.com", Pw = "Secret12";

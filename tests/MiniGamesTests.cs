@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    /// <summary>J93–J98: the game hub, its arcade consoles with Boat Rider and Airplane Endless, the jackpot and the prize wheel.</summary>
+    /// <summary>The game hub, its arcade consoles with Boat Rider and Airplane Endless, the jackpot and the prize wheel.</summary>
     public class MiniGamesTests
     {
         const string Rider = "rider@example.com";

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J99, J100, J102, J103: the skate park race, stadium football, the Halloween quest and the balloon seats,
+    /// <summary>The skate park race, stadium football, the Halloween quest and the balloon seats,
     /// played in the host's "1-Game" from the spawn point (skate park north, stadium east, graveyard west, balloon south).</summary>
     public class PlacesTests
     {

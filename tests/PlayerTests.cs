@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J19–J22: walking and skating, the jetpack, teleports, dances and selfies of the local player in "1-Game".</summary>
+    /// <summary>Walking and skating, the jetpack, teleports, dances and selfies of the local player in "1-Game".</summary>
     public class PlayerTests
     {
         /// <summary>Signs in, gives the account these perk levels (SetNftParameters order) and waits until the avatar

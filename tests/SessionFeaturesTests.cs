@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J12–J18: chat, settings, tutorial, menu and map, account deletion and disconnect, cheat codes, music and sounds.</summary>
+    /// <summary>Chat, settings, tutorial, menu and map, account deletion and disconnect, cheat codes, music and sounds.</summary>
     public class SessionFeaturesTests
     {
         /// <summary>A passed-tutorial session once the avatar has loaded, the overlay has ended and voice has logged in.</summary>

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J105: the small effects, each run once in the engine stand-in as its code says, on just the objects it reads.</summary>
+    /// <summary>The small effects, each run once in the engine stand-in as its code says, on just the objects it reads.</summary>
     public class SmallEffectsTests
     {
         [Fact]

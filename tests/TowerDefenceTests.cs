@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J104: the tower-defence round of the host's scene "TowerDefence", played with clicks.</summary>
+    /// <summary>The tower-defence round of the host's scene "TowerDefence", played with clicks.</summary>
     public class TowerDefenceTests
     {
         static int Coins => VariablesHandler.Coin.Value;

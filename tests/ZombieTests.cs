@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J101: the zombie world of "1-Game". The client's steps are walked in the client role; the zombies and the
+    /// <summary>The zombie world of "1-Game". The client's steps are walked in the client role; the zombies and the
     /// damage run in the server role, where the player is a remote client's, whose commands the test sends.</summary>
     public class ZombieTests
     {
