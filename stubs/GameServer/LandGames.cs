@@ -11,7 +11,7 @@ namespace GameServer
         readonly HashSet<(Account, string)> landGameRewards = new HashSet<(Account, string)>();
         readonly Dictionary<Account, List<(string name, int supply, string tokenId)>> ownedNfts = new Dictionary<Account, List<(string, int, string)>>();
 
-        void RegisterLogicBActions()
+        void RegisterLandGameActions()
         {
             OnAction(Index, "startgame", Signed(StartLandGame));
             OnAction(Index, "savereward2", Signed(SaveLandGameReward));
