@@ -509,15 +509,12 @@ public class TransformComponentCode : MonoBehaviour, IComponentCode
             {
                 Vector3 resultPosition = Vector3.zero;
                 Vector3 resultRotation = Vector3.zero;
-                Vector3 resultScale = Vector3.zero;
 
                 // In absolute mode the key values are passed through the parent's local-to-world
                 // matrix and the results are written as world values.
                 Matrix4x4 mx = transform.parent.localToWorldMatrix;
                 resultPosition = mx.MultiplyPoint3x4(keyTransformConfigs[keyNumber].targetPos);
                 resultRotation = (transform.parent.rotation * Quaternion.Euler(keyTransformConfigs[keyNumber].targetRot)).eulerAngles;
-                resultScale = Vector3.Scale(transform.parent.lossyScale,
-                    keyTransformConfigs[keyNumber].targetScale);
                 transform.position = resultPosition;
                 transform.eulerAngles = resultRotation;
                 transform.localScale = keyTransformConfigs[keyNumber].targetScale;
@@ -557,13 +554,10 @@ public class TransformComponentCode : MonoBehaviour, IComponentCode
             {
                 Vector3 resultPosition = Vector3.zero;
                 Vector3 resultRotation = Vector3.zero;
-                Vector3 resultScale = Vector3.zero;
 
                 Matrix4x4 mx = transform.parent.localToWorldMatrix;
                 resultPosition = mx.MultiplyPoint3x4(keyTransformConfigs[keyNumber].targetPos);
                 resultRotation = (transform.parent.rotation * Quaternion.Euler(keyTransformConfigs[keyNumber].targetRot)).eulerAngles;
-                resultScale = Vector3.Scale(transform.parent.lossyScale,
-                    keyTransformConfigs[keyNumber].targetScale);
                 transform.position = resultPosition;
                 transform.eulerAngles = resultRotation;
                 transform.localScale = keyTransformConfigs[keyNumber].targetScale;
