@@ -154,9 +154,9 @@ public class BubbleDialougeComponentCode : MonoBehaviour, IComponentCode
             resultData += HomeBuilder.ReturnStringTypeOfComponentInformationData(this, gameObject) + "{";
             resultData += HomeBuilder.EventToString(eventToShow) + "{";
             resultData += HomeBuilder.EventToString(onFinishedEvent) + "{";
-            // A '{' inside the text is written as '\uFF5B' so it cannot add a field and shift every
-            // index after it when loading; loading turns it back.
-            resultData += textToShow?.Replace("{", "\uFF5B") + "{";
+            // TextToString keeps a '{' inside the text from adding a field and shifting every index
+            // after it when loading.
+            resultData += HomeBuilder.TextToString(textToShow) + "{";
             // Invariant culture keeps '.' as the decimal mark, so "0,5" can never collide with the
             // ',' between vector parts.
             var x = pos.x.ToString(CultureInfo.InvariantCulture);
@@ -183,7 +183,7 @@ public class BubbleDialougeComponentCode : MonoBehaviour, IComponentCode
         #region My Values
         eventToShow = HomeBuilder.StringToEvent(data[1]);
         onFinishedEvent = HomeBuilder.StringToEvent(data[2]);
-        textToShow = data[3].Replace("\uFF5B", "{");
+        textToShow = HomeBuilder.StringToText(data[3]);
         pos = HomeBuilder.ConvertStringToVector3(data[4]);
         typeSpeed = float.Parse(data[5], CultureInfo.InvariantCulture);
         endDelay = float.Parse(data[6], CultureInfo.InvariantCulture);

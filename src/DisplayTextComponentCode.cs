@@ -93,7 +93,7 @@ public class DisplayTextComponentCode : MonoBehaviour,IComponentCode
         codeToSave += isOn.ToString() + "{";
         codeToSave += HomeBuilder.EventToString(eventToEnable) + "{";
         codeToSave += HomeBuilder.EventToString(eventToDisable) + "{";
-        codeToSave += mainText?.Replace("{", "\uFF5B") + "{";
+        codeToSave += HomeBuilder.TextToString(mainText) + "{";
         // Fields are separated by "{" in the order isOn, enable event, disable event, text, toggle
         // event, which must match the indices read in LoadValuesFromStringData.
         codeToSave += HomeBuilder.EventToString(eventToToggle) + "{";
@@ -107,7 +107,7 @@ public class DisplayTextComponentCode : MonoBehaviour,IComponentCode
             isOn = bool.Parse(data[1]);
             eventToEnable = HomeBuilder.StringToEvent(data[2]);
             eventToDisable = HomeBuilder.StringToEvent(data[3]);
-            mainText = data[4].Replace("\uFF5B", "{");
+            mainText = HomeBuilder.StringToText(data[4]);
             eventToToggle = HomeBuilder.StringToEvent(data[5]);
         }
         catch (System.Exception)

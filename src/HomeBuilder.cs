@@ -2269,6 +2269,20 @@ public class HomeBuilder : MonoBehaviour
         return newData;
     }
 
+    /// <summary>
+    /// Free text for a component's saved record: a '{' is written as '\uFF5B' so it cannot add a
+    /// field; StringToText turns it back.
+    /// </summary>
+    public static string TextToString(string text)
+    {
+        return text?.Replace("{", "\uFF5B");
+    }
+
+    public static string StringToText(string data)
+    {
+        return data.Replace("\uFF5B", "{");
+    }
+
     public static EventComponent SimpleStringToEvent(string eventId)
     {
         if (string.IsNullOrEmpty(eventId))

@@ -142,8 +142,8 @@ public class LetterInputComponentCode : MonoBehaviour, IComponentCode
             $"{isOn}" + "{" +
             $"{HomeBuilder.EventToString(eventToEnable)}" + "{" +
             $"{HomeBuilder.EventToString(eventToDisable)}" + "{" +
-            $"{correctWord?.Replace("{", "\uFF5B")}" + "{" +
-            $"{description?.Replace("{", "\uFF5B")}" + "{" +
+            $"{HomeBuilder.TextToString(correctWord)}" + "{" +
+            $"{HomeBuilder.TextToString(description)}" + "{" +
             $"{HomeBuilder.EventToString(onCorrectEvent)}" + "{" +
             $"{HomeBuilder.EventToString(onWrongEvent)}" + "{" +
             $"{HomeBuilder.EventToString(eventToStart)}" + "{";
@@ -159,8 +159,8 @@ public class LetterInputComponentCode : MonoBehaviour, IComponentCode
             isOn = bool.Parse(data[1]);
             eventToEnable = HomeBuilder.StringToEvent(data[2]);
             eventToDisable = HomeBuilder.StringToEvent(data[3]);
-            correctWord = (data[4].Replace("\uFF5B", "{"));
-            description = (data[5].Replace("\uFF5B", "{"));
+            correctWord = (HomeBuilder.StringToText(data[4]));
+            description = (HomeBuilder.StringToText(data[5]));
             onCorrectEvent = HomeBuilder.StringToEvent(data[6]);
             onWrongEvent = HomeBuilder.StringToEvent(data[7]);
             eventToStart = HomeBuilder.StringToEvent(data[8]);

@@ -210,7 +210,7 @@ public class NpcDialogueSystemComponentCode : MonoBehaviour, IComponentCode
         string data = "";
         data = data + HomeBuilder.ReturnStringTypeOfComponentInformationData(this, this.gameObject) + "{";
         data = data + isOn.ToString() + "{";
-        data = data + npcName?.Replace("{", "\uFF5B") + "{";
+        data = data + HomeBuilder.TextToString(npcName) + "{";
         data = data + HomeBuilder.EventToString(eventToEnable) + "{";
         data = data + HomeBuilder.EventToString(eventToDisable) + "{";
 
@@ -232,7 +232,7 @@ public class NpcDialogueSystemComponentCode : MonoBehaviour, IComponentCode
         // Index 0 holds the type info written by ReturnValuesStringToSaveData; fields follow from
         // index 1 in the same order.
         isOn = bool.Parse(data[1]);
-        npcName = data[2].Replace("\uFF5B", "{");
+        npcName = HomeBuilder.StringToText(data[2]);
         eventToEnable = HomeBuilder.StringToEvent(data[3]);
         eventToDisable = HomeBuilder.StringToEvent(data[4]);
 

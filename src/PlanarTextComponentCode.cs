@@ -189,7 +189,7 @@ public class PlanarTextComponentCode : MonoBehaviour, IComponentCode
         result += HomeBuilder.EventToString(eventToToggle) + "{";
 
 
-        result += mainText?.Replace("{", "\uFF5B") + "{";
+        result += HomeBuilder.TextToString(mainText) + "{";
         result += fontStyle.ToString() + "{";
         result += textColor + "{";
         result += alignment.ToString() + "{";
@@ -214,7 +214,7 @@ public class PlanarTextComponentCode : MonoBehaviour, IComponentCode
             pos = HomeBuilder.ConvertStringToVector3(data[4]);
             rot = HomeBuilder.ConvertStringToVector3(data[5]);
             eventToToggle = HomeBuilder.StringToEvent(data[6]);
-            mainText = data[7].Replace("\uFF5B", "{");
+            mainText = HomeBuilder.StringToText(data[7]);
             fontStyle = int.Parse(data[8]);
             textColor = data[9];
             alignment = int.Parse(data[10]);

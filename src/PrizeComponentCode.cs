@@ -136,13 +136,13 @@ public class PrizeComponentCode : MonoBehaviour, IComponentCode
         allString += HomeBuilder.ReturnStringTypeOfComponentInformationData(this, gameObject) + "{";
         allString += HomeBuilder.EventToString(eventToGizePrize) + "{";
 
-        allString += gameName?.Replace("{", "\uFF5B") + "{";
+        allString += HomeBuilder.TextToString(gameName) + "{";
         return allString;
     }
     public void LoadValuesFromStringData(string[] data)
     {
         eventToGizePrize = HomeBuilder.StringToEvent(data[1]);
-        gameName = data[2].Replace("\uFF5B", "{");
+        gameName = HomeBuilder.StringToText(data[2]);
     }
 
     public void SetInitialValuesForObject()

@@ -226,9 +226,9 @@ public class Text3DComponentCode : MonoBehaviour, IComponentCode
 
         data += "(" + rxScale + "," + ryScale + "," + rzScale + "){";
         data += HomeBuilder.EventToString(eventToToggle) + "{";
-        // A '{' in the text is written as '\uFF5B' so it cannot move the following fields when the
-        // string is split; loading turns it back.
-        data += mainText?.Replace("{", "\uFF5B") + "{";
+        // TextToString keeps a '{' in the text from moving the following fields when the string
+        // is split.
+        data += HomeBuilder.TextToString(mainText) + "{";
         data += fontStyle + "{";
         data += textColor + "{";
         data += metalic.ToString(CultureInfo.InvariantCulture) + "{";
@@ -251,7 +251,7 @@ public class Text3DComponentCode : MonoBehaviour, IComponentCode
             rot = HomeBuilder.ConvertStringToVector3(data[5]);
             scale = HomeBuilder.ConvertStringToVector3(data[6]);
             eventToToggle = HomeBuilder.StringToEvent(data[7]);
-            mainText = data[8].Replace("\uFF5B", "{");
+            mainText = HomeBuilder.StringToText(data[8]);
             fontStyle = int.Parse(data[9]);
             textColor = data[10];
             metalic = float.Parse(data[11], CultureInfo.InvariantCulture);
