@@ -262,7 +262,7 @@ public class LoginManager : MonoBehaviour
         if (www.result != UnityWebRequest.Result.Success)
         {
             www.Dispose();
-            yield return null;
+            yield return new WaitForSeconds(1f);
             StartCoroutine(DownloadServersList());
         }
         else
@@ -325,10 +325,13 @@ public class LoginManager : MonoBehaviour
     
     IEnumerator sendEmailPass()
     {
-        string url = GameConfig.Get().endPointBaseURL + "index.aspx?action=emailPassCheck&email={email}&pass={pass}&ver={version}";
+        string url = GameConfig.Get().endPointBaseURL + "index.aspx?action=emailPassCheck&email={email}&ver={version}";
         string passwordText = passReal.GetComponent<TMP_InputField>().text;
-        var final = url.Replace("{email}", UnityWebRequest.EscapeURL(email.text.Substring(0, email.text.Length - 1))).Replace("{pass}", UnityWebRequest.EscapeURL(passwordText.Substring(0, pass.text.Length - 1))).Replace("{version}", GameConfig.Get().ServerVersion.Substring(0, GameConfig.Get().ServerVersion.Length));
-        using (UnityWebRequest webRequest = UnityWebRequest.Get(final))
+        var final = url.Replace("{email}", UnityWebRequest.EscapeURL(email.text.Substring(0, email.text.Length - 1))).Replace("{version}", GameConfig.Get().ServerVersion.Substring(0, GameConfig.Get().ServerVersion.Length));
+        // The password goes in the POST body, never in the URL that logs and history keep.
+        WWWForm form = new WWWForm();
+        form.AddField("pass", passwordText.Substring(0, pass.text.Length - 1));
+        using (UnityWebRequest webRequest = UnityWebRequest.Post(final, form))
         {
             yield return webRequest.SendWebRequest();
 

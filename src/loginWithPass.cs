@@ -61,12 +61,15 @@ public class loginWithPass : MonoBehaviour
 
     private System.Collections.IEnumerator sendEmailPass()
     {
-        string URL = GameConfig.Get().endPointBaseURL+"index.aspx?action=emailPassCheck&email={email}&pass={pass}&ver={version}";
+        string URL = GameConfig.Get().endPointBaseURL+"index.aspx?action=emailPassCheck&email={email}&ver={version}";
         string RequestData="";
         string text = passReal.GetComponent<TMP_InputField>().text;
-        string myurl = URL.Replace("{email}", UnityWebRequest.EscapeURL(email.text.Substring(0, email.text.Length-1))).Replace("{pass}", UnityWebRequest.EscapeURL(text.Substring(0, pass.text.Length-1))).Replace("{version}", GameConfig.Get().ServerVersion.Substring(0 , GameConfig.Get().ServerVersion.Length));
+        string myurl = URL.Replace("{email}", UnityWebRequest.EscapeURL(email.text.Substring(0, email.text.Length-1))).Replace("{version}", GameConfig.Get().ServerVersion.Substring(0 , GameConfig.Get().ServerVersion.Length));
+        // The password goes in the POST body, never in the URL that logs and history keep.
+        WWWForm form = new WWWForm();
+        form.AddField("pass", text.Substring(0, pass.text.Length-1));
 
-        using (UnityWebRequest webRequest = UnityWebRequest.Get(myurl))
+        using (UnityWebRequest webRequest = UnityWebRequest.Post(myurl, form))
         {
             yield return webRequest.SendWebRequest();
 

@@ -49,8 +49,9 @@ namespace Tests
             if (!Server.HasAccount(Email)) Server.CreateAccount(Email, Password, "Walker", "Walker Smith");
             Server.VerifyAccount(Email);
             beforeSignIn?.Invoke();
-            string reply = new HttpClient().GetStringAsync(Server.BaseUrl + "index.aspx?action=emailPassCheck&email=" + Email +
-                "&pass=" + Password + "&ver=" + GameConfig.Get().UserVersion).Result;
+            string reply = new HttpClient().PostAsync(Server.BaseUrl + "index.aspx?action=emailPassCheck&email=" + Email +
+                "&ver=" + GameConfig.Get().UserVersion, new FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { ["pass"] = Password }))
+                .Result.Content.ReadAsStringAsync().Result;
             var login = Compose.Object("Login", active: false).Add<LoginManager_New>(("playerData", PlayerData.Get()), ("gameConfig", GameConfig.Get()));
             login.ParsePlayerDetail(reply);
             if (avatar != null) PlayerData.Get().avatar = avatar;

@@ -170,13 +170,14 @@ namespace GameServer
             return Enter(a);
         }
 
-        /// <summary>emailPassCheck (index, GET email, pass, ver): the old login's check, same replies as signin.</summary>
+        /// <summary>emailPassCheck (index, email and ver in the query, pass only in the POST body): the old login's
+        /// check, same replies as signin.</summary>
         Response EmailPassCheck(Request request)
         {
             string problem = VersionProblem(request);
             if (problem != null) return Error(problem);
             Account a = AccountByEmail(request.Field("email"));
-            if (a == null || !PasswordMatches(a, request.Field("pass")))
+            if (a == null || !PasswordMatches(a, request.Form.GetValueOrDefault("pass", "")))
                 return Error("The email or password is not correct.");
             return Enter(a);
         }
