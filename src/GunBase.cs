@@ -16,6 +16,9 @@ public class GunBase : NetworkBehaviour
     [SerializeField]
     protected int attackDamage = 15;
 
+    public float FireRange => fireRange;
+    public int AttackDamage => attackDamage;
+
     [SerializeField]
     protected ParticleSystem[] muzzles;
 
@@ -155,11 +158,11 @@ public class GunBase : NetworkBehaviour
                 Vector2 center = new Vector2(Screen.width / 2, Screen.height / 2f);
                 rays.Add(Camera.main.ScreenPointToRay(center));
 
-                playerGunManager.CmdFireRayWeaponToZombieOnServer(rays, fireRange, attackDamage);
+                playerGunManager.CmdFireRayWeaponToZombieOnServer(rays);
             }
             else if (weaponType == WeaponType.Shotgun)
             {
-                playerGunManager.CmdFireCapsuleRayWeaponToZombieOnServer(CreateShotgunRays(), fireRange, attackDamage);
+                playerGunManager.CmdFireCapsuleRayWeaponToZombieOnServer(CreateShotgunRays());
             }
         }
     }

@@ -562,9 +562,14 @@ public class PlayerGunManager : NetworkBehaviour
         Current.Fire(transform.forward);
     }
 
-    [Command(requiresAuthority = false)]
-    public void CmdFireRayWeaponToZombieOnServer(List<Ray> ray, float fireRange, int attackDamage)
+    [Command]
+    public void CmdFireRayWeaponToZombieOnServer(List<Ray> ray)
     {
+        // Range and damage come from the weapon the server holds for this player, not from the client.
+        if (currentWeaponNumber == -1)
+            return;
+        float fireRange = Guns[currentWeaponNumber].gunPrefab.FireRange;
+        int attackDamage = Guns[currentWeaponNumber].gunPrefab.AttackDamage;
 
         for (int i = 0; i < ray.Count; i++)
         {
@@ -591,9 +596,14 @@ public class PlayerGunManager : NetworkBehaviour
         }
     }
 
-    [Command(requiresAuthority = false)]
-    public void CmdFireCapsuleRayWeaponToZombieOnServer(List<Ray> ray, float fireRange, int attackDamage)
+    [Command]
+    public void CmdFireCapsuleRayWeaponToZombieOnServer(List<Ray> ray)
     {
+        // Range and damage come from the weapon the server holds for this player, not from the client.
+        if (currentWeaponNumber == -1)
+            return;
+        float fireRange = Guns[currentWeaponNumber].gunPrefab.FireRange;
+        int attackDamage = Guns[currentWeaponNumber].gunPrefab.AttackDamage;
         for (int i = 0; i < ray.Count; i++)
         {
             if (Physics.Raycast(ray[i], out RaycastHit hit, fireRange, targetLY))

@@ -343,7 +343,7 @@ namespace Tests
         {
             Vector3 from = player.transform.position + Vector3.up * height;
             Vector3 to = target.transform.position + Vector3.up * height;
-            player.GetComponent<PlayerGunManager>().CmdFireRayWeaponToZombieOnServer(new List<Ray> { new Ray(from, to - from) }, 60, 15);
+            player.GetComponent<PlayerGunManager>().CmdFireRayWeaponToZombieOnServer(new List<Ray> { new Ray(from, to - from) });
         }
 
         [Fact]
@@ -373,6 +373,10 @@ namespace Tests
             for (int i = 0; i < 4; i++) Shoot(player, boss, 1.8f);
             Assert.Equal(880, boss.health.Current);
             Assert.Equal(3, player.zombieScore);
+            // Range and damage are the server's weapon's: with the weapon put away, a shot does nothing.
+            player.GetComponent<PlayerGunManager>().CmdChangeMyWeaponNumberOnServer(-1);
+            Shoot(player, boss, 1.8f);
+            Assert.Equal(880, boss.health.Current);
 
             Place(player, 10); // back out through the match entrance: the round ends
             World.RunUntil(() => world.Server.ZombieRounds(World.Email).Count == 1, 5, "the saved round");
