@@ -117,7 +117,12 @@ public class Bullet : MonoBehaviour
         switch (damageType)
         {
             case DamageType.Target:
-                if (targetTr && targetTr.GetComponent<Entities.IDamagable>() != null)
+                // A caller's damage callback deals the hit itself (a tower skips it once removed).
+                if (OnDamage != null)
+                {
+                    OnDamage(damageRandomNum);
+                }
+                else if (targetTr && targetTr.GetComponent<Entities.IDamagable>() != null)
                 {
                     targetTr.GetComponent<Entities.IDamagable>().ApplyDamage(damageRandomNum);
                 }
