@@ -15,11 +15,7 @@ public class LayerRelativeY : MonoBehaviour
 
     private ParticleSystemRenderer[] particleSystemRenderers;
 
-    /// <summary>
-    /// This field uses the sprite model type despite its name, so its entries adjust
-    /// SpriteRenderers.
-    /// </summary>
-    [SerializeField] private SpriteRendererLayerOrderPlusModel[] PSRLayerOrderPlus;
+    [SerializeField] private ParticleSystemRendererLayerOrderPlusModel[] PSRLayerOrderPlus;
 
     private Action updates;
 

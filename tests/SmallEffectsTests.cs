@@ -109,6 +109,7 @@ namespace Tests
             using var world = new World();
             GameObject body = null;
             SpriteRenderer sprite = null, hat = null;
+            ParticleSystemRenderer smoke = null;
             Engine.Compose(() =>
             {
                 body = Compose.Object("Body");
@@ -117,14 +118,17 @@ namespace Tests
                 hat = Compose.Object("Hat", body).Add<SpriteRenderer>();
                 var plus = new SpriteRendererLayerOrderPlusModel();
                 Compose.Set(plus, "sr", hat);
-                body.Add<LayerRelativeY>(("SRLayerOrderPlus", new[] { plus }), ("PSRLayerOrderPlus", new SpriteRendererLayerOrderPlusModel[0]));
+                smoke = Compose.Object("Smoke", body).Add<ParticleSystemRenderer>();
+                var smokePlus = new ParticleSystemRendererLayerOrderPlusModel();
+                Compose.Set(smokePlus, "psr", smoke);
+                body.Add<LayerRelativeY>(("SRLayerOrderPlus", new[] { plus }), ("PSRLayerOrderPlus", new[] { smokePlus }));
             });
 
             Engine.Step();
-            Assert.Equal((-3, -2), (sprite.sortingOrder, hat.sortingOrder));
+            Assert.Equal((-3, -2, -2), (sprite.sortingOrder, hat.sortingOrder, smoke.sortingOrder));
             body.transform.position = new Vector3(0, -5.2f, 0);
             Engine.Step();
-            Assert.Equal((5, 6), (sprite.sortingOrder, hat.sortingOrder));
+            Assert.Equal((5, 6, 6), (sprite.sortingOrder, hat.sortingOrder, smoke.sortingOrder));
         }
 
         [Fact]
