@@ -230,6 +230,8 @@ namespace Tests
             UIInput.Click(game.playButton.gameObject);
             Assert.False(controller.startPanel.activeSelf);
             World.RunUntil(() => river.speed > 10 && boat.coinText.text == "X 4", 5, "the lane's coins");
+            // The boat bobs around its starting height.
+            Assert.InRange(boat.graphic.position.y - Compose.Get<Vector3>(boat, "graphicsPosition").y, -boat.waveHeight, boat.waveHeight);
             World.RunUntil(() => boat.shieldGraphic.activeSelf, 2, "the shield");
             World.RunUntil(() => boat.magnetGraphic.activeSelf, 2, "the magnet");
             World.RunUntil(() => boat.coinText.text == "X 7", 2, "the coins the magnet pulls in");

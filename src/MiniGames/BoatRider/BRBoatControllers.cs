@@ -161,7 +161,7 @@ namespace MiniGames.BoatRider
                 if (graphic)
                 {
                     //Boat is waving
-                    graphic.position = new Vector3(graphic.position.x, graphic.position.y + Mathf.Sin(Time.time * waveFrequency * Time.timeScale) * waveHeight, graphic.position.z);
+                    graphic.position = new Vector3(graphic.position.x, graphicsPosition.y + Mathf.Sin(Time.time * waveFrequency * Time.timeScale) * waveHeight, graphic.position.z);
                     //boat look left or right while moving
                     transform.eulerAngles = new Vector3(0, Mathf.LerpAngle(transform.eulerAngles.y, maxTurnAngle * horizontalInput, turnSpeed * Time.deltaTime), -20 * horizontalInput);
                 }
