@@ -41,6 +41,8 @@ public class RotateAroundComponentCode : MonoBehaviour, IComponentCode
 
 	private GameObject parentObject;
 
+	private string parentObjectId;
+
 	public GameObject followerobject;
 
 	private float prevYAngle;
@@ -166,10 +168,11 @@ public class RotateAroundComponentCode : MonoBehaviour, IComponentCode
 		}
 		else if (targetType == 1)
 		{
-			if (parentObject == null)
+			if (parentObject == null || parentObjectId != targetId)
 			{
-				// The target is looked up again every frame while it is not found; an unknown
-				// targetId just makes this branch do nothing.
+				// The target is looked up again every frame while it is not found or targetId has
+				// changed; an unknown targetId just makes this branch do nothing.
+				parentObjectId = targetId;
 				parentObject = landCode.FindObjectInLandByObjectId(targetId);
 			}
 			if (parentObject != null)
