@@ -19,9 +19,7 @@ public static class TimeScaleHandler
     public static void Stop()
     {
         UnityEngine.Time.timeScale = 0f;
-        // The bool listeners receive true for both Play and Stop. The value listeners receive the
-        // actual scale.
-        ChangeStateListenters?.Invoke(true);
+        ChangeStateListenters?.Invoke(false);
         ChangeStateValueListenters?.Invoke(UnityEngine.Time.timeScale);
     }
 }
