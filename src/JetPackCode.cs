@@ -111,9 +111,7 @@ public class JetPackCode : MonoBehaviour
             }
             currentlyAddingUpVectorForce = true;
 
-            // The velocity gain is a square root of acceleration times frame time, so it does not
-            // scale linearly with frame rate.
-            playerMove._verticalVelocity += Mathf.Sqrt(jetPackConfig.acceleration * _gameConfig.accelerationJetPackController * Time.deltaTime);
+            playerMove._verticalVelocity += jetPackConfig.acceleration * _gameConfig.accelerationJetPackController * Time.deltaTime;
         }
         else if (!playerMove.Grounded && playerMove._input.move.y < 0f)
         {

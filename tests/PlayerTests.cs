@@ -100,7 +100,9 @@ namespace Tests
             Assert.Equal(1f, player._animator.GetLayerWeight(4));
 
             Input.PressKey(KeyCode.Space);
-            Engine.RunFor(2f);
+            Engine.RunFor(0.5f, 1f / 120); // thrust is per second at any frame rate
+            Assert.Equal(jetPack.jetPackConfig.acceleration * GameConfig.Get().accelerationJetPackController * 0.5f, player._verticalVelocity, 0);
+            Engine.RunFor(1.5f);
             Assert.True(jetPack.jetPackIsOpen);
             Assert.True(jetPack.GetComponentInChildren<ParticleSystem>().isPlaying);
             Assert.Equal(30f, player.transform.position.y, 2);
