@@ -688,7 +688,8 @@ public class LoginManager_New : MonoBehaviour
 
         if (www.result != UnityWebRequest.Result.Success)
         {
-            yield return null;
+            www.Dispose();
+            yield return new WaitForSeconds(1f);
             Login_Register_UIhandler.Inctance.serverDropDown.interactable = false ;
             Login_Register_UIhandler.Inctance.signInButton.interactable = false;
             StartCoroutine(DownloadServersList());
@@ -698,6 +699,7 @@ public class LoginManager_New : MonoBehaviour
             Login_Register_UIhandler.Inctance.serverDropDown.interactable = true;
             Login_Register_UIhandler.Inctance.signInButton.interactable = true;
             string[] servers = www.downloadHandler.text.Split('|');
+            www.Dispose();
             Login_Register_UIhandler.Inctance.serverDropDown.ClearOptions();
 
             List<string> options = new List<string>();

@@ -115,25 +115,24 @@ public class MiniGame : MonoBehaviour
 			// Request and wait for the desired page.
 			yield return webRequest.SendWebRequest();
 
-			// Every failure result waits one frame and starts a fresh attempt, so retries continue
-			// with no limit and no delay beyond that frame.
+			// Every failure result waits a second and starts a fresh attempt.
 			switch (webRequest.result)
 			{
 				case UnityWebRequest.Result.ConnectionError:
 
-					yield return null;
+					yield return new WaitForSeconds(1f);
 					//Restart
 					StartCoroutine(GetStartData());
 					yield break;
 				case UnityWebRequest.Result.ProtocolError:
 
-					yield return null;
+					yield return new WaitForSeconds(1f);
 					//Restart
 					StartCoroutine(GetStartData());
 					yield break;
 				case UnityWebRequest.Result.DataProcessingError:
 
-					yield return null;
+					yield return new WaitForSeconds(1f);
 					//Restart
 					StartCoroutine(GetStartData());
 					yield break;
