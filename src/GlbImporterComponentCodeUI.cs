@@ -58,8 +58,9 @@ public class GlbImporterComponentCodeUI : MonoBehaviour, IComponentCodeUI
                 waitingToDownload = true;
                 deactivateCodeComponent.UpdateAvatarUrl(modelUrlField.text);
                 deactivateCodeComponent.modelUrl = modelUrlField.text;
-                // The download starts here straight away as well, not only from the component's
-                // FixedUpdate.
+                // The download starts here straight away, marked as loading so the component's
+                // FixedUpdate does not start a second one.
+                deactivateCodeComponent.loadingModel = true;
                 deactivateCodeComponent.StartCoroutine(deactivateCodeComponent.DownloadModel());
 
 
