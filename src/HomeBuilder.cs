@@ -2270,17 +2270,17 @@ public class HomeBuilder : MonoBehaviour
     }
 
     /// <summary>
-    /// Free text for a component's saved record: a '{' is written as '\uFF5B' so it cannot add a
-    /// field; StringToText turns it back.
+    /// Free text for a component's saved record: a '{', '[' or ']' is written as '\uFF5B', '\uFF3B'
+    /// or '\uFF3D' so it cannot add a field or a part; StringToText turns them back.
     /// </summary>
     public static string TextToString(string text)
     {
-        return text?.Replace("{", "\uFF5B");
+        return text?.Replace("{", "\uFF5B").Replace("[", "\uFF3B").Replace("]", "\uFF3D");
     }
 
     public static string StringToText(string data)
     {
-        return data.Replace("\uFF5B", "{");
+        return data.Replace("\uFF5B", "{").Replace("\uFF3B", "[").Replace("\uFF3D", "]");
     }
 
     public static EventComponent SimpleStringToEvent(string eventId)

@@ -202,8 +202,8 @@ public class NpcDialogueSystemComponentCode : MonoBehaviour, IComponentCode
 
     /// <summary>
     /// Layout: type info, isOn, name, enable event and disable event separated by '{'; then each
-    /// conversation as description[event[graph[] and a closing '{'. The load side splits on these
-    /// characters, so descriptions, names or graphs that contain them break loading.
+    /// conversation as description[event[graph[] and a closing '{'. The name, descriptions and
+    /// graphs are written with HomeBuilder.TextToString, so these characters in them stay text.
     /// </summary>
     public string ReturnValuesStringToSaveData()
     {
@@ -216,9 +216,9 @@ public class NpcDialogueSystemComponentCode : MonoBehaviour, IComponentCode
 
         for (int i = 0; i < dialogGraphConfigs.Count; i++)
         {
-            data = data + dialogGraphConfigs[i].description + "[";
+            data = data + HomeBuilder.TextToString(dialogGraphConfigs[i].description) + "[";
             data = data + HomeBuilder.EventToString(dialogGraphConfigs[i].eventToActivate) + "[";
-            data = data + dialogGraphConfigs[i].graphData + "[";
+            data = data + HomeBuilder.TextToString(dialogGraphConfigs[i].graphData) + "[";
 
             data += "]";
         }
@@ -249,9 +249,9 @@ public class NpcDialogueSystemComponentCode : MonoBehaviour, IComponentCode
             }
             string[] dialogConfigGroup_2 = dialogConfigGroup_1[i].Split('[');
             DialogGraphConfig dConfig = new DialogGraphConfig();
-            dConfig.description = dialogConfigGroup_2[0];
+            dConfig.description = HomeBuilder.StringToText(dialogConfigGroup_2[0]);
             dConfig.eventToActivate = HomeBuilder.StringToEvent(dialogConfigGroup_2[1]);
-            dConfig.graphData = dialogConfigGroup_2[2];
+            dConfig.graphData = HomeBuilder.StringToText(dialogConfigGroup_2[2]);
             dialogGraphConfigs.Add(dConfig);
         }
 

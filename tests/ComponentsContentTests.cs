@@ -292,7 +292,7 @@ namespace Tests
             var ui = AddComponent<NpcDialogueSystemComponentCodeUI>(ComponentType.Npc_DialogueSystem);
             for (int i = 0; i < 2; i++) Assert.True(UIInput.Click(ui.transform.Find("Config/Add Conversation")));
             var row = ui._allConversationPartComponent[0];
-            foreach (var (field, text) in new[] { (row.describtionFiled, "Greeting"), (row.eventToActivateField, "talk") }) Type(field, text);
+            foreach (var (field, text) in new[] { (row.describtionFiled, "Greeting [hi]"), (row.eventToActivateField, "talk") }) Type(field, text);
             Assert.True(UIInput.Click(row.transform.Find("Open Graph")));
             var graph = row.currentGraphOpened.GetComponent<GraphManager>();
             foreach (var type in new[] { "Question", "Choice", "Choice", "Question" }) Assert.True(UIInput.Click(graph.transform.Find("Add " + type)));
@@ -312,7 +312,7 @@ namespace Tests
             void Choose(int option) { Assert.True(UIInput.Click(hud.optionsObjects[option])); Engine.Step(); hud = Object.FindObjectOfType<NpcConversationHud>(); }
             void Talk() { Hear("talk", "hello"); hud = Object.FindObjectOfType<NpcConversationHud>(); }
             Talk();
-            Assert.Equal(("Greeting", "Ann", "Hello there", "Bye, Tell me more"), (hud.descriptionText.text, hud.nameText.text, hud.mainText.text, Shown()));
+            Assert.Equal(("Greeting [hi]", "Ann", "Hello there", "Bye, Tell me more"), (hud.descriptionText.text, hud.nameText.text, hud.mainText.text, Shown()));
             Choose(1);
             Assert.Equal(("It is a long story", "Next !"), (hud.mainText.text, Shown()));
             Choose(0);
@@ -327,7 +327,7 @@ namespace Tests
             Enter(player);
             var saved = Land.BuildedObjects.Single().GetComponent<NpcDialogueSystemComponentCode>();
             var talk = saved.dialogGraphConfigs.Single();
-            Assert.Equal(("Ann", "Greeting", "talk", "Begin, Question Hello there, Choice Bye, Choice Tell me more, Question It is a long story"), (saved.npcName, talk.description,
+            Assert.Equal(("Ann", "Greeting [hi]", "talk", "Begin, Question Hello there, Choice Bye, Choice Tell me more, Question It is a long story"), (saved.npcName, talk.description,
                 talk.eventToActivate.id, string.Join(", ", GraphManager.ConvertGraphDataToGraphConfigsList(talk.graphData).Select(n => (n.nodeTypeGraph + " " + n.descibtionText).Trim()))));
             Assert.Equal(0, Engine.ExceptionCount);
         }
