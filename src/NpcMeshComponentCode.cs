@@ -69,8 +69,8 @@ public class NpcMeshComponentCode : MonoBehaviour, IComponentCode
     private void FixedUpdate()
     {
         CheckThisHasNpcRigAnimation();
-        // Stops after three load attempts, counting failed retries, so a bad link cannot loop
-        // forever.
+        // Stops after three load attempts of one link, counting failed retries, so a bad link
+        // cannot loop forever; a new link starts the count again.
         if (avatarLoaded || loadingAvatar || loadCounter > 2)
             return;
 
@@ -484,6 +484,7 @@ public class NpcMeshComponentCode : MonoBehaviour, IComponentCode
         if (avatarLink == link) return;
         avatarLoaded = false;
         loadingAvatar = false;
+        loadCounter = 0;
         avatarLink = link;
     }
 

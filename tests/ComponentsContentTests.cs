@@ -217,10 +217,13 @@ namespace Tests
             World.RunUntil(() => ui.avatarLinkDescriptions.text == "Avatar Loaded ...", 2, "the avatar");
             AddComponent<NpcDialogueSystemComponentCodeUI>(ComponentType.Npc_DialogueSystem);
             Wall();
-            Npc(Avatar.Replace(".glb", ".glbx")); // the pattern holds, the avatar service refuses it
+            var refused = Npc(Avatar.Replace(".glb", ".glbx")); // the pattern holds, the avatar service refuses it
             Engine.RunFor(0.5f);
             Assert.Empty(AvatarManager.Instance.avatarLandQueues);
             Assert.False(Land.BuildedObjects[1].GetComponent<NpcMeshComponentCode>().avatarLoaded);
+            // A new link after the three tries loads again.
+            Assert.True(UIInput.Click(refused.GetComponentsInChildren<SampleReadyPlayerMeNpcMeshLink>()[1].gameObject));
+            World.RunUntil(() => refused.avatarLinkDescriptions.text == "Avatar Loaded ...", 2, "the second avatar");
 
             Leave();
             WalkOn(player);
