@@ -299,9 +299,7 @@ namespace Tests
             Click("Confirm Delete");
             World.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Scenes.Login, 3, "the login scene");
             Assert.False(world.Server.HasAccount(World.Email));
-            string reply = new System.Net.Http.HttpClient().PostAsync(world.Server.BaseUrl + "index.aspx?action=emailPassCheck&email=" + World.Email +
-                "&ver=" + GameConfig.Get().UserVersion, new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { ["pass"] = World.Password }))
-                .Result.Content.ReadAsStringAsync().Result;
+            string reply = World.EmailPassCheck(world.Server.BaseUrl);
             Assert.Contains("The email or password is not correct.", reply);
             Assert.Equal(0, Engine.ExceptionCount);
         }

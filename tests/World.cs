@@ -39,6 +39,11 @@ namespace Tests
 
         public const string Email = "walker@example.com", Password = "Walker123";
 
+        /// <summary>The old login's check of Email and Password over HTTP, the password in the POST body as the game sends it.</summary>
+        public static string EmailPassCheck(string baseUrl) =>
+            new HttpClient().PostAsync(baseUrl + "index.aspx?action=emailPassCheck&email=" + Email + "&ver=" + GameConfig.Get().UserVersion,
+                new FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { ["pass"] = Password })).Result.Content.ReadAsStringAsync().Result;
+
         /// <summary>Signs an account in over HTTP, fills PlayerData through the login's own parser, and hands over to
         /// "1-Game" through the Loadinger as scene 0 does; returns once the local player has spawned. With
         /// tutorialPassed the account has passed the tutorial before, so the session starts without it. A test may make
@@ -49,9 +54,7 @@ namespace Tests
             if (!Server.HasAccount(Email)) Server.CreateAccount(Email, Password, "Walker", "Walker Smith");
             Server.VerifyAccount(Email);
             beforeSignIn?.Invoke();
-            string reply = new HttpClient().PostAsync(Server.BaseUrl + "index.aspx?action=emailPassCheck&email=" + Email +
-                "&ver=" + GameConfig.Get().UserVersion, new FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { ["pass"] = Password }))
-                .Result.Content.ReadAsStringAsync().Result;
+            string reply = EmailPassCheck(Server.BaseUrl);
             var login = Compose.Object("Login", active: false).Add<LoginManager_New>(("playerData", PlayerData.Get()), ("gameConfig", GameConfig.Get()));
             login.ParsePlayerDetail(reply);
             if (avatar != null) PlayerData.Get().avatar = avatar;
